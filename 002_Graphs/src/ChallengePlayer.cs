@@ -1,0 +1,6 @@
+public class ChallengePlayer
+{
+    public string Name;
+    public int Side;
+    public int Awards;
+}

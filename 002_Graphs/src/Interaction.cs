@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A rule for what happens when one interactable acts on another.
+/// </summary>
+public abstract class Interaction {
+    public abstract bool IsInteractionAppliable(IInteractable doer, IInteractable receiver);
+    public abstract void ProcessInteraction(IInteractable doer, IInteractable receiver);
+}

@@ -1,0 +1,44 @@
+using AdvancedInspector;
+using TMPro;
+using UnityEngine;
+
+[AdvancedInspector]
+public class SupplyBriefing : MonoBehaviour
+{
+    [Inspect, SerializeField]
+    private TextMeshPro[] _supplyLabels;
+
+    private void OnEnable()
+    {
+        // Supply is recomputed first so the counts reflect the current map rather than a previous
+        // turn.
+        GameMap.Instance.DoSupply();
+
+        // Each label is matched by its GameObject name; labels with any other name are left
+        // unchanged.
+        foreach (TextMeshPro labels in _supplyLabels)
+        {
+            switch (labels.name)
+            {
+                case "Out of Supply Axis":
+                    labels.text = GameMap.Instance.OutOfSuppliesCount(Team.Axis).ToString();
+                    break;
+                case "Out of Supply Allied":
+                    labels.text = GameMap.Instance.OutOfSuppliesCount(Team.Allied).ToString();
+                    break;
+                case "Isolated Axis":
+                    labels.text = GameMap.Instance.IsolatedCount(Team.Axis).ToString();
+                    break;
+                case "Isolated Allied":
+                    labels.text = GameMap.Instance.IsolatedCount(Team.Allied).ToString();
+                    break;
+                case "Lost Strength Axis":
+                    labels.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Axis).ToString();
+                    break;
+                case "Lost Strength Allied":
+                    labels.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Allied).ToString();
+                    break;
+            }
+        }
+    }
+}
