@@ -256,7 +256,7 @@ namespace AdvancedInspector
         {
             // Inherit is true, so a descriptor on a base type is found when the type itself has
             // none; a null type throws here.
-            Object[] attributes = type.GetCustomAttributes(typeof(DescriptorAttribute), true);
+            object[] attributes = type.GetCustomAttributes(typeof(DescriptorAttribute), true);
             // Returns null, not an empty descriptor, when nothing is attached.
             if (attributes.Length == 0) { return null; }
             // Only the first match is used.
@@ -301,7 +301,7 @@ namespace AdvancedInspector
         /// <summary>
         /// Equality is decided by this value alone; the descriptor plays no part.
         /// </summary>
-        private Object value;
+        private object value;
         private DescriptorAttribute descriptor;
 
         #endregion // Fields
@@ -312,7 +312,7 @@ namespace AdvancedInspector
         /// Gets the object value.
         /// </summary>
         /// <value>The value.</value>
-        public Object Value
+        public object Value
         {
             get { return value; }
         }
@@ -335,7 +335,7 @@ namespace AdvancedInspector
         /// </summary>
         /// <param name="value">The value.</param>
         /// <param name="descriptor">The descriptor.</param>
-        public DescriptorPair(Object value, DescriptorAttribute descriptor)
+        public DescriptorPair(object value, DescriptorAttribute descriptor)
         {
             this.value = value;
             this.descriptor = descriptor;
