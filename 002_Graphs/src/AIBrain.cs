@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utils;
+using static Utils;
 
 public class AIBrain {
 	// Values to handle special cases (0 - Crossing Meuse, 1 - Adjacent to Meuse).
@@ -539,7 +539,7 @@ public class AIBrain {
 		if (bastogneTile.IsContested() && bastogneTile.UsableUnits(AITeam).Count > 0) {
 			// Units are kept in a contested Bastogne when the AI holds it, or when the chance of
 			// winning there is 1.5 or lower.
-			if (bastogneTile.Team == AITeam || bastogneInfo.CombatSuccess(null) <= 1.5f) {
+			if (bastogneTile.Team == AITeam || bastogneInfo.CombatSuccess() <= 1.5f) {
 				var bastos = (bastogneTile.Units(AITeam));
 				foreach (var unit in bastos) {
 					_restrictions.Add(unit);
@@ -866,12 +866,12 @@ public class AIBrain {
 
 				if (sourceTile == destTile) { // Combat in the same tile (retreat).
 					if (sourceTile.HasCombat(null)) {
-						var result = sourceTile.CombatSuccess(null);
+						var result = sourceTile.CombatSuccess();
 
 						// Clamp to a range that will never choose an option with less than three units (6/3=2).
 						result *= (0.5f + GetTileImportance(sourceTile));
 						moveScore *= result;
-						debug += "Source tile is destination tile.\n Combat Success: " + sourceTile.CombatSuccess(null) + "\n";
+						debug += "Source tile is destination tile.\n Combat Success: " + sourceTile.CombatSuccess() + "\n";
 					} else {
 						continue;
 					}
@@ -968,7 +968,7 @@ public class AIBrain {
 				value += u.TotalStrength;	
 
 				// Bonus for armored units.
-				if (u.UnitType == UnitType.Armored)
+				if (u.UnitType == UnitType.Armour)
 					value += 1f;
 
 				// Bonus for elite units.
@@ -1067,7 +1067,7 @@ public class AIBrain {
 
 		// Score by movement.
 		// Avoid armored units as they're more valuable in the assault.
-		if (unit.UnitType == UnitType.Armored)
+		if (unit.UnitType == UnitType.Armour)
 			value += 1f;
 
 		// Score by elite.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ApiUrl
 {
-    public static string API_ROOT_URL = "https://www.torletro.com/PBEM2/";
+    public static string API_ROOT_URL = System.Environment.GetEnvironmentVariable("PBEM_API_ROOT") ?? "https://www.torletro.com/PBEM2/";
 
     string url;
     bool hasParams;

@@ -84,7 +84,7 @@ public class Borderline : MonoBehaviour {
 			}
 			this.widthMultiplier = 1;
 			// Material1 is chosen by tile1's team alone, whatever tile2's team is.
-			return this.tile1.Team == MapTeam.Dreamland ? this.material1 : this.material2;
+			return this.tile1.Team == Team.Allied ? this.material1 : this.material2;
 		}
 	}
 

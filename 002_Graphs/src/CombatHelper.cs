@@ -425,7 +425,7 @@ public class CombatHelper
 		// The river bonus applies only when every attacking unit entered across the river.
 		if (tile.UnitsEnteredRiver == attackers.GetCombatUnits().Count)
 		{
-			defenders.AddModifier(defenders.Team == Team.Allied ? "river_axis" : "river_allied");
+			defenders.AddModifier(defenders.Team == Team.Allied ? "river_axis" : "river_allies");
 			defenders.AddHitChance(1);
 		}
 

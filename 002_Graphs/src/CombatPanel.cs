@@ -315,8 +315,8 @@ public class CombatPanel : MonoBehaviour {
 
             // Both lists are reshuffled every pass, so FirstOrDefault picks a random unit that can
             // still fire and a random unit that can still be hit.
-            Collections.Shuffle(attackerUnits);
-            Collections.Shuffle(defenderUnits);
+            Collections.MyShuffle(attackerUnits);
+            Collections.MyShuffle(defenderUnits);
 
             // if the attacker cannot deal more hits, the defender produce a hit
             CombatUnit attacker = null;
@@ -372,7 +372,7 @@ public class CombatPanel : MonoBehaviour {
             }
 
             // if unit is inf
-            if(attacker.Unit.UnitType != UnitType.Armor) {
+            if(attacker.Unit.UnitType != UnitType.Armour) {
                 fireAni = (fireAniIndex == 1) ? fireInf1Ani : fireInf2Ani;
             }
 
@@ -394,7 +394,7 @@ public class CombatPanel : MonoBehaviour {
             // Check if the attack produce a hit
             if(attacker.Team == Players.Instance.Attacker && attacker.HitsScored > 0 && absorbtionSprites > 0) {
 
-                if(attacker.Type == UnitType.Armor) {
+                if(attacker.Type == UnitType.Armour) {
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.FireUnitArmor);
                 } else if(attacker.Type == UnitType.Inf) {
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.FireUnitInf);
@@ -429,7 +429,7 @@ public class CombatPanel : MonoBehaviour {
 
             } else if(defender == null || attacker.Strength > attacker.HitsScored) { // Fire the impact 
                                                                                       // Set fire sound if nobody was hit
-                if(attacker.Type == UnitType.Armor) {
+                if(attacker.Type == UnitType.Armour) {
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.FireUnitArmor);
                 } else if(attacker.Type == UnitType.Inf) {
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.FireUnitInf);
@@ -444,7 +444,7 @@ public class CombatPanel : MonoBehaviour {
                     StartCoroutine(DamageTakenAnimation(alliesHitsTaken));
 
                 //Set hit got sound
-                if(attacker.Type == UnitType.Armor)
+                if(attacker.Type == UnitType.Armour)
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.HitTakenArmor);
                 else if(attacker.Type == UnitType.Inf)
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.HitTakenInf);
@@ -584,7 +584,7 @@ public class CombatPanel : MonoBehaviour {
         deathAniGO.transform.localPosition = unit.transform.parent.localPosition;
 
         // Play sound
-        if(unit.UnitType == UnitType.Armor) {
+        if(unit.UnitType == UnitType.Armour) {
             SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.UnitDestroyedArmor);
         } else if(unit.UnitType == UnitType.Inf) {
             SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.UnitDestroyedInf);

@@ -12,7 +12,7 @@ public class CommitPanelIphone : MonoBehaviour
 	void Start () 
     {
 		// Show clock only if online game and tournament mode turned on
-		if ( PlayerPrefs.GetString("GameMode") != "Online" || PlayerPrefs.GetInt("Tournament") != 1)
+		if ( PlayerPrefs.GetString("GameMode") != "Online" || PlayerPrefs.GetInt("TournamentMode") != 1)
         {
             // The clock stays only when the mode is Online and Tournament is 1. A child
             // IngameClock must exist.

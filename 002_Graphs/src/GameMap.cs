@@ -1020,7 +1020,7 @@ public class GameMap : MonoBehaviour
   {
     EventManager.UnitBreakthrough( Selected, tile );
     StartCoroutine( BreakthroughAnimator( _selectedUnit, tile, callback ) );
-	  if(_selectedUnit.UnitType == UnitType.Armor)
+	  if(_selectedUnit.UnitType == UnitType.Armour)
 	  {
 		  SoundManager.Instance.PlayEffect(SoundManager.SoundType.MoveUnitArmor);
 	  }
@@ -1059,7 +1059,7 @@ public class GameMap : MonoBehaviour
       if ( callback != null )
         callback();
     }
-	  if(_selectedUnit.UnitType == UnitType.Armor)
+	  if(_selectedUnit.UnitType == UnitType.Armour)
 	  {
 		  SoundManager.Instance.PlayEffect(SoundManager.SoundType.MoveUnitArmor);
 	  }

@@ -34,7 +34,7 @@ public class Interdiction : MonoBehaviour {
 		_type = type;
 		// UNIT always shows the enemy sprite whatever the team; any other type shows the
 		// used-crossing sprite, with every non-Axis team getting the Allied one.
-		_sprite.SetSprite(type == MapInterdictions.InterdictionType.UNIT ? enemyRiverUp : (currentTeam == Team.Axis ? alreadyUsedRiverUpAxis : alreadyUsedRiverUpAllied)); 
+		_sprite.SetSprite(type == MapInterdictions.InterdictionType.EnemyRiver ? enemyRiverUp : (currentTeam == Team.Axis ? alreadyUsedRiverUpAxis : alreadyUsedRiverUpAllied)); 
 		gameObject.SetActive (true);
 	}
 
@@ -47,12 +47,12 @@ public class Interdiction : MonoBehaviour {
 	{
 		if (PlayerPrefs.GetString ("GameMode") != "Tutorial")
 		{
-			MenuManager.Instance.ShowPopup(_type == MapInterdictions.InterdictionType.UNIT ? PopupManager.Type.InterdictionUnitsTooltip : PopupManager.Type.InterdictionSmoke);
+			MenuManager.Instance.ShowPopup(_type == MapInterdictions.InterdictionType.EnemyRiver ? PopupManager.Type.EnemyRiver : PopupManager.Type.AlreadyUsedRiver);
 		}
 		else
 		{
 			// Tutorial mode needs a TutorialMenu in the scene.
-			FindObjectOfType<TutorialMenu>().ShowPopup(_type == MapInterdictions.InterdictionType.UNIT ? PopupManager.Type.InterdictionUnitsTooltip : PopupManager.Type.InterdictionSmoke);
+			FindObjectOfType<TutorialMenu>().ShowPopup(_type == MapInterdictions.InterdictionType.EnemyRiver ? PopupManager.Type.EnemyRiver : PopupManager.Type.AlreadyUsedRiver);
 		}
 	}
 }

@@ -327,11 +327,11 @@ public class MenuManager : MonoBehaviour
 		}
 		else if (mode == "FaceToFace")
 		{
-			SoundManager.Instance.PlayEndGame(draw ? SoundManager.SoundType.GameTie : SoundManager.SoundType.AlliedWon);
+			SoundManager.Instance.PlayEndGame(draw ? SoundManager.SoundType.GameTie : SoundManager.SoundType.GameWon);
 		}
 		else if (mode == "ComputerOpponent")
 		{
-			SoundManager.Instance.PlayEndGame((team == AIManager.Instance.AITeam) ? SoundManager.SoundType.AlliedLost : SoundManager.SoundType.AlliedWon);
+			SoundManager.Instance.PlayEndGame((team == AIManager.Instance.AITeam) ? SoundManager.SoundType.GameLost : SoundManager.SoundType.GameWon);
 		}
 		else if (mode == "Online")
 		{
@@ -511,7 +511,7 @@ public class MenuManager : MonoBehaviour
 	{
         if ((bool)_replacementsInterface)
         {
-		    _replacementsInterface.Show(false);
+		    _replacementsInterface.Show(show);
         }
 	}
 	

@@ -365,9 +365,9 @@ public class Multiplayer : MonoBehaviour
 	{
 		if ( success == true )
 		{
-			TeamType playerSide = _selectedChallenge.challengerSide == 1 ? TeamType.USA : TeamType.GERMANY;
+			Team playerSide = _selectedChallenge.challengerSide == 1 ? Team.Allied : Team.Axis;
 			string challengerName = _selectedChallenge.challengerSide == 1 ? _selectedChallenge.challengerPlayer : LoggedUser;
-			pbemWrapper.AcceptChallenge( _selectedChallenge, _challengePassword.value, (int)playerSide, challengerName, PostJoinGame );
+			pbemWrapper.AcceptChallenge( _selectedChallenge, _challengePassword.value, playerSide == Team.Axis ? 1 : 2, challengerName, PostJoinGame );
 			ClosePassword();
 		}
 		else

@@ -112,7 +112,7 @@ public class NetworkGameManager : MonoBehaviour
             // Set a pref to indicate that we want to return to the OnlineMenu
             PlayerPrefs.SetInt("ComingFromOnline", 1);
 
-            SceneLoader.LoadScene("MainMenu");
+            SceneLoader.LoadScene("mainmenu");
         }
         else
         {

@@ -76,7 +76,7 @@ public class ReplacementsBriefing : MonoBehaviour
                 {
                     // Only Com and Inf entries are counted; Com goes into the armor column and
                     // other types are ignored.
-                    if (entry == UnitType.Com)
+                    if (entry == UnitType.Armour)
                         comEntries++;
                     else if (entry == UnitType.Inf)
                         infEntries++;
@@ -94,7 +94,7 @@ public class ReplacementsBriefing : MonoBehaviour
             {
                 foreach (var entry in replacements)
                 {
-                    if (entry == UnitType.Com)
+                    if (entry == UnitType.Armour)
                         comEntries++;
                     else if (entry == UnitType.Inf)
                         infEntries++;

@@ -168,7 +168,7 @@ public class SaveGameManager : MonoBehaviour {
 
     public void LoadJson(string data, string user, int gameID) { 
         
-        JSONNode node = JSON.Parse(data);
+        JSONNode node = SimpleJSON.JSON.Parse(data);
 
         SaveGame savedGame =  Serializer.Deserialize<SaveGame>(node["OnlineJSON"].Value);
         savedGame.newMessage = node["messageSent"].Value;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using AdvancedInspector;
 
 [AdvancedInspector.AdvancedInspectorAttribute]
 public class TurnIndicator : MonoBehaviour 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdvancedInspector;
 
 [AdvancedInspector.AdvancedInspectorAttribute]
 public class UndoPanel : MonoBehaviour 

@@ -113,7 +113,7 @@ public class Unit : StateMachineBase
         {
             // Only armour belonging to the player whose turn it is can break through, and never on
             // day 16.
-            if(unitType != UnitType.Armor || this.Team != Players.Instance.CurrentPlayer.Team)
+            if(unitType != UnitType.Armour || this.Team != Players.Instance.CurrentPlayer.Team)
                 return false;
 
             return Timeline.Instance.CurrentDay != 16;

@@ -25,7 +25,7 @@ public class UserPrefs {
 		SetInt("Music", 1);
 		SetInt("Sound Effects", 1);
 		SetInt("Ambient Sounds", 1);
-		SetFloat("Master Volume", 1f);
+		SetFloat("MasterVolume", 1f);
 	}
 	
 	// Hashtable of key => value pairs

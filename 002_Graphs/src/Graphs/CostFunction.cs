@@ -121,7 +121,7 @@ namespace Graphs
             EdgeType edgeType = GameMap.Instance.GetEdgeType(source, destination);
 
             // Only two teams exist here, so the enemy is whichever team the unit is not on.
-            Team enemyTeam = _unit.Team == Team.Allied ? Team.Central : Team.Allied;
+            Team enemyTeam = _unit.Team == Team.Allied ? Team.Axis : Team.Allied;
 
             if(_unit.HasBritishRestriction && !destinationTile.CrossMeuse)
             {

@@ -1,0 +1,11 @@
+/// <summary>
+/// What lies between two neighbouring tiles.
+/// </summary>
+public enum EdgeType
+{
+	None,
+	Normal,
+	Path,
+	River,
+	Road
+}

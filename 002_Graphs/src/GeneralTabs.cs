@@ -1,0 +1,7 @@
+/// <summary>
+/// Inspector tabs of the game's components.
+/// </summary>
+public enum GeneralTabs
+{
+	Administration
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Something that takes part in an Interaction, as doer or receiver.
+/// </summary>
+public interface IInteractable
+{
+}

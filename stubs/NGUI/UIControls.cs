@@ -1,0 +1,56 @@
+// Stand-in for the NGUI UI kit's input controls (UIInput, UIPopupList, UISlider) and its sprite
+// animation (UISpriteAnimation): they keep their values; nothing is drawn or typed.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+	[SerializeField] string mValue = "";
+	public bool isSelected;
+
+	public string value
+	{
+		get { return mValue; }
+		set { mValue = value ?? ""; }
+	}
+
+	public void RemoveFocus()
+	{
+		isSelected = false;
+	}
+}
+
+public class UIPopupList : MonoBehaviour
+{
+	public List<string> items = new List<string>();
+	public string value;
+}
+
+public class UISlider : MonoBehaviour
+{
+	public static UISlider current;
+
+	[SerializeField] float mValue = 1f;
+	/// <summary>Runs when the value changes (the scene's event trigger).</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (v == mValue) return;
+			mValue = v;
+			UISlider previous = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = previous;
+		}
+	}
+}
+
+public class UISpriteAnimation : MonoBehaviour
+{
+	public int framesPerSecond = 30;
+}
