@@ -92,7 +92,7 @@ namespace UnityEngine
 		static bool IsSerializableClass(Type t)
 		{
 			return (t.IsClass || (t.IsValueType && !t.IsPrimitive)) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
-				&& !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+				&& !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
 				&& t.Assembly != typeof(object).Assembly;
 		}
 
@@ -131,26 +131,62 @@ namespace UnityEngine
 			}
 		}
 
+		// A type named in data ("Unit", "ScenarioDescription+Reinforcement", "TMPro.TextMeshPro"): the game's, the kits' or the engine's.
 		internal static Type FindType(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
 			Type found;
-			if (s_types.TryGetValue(name, out found) && found != null) return found;
+			if (s_types.TryGetValue(name, out found)) return found;
+			found = Search(name);
+			if (found == null)
+			{
+				LoadReferences();
+				found = Search(name);
+			}
+			if (found != null) s_types[name] = found;
+			return found;
+		}
+
+		static Type Search(string name)
+		{
 			string dotted = name.Replace('+', '.');
+			Type found = null;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
+				if (IsPlatform(a.GetName().Name)) continue;
 				Type[] types;
 				try { types = a.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
 				foreach (Type t in types)
 				{
 					if (t.FullName == null) continue;
-					if (t.FullName == name || t.FullName.Replace('+', '.') == dotted || (t.Name == name && (found == null || !typeof(Object).IsAssignableFrom(found))))
-						found = t;
+					if (t.FullName == name || t.FullName.Replace('+', '.') == dotted) return t;
+					if (t.Name == name && (found == null || !typeof(Object).IsAssignableFrom(found))) found = t;
 				}
 			}
-			s_types[name] = found;
 			return found;
+		}
+
+		static bool IsPlatform(string assembly)
+		{
+			return assembly.StartsWith("System") || assembly.StartsWith("Microsoft") || assembly == "mscorlib" || assembly == "netstandard"
+				|| assembly.StartsWith("Newtonsoft") || assembly.StartsWith("xunit");
+		}
+
+		// The game's assemblies load lazily: load everything the loaded ones reference, so their types can be named.
+		static void LoadReferences()
+		{
+			HashSet<string> seen = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+			Queue<Assembly> queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => !IsPlatform(a.GetName().Name)));
+			while (queue.Count > 0)
+			{
+				foreach (AssemblyName r in queue.Dequeue().GetReferencedAssemblies())
+				{
+					if (IsPlatform(r.Name) || !seen.Add(r.Name)) continue;
+					try { queue.Enqueue(Assembly.Load(r)); }
+					catch (Exception) { }
+				}
+			}
 		}
 
 		// ---- Instantiate

@@ -51,7 +51,8 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string dataPath { get { return persistentDataPath; } }
+		// The game's own data folder: the start's output folder, where StreamingAssets are copied.
+		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
