@@ -97,8 +97,8 @@ public class AIBrain {
 				var au = new List<Unit>(GameMap.Instance.Units(this.AITeam));
 				if (au == null || au.Count <= 0)
 					return move;
-				// The comparer never returns 0, so units of equal strength keep no stable order.
-				au.Sort((a, b) => a.TotalStrength >= b.TotalStrength ? -1 : 1);
+				// Strongest first; the sort is not stable, so units of equal strength keep no set order.
+				au.Sort((a, b) => b.TotalStrength.CompareTo(a.TotalStrength));
 
 				string[] selected = new string[au.Count];
 				for (int i = 0; i < au.Count; i++) {

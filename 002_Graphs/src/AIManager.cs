@@ -110,6 +110,8 @@ public class AIManager : MonoBehaviour {
 
         if(units != null && units.Length > 0) {
             foreach(Unit unit in units) {
+                // A unit chosen twice may already have ended the phase (CommitReplacements); a further command would commit again.
+                if(!GameManager.Instance.HasReplacements) break;
                 string command = "replacement_" + unit.name;
                 yield return StartCoroutine(GameManager.Instance.PlayAICommand(command));
             }

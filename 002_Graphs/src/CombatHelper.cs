@@ -120,13 +120,13 @@ public class CombatHelper
 	}
 
 	/// <summary>
-	/// Returns the distribution of hits the given team's shots score, indexed from 0, after the
-	/// defender's tile absorbs hits when this team is the defender. Each shot is an independent
-	/// trial with its own chance.
+	/// Returns the distribution of hits the given team takes from the other team's shots, indexed
+	/// from 0, after the defender's tile absorbs hits when this team is the defender. Each shot is an
+	/// independent trial with its own chance.
 	/// </summary>
 	public double[] HitsTakenProb(Team team)
 	{
-		Team actualTeam = team == Team.Allied ? Team.Allied : Team.Axis;
+		Team actualTeam = team == Team.Allied ? Team.Axis : Team.Allied;
 		double[] bullets = GetTeam(actualTeam).GetBullets().ToArray();
 
 		int absorbedHits = team == Players.Instance.Defender ? tile.HitsAbsorbed : 0;

@@ -32,7 +32,7 @@ public class Interdiction : MonoBehaviour {
 			_sprite = GetComponent<tk2dSprite>();
 		}
 		_type = type;
-		// UNIT always shows the enemy sprite whatever the team; any other type shows the
+		// EnemyRiver always shows the enemy sprite whatever the team; any other type shows the
 		// used-crossing sprite, with every non-Axis team getting the Allied one.
 		_sprite.SetSprite(type == MapInterdictions.InterdictionType.EnemyRiver ? enemyRiverUp : (currentTeam == Team.Axis ? alreadyUsedRiverUpAxis : alreadyUsedRiverUpAllied)); 
 		gameObject.SetActive (true);

@@ -372,6 +372,7 @@ public class Multiplayer : MonoBehaviour
 		}
 		else
 		{
+			_mpFeedback.Response( PBEM.ERR_OK );
 			if ( _triedOnce == true )
 			{
 				_wrongPasswordLabel.text = LanguageManager.Instance.GetTextForId( "Wrong Password." );

@@ -220,10 +220,12 @@ public class PBEM
 	private static IEnumerator Run(Request request, Action<JObject> done)
 	{
 		request.Send();
-		while (!request.isDone)
+		// The answer is handled in a later frame, never inside the call that sent the request.
+		do
 		{
 			yield return null;
 		}
+		while (!request.isDone);
 
 		JObject answer = null;
 		if (request.exception == null && request.response.status == 200)

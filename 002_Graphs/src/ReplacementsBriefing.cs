@@ -74,7 +74,7 @@ public class ReplacementsBriefing : MonoBehaviour
             {
                 foreach (var entry in replacements)
                 {
-                    // Only Com and Inf entries are counted; Com goes into the armor column and
+                    // Only Armour and Inf entries are counted; Armour goes into the armor column and
                     // other types are ignored.
                     if (entry == UnitType.Armour)
                         comEntries++;

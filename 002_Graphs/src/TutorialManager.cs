@@ -76,6 +76,9 @@ public class TutorialManager : StateMachineBase
 	private Camera _UICamera;
 
 	[Inspect, SerializeField]
+	private TurnIndicator _turnIndicator;
+
+	[Inspect, SerializeField]
 	private Transform _commitButton;
 
 	[Inspect, SerializeField]
@@ -119,6 +122,8 @@ public class TutorialManager : StateMachineBase
 	void Start()
 	{
 		PlaceUnits();
+		// The day starts with the side to move on the indicator, as GameManager's games do.
+		_turnIndicator.RefreshTurnIndicator();
 		GoTo(0);
 		_tutorialMenu.ShowTurnIndicator(false);
 	}

@@ -54,6 +54,7 @@ namespace Start
 			Add<CombatManager>(Make("Combat Manager", managers), "combatPanel", ui.CombatPanel);
 			// Last: Scenario.Start starts the game (GameManager.BeginBriefing).
 			Add<Scenario>(Make("Scenario", managers));
+			BuildOnline(ui.Root);
 
 			foreach (GameObject go in kept) go.SetActive(true);
 			Activate(mainCamera.gameObject, map, managers, ui.Root, ui.HtmlViewer);

@@ -102,6 +102,7 @@ namespace Start
 			Set(menu, "_UICamera", ui.Camera);
 
 			BuildCombat(root, ui);
+			BuildClock(root);
 			return ui;
 		}
 
@@ -142,13 +143,13 @@ namespace Start
 			// Active and see-through until shown: SaveGameManager.Save finds it to refresh the slots.
 			GameObject save = BuildSavePanel(root);
 			SavePanel savePanel = save.GetComponent<SavePanel>();
-			Set(menuPanel, "_saveButton", Button<MenuButton>("Save Game Button", panel, new Vector3(0, 200, 0), "Save", () => MenuManager.Instance.ShowSavePanel()));
-			Button<MenuButton>("Briefing Button", panel, new Vector3(0, 140, 0), "Briefing", () => MenuManager.Instance.ShowDailyBriefing());
-			Button<MenuButton>("Calendar Button", panel, new Vector3(0, 80, 0), "Calendar", () => MenuManager.Instance.ShowCalendar());
+			Set(menuPanel, "_saveButton", Button<MenuButton>("Save Game Button", panel, new Vector3(0, 200, 0), "Save", () => MenuManager.Instance.ShowSavePanel(), false));
+			Button<MenuButton>("Briefing Button", panel, new Vector3(0, 140, 0), "Briefing", () => MenuManager.Instance.ShowDailyBriefing(), false);
+			Button<MenuButton>("Calendar Button", panel, new Vector3(0, 80, 0), "Calendar", () => MenuManager.Instance.ShowCalendar(), false);
 			Button<MenuButton>("Rules Button", panel, new Vector3(0, 20, 0), "Help", html.GameShowHelp);
-			Button<MenuButton>("Resign Button", panel, new Vector3(0, -40, 0), "Resign", () => GameManager.Instance.Resign());
+			Button<MenuButton>("Resign Button", panel, new Vector3(0, -40, 0), "Resign", () => GameManager.Instance.Resign(), false);
 			// MenuPanel.ButtonsEnabled leaves the button named "MainMenu" enabled.
-			Button<MenuButton>("MainMenu", panel, new Vector3(0, -100, 0), "Main Menu", () => MenuManager.Instance.BackToMainMenu());
+			Button<MenuButton>("MainMenu", panel, new Vector3(0, -100, 0), "Main Menu", () => MenuManager.Instance.BackToMainMenu(), false);
 			Set(menu, "_menuPanel", panel);
 			Set(menu, "_menuLeft", left.transform);
 			Set(menu, "_menuRight", right.transform);
@@ -182,7 +183,7 @@ namespace Start
 			Add<TMPro.TextMeshPro>(Make("Label", feedback));
 			feedback.SetActive(false);
 			SavePanel panel = Add<SavePanel>(savePanel, "_selectedAnimation", selected, "_transitionTime", 0.25f, "_slots", slots, "_feedback", feedback);
-			Button<MenuButton>("Save Button", savePanel, new Vector3(0, -150, 0), "Save", panel.SaveGame);
+			Button<MenuButton>("Save Button", savePanel, new Vector3(0, -150, 0), "Save", panel.SaveGame, false);
 			return savePanel;
 		}
 
@@ -230,7 +231,7 @@ namespace Start
 				"_leftTimeLimit", Make("Left Time Limit", bkg, new Vector3(-300, 50, 0)).transform,
 				"_rightTimeLimit", Make("Right Time Limit", bkg, new Vector3(300, 50, 0)).transform);
 			Set(indicator, "_continueButton", Button<MenuButton>("Continue Button", go, new Vector3(0, -200, 0), "Continue", () => MenuManager.Instance.ContinueNextPlayer()));
-			Set(indicator, "_reviewButton", Button<MenuButton>("Review Button", go, new Vector3(200, -200, 0), "Review", null));
+			Set(indicator, "_reviewButton", Button<MenuButton>("Review Button", go, new Vector3(200, -200, 0), "Review", null, false));
 			return indicator;
 		}
 
@@ -454,7 +455,7 @@ namespace Start
 					Text("DayLabel", panel, "");
 					panel.SetActive(false);
 				}
-			Button<MenuButton>("Victory Main Menu Button", go, new Vector3(0, -250, 0), "Main Menu", () => MenuManager.Instance.BackToMainMenu());
+			Button<MenuButton>("Victory Main Menu Button", go, new Vector3(0, -250, 0), "Main Menu", () => MenuManager.Instance.BackToMainMenu(), false);
 			go.SetActive(false);
 			return go;
 		}
@@ -503,7 +504,7 @@ namespace Start
 			commit.SetActive(false);
 			GameObject resign = Make("Confirm Resign", go);
 			Text("Text", resign, "Resign?");
-			Button<MenuButton>("Confirm Resign Button", resign, new Vector3(-100, -60, 0), "Resign", () => GameManager.Instance.Resign());
+			Button<MenuButton>("Confirm Resign Button", resign, new Vector3(-100, -60, 0), "Resign", () => GameManager.Instance.Resign(), false);
 			Button<MenuButton>("Cancel Resign Button", resign, new Vector3(100, -60, 0), "Cancel", confirm.HideConfirm);
 			resign.SetActive(false);
 			Set(confirm, "_confirmPanels", new List<ConfirmMessage.ConfirmPanel>
@@ -534,15 +535,165 @@ namespace Start
 
 		// ---------------------------------------------------------------- combat
 
+		/// <summary>The combat preview (one slot per combat of a turn: a tile's units of the same side move into at most
+		/// three enemy tiles; each slot a small panel with its details button "buttonDetails&lt;i&gt;", a big panel with
+		/// "Close Details&lt;i&gt;", and a tail to the tile) and the combat panel that plays a battle out.</summary>
 		static void BuildCombat(GameObject root, Ui ui)
 		{
+			const int slots = 3;
 			GameObject preview = Make("Combat Preview", root);
 			GameObject legend = Make("Combat Legend", preview);
 			Add<UISprite>(legend, "spriteName", "IF_CP_legend").alpha = 0f;
-			ui.CombatPreview = Add<CombatPreview>(preview, "_legend", legend, "_combatPreviews", new UIWidget[0], "_combatTails", new CombatTail[0],
-				"_combatButtons", new UIButton[0], "_combatPrev2Pos", Make("Combat Preview 2 Position", preview).transform, "_combatPos", new Transform[0]);
-			GameObject panel = Make("Combat Panel", root, Down);
-			ui.CombatPanel = Add<CombatPanel>(panel);
+			UIWidget[] previews = new UIWidget[slots];
+			CombatTail[] tails = new CombatTail[slots];
+			UIButton[] buttons = new UIButton[slots];
+			Transform[] solvedPositions = new Transform[slots];
+			CombatPreview combatPreview = null;
+			GameObject tailContainer = root.transform.Find("Tail Container").gameObject;
+			for (int i = 0; i < slots; i++)
+			{
+				GameObject slot = Make("Combat Preview " + (i + 1), preview, new Vector3(-300 + 300 * i, 230, 0));
+				previews[i] = Add<UISprite>(slot, "spriteName", "IF_CP_slot");
+				solvedPositions[i] = Make("Combat Position " + (i + 1), preview, new Vector3(-300 + 300 * i, 500, 0)).transform;
+				GameObject sides = Make("AxisDefends", slot);
+
+				GameObject small = Make("small_preview", sides);
+				Add<UISprite>(small, "spriteName", "IF_panel_MiniCP_Axis");
+				foreach (string team in new[] { "Allied", "Axis" })
+				{
+					GameObject bonuses = Make(team + "Bonuses", small, new Vector3(team == "Allied" ? -60 : 60, -30, 0));
+					foreach (string mod in new[] { "airpower", "forest", "woods", "town", "city", "artillary", "surprise" }) Sprite(mod, bonuses, "bonus_" + mod + "_DOWN");
+				}
+				int index = i;
+				GameObject details = Make("buttonDetails" + i, small, new Vector3(0, -60, 0));
+				Add<UISprite>(details, "spriteName", "IF_CPM_Button_UP");
+				Add<BoxCollider>(details, "size", new Vector3(60, 30, 1));
+				buttons[i] = Add<UIButton>(details);
+				buttons[i].onClick.Add(new EventDelegate(() => combatPreview.ButtonPressed(details.name)));
+				CombatTail tail = tails[i] = Add<CombatTail>(Make("Combat Tail " + (i + 1), tailContainer));
+				Add<MeshFilter>(tail.gameObject);
+				Add<MeshRenderer>(tail.gameObject);
+				Add<CombatPreviewPanelSmall>(small, "_tail", tail, "_axisStrength", Text("Axis Strength", small, ""), "_alliedStrength", Text("Allied Strength", small, ""));
+
+				GameObject big = Make("big_preview", sides);
+				Add<UISprite>(big, "spriteName", "IF_panel_CP_Axis");
+				foreach (string team in new[] { "Allied", "Axis" })
+				{
+					float x = team == "Allied" ? -100 : 100;
+					GameObject bonuses = Make(team + "Bonuses", big, new Vector3(x, 0, 0));
+					Sprite("legend", bonuses, "IF_CP_Defender_Symbols");
+					for (int k = 0; k < 6; k++) Sprite("plus" + k, bonuses, "");
+					for (int k = 0; k < 2; k++) Sprite("defense" + k, bonuses, "");
+					for (int k = 0; k < 2; k++) Sprite("minus" + k, bonuses, "");
+					GameObject hits = Make("Likely Hits " + team, big, new Vector3(0, team == "Allied" ? -80 : -120, 0));
+					Make("Left Limit", hits, new Vector3(-100, 0, 0));
+					Make("Right Limit", hits, new Vector3(100, 0, 0));
+				}
+				GameObject bonusesLegend = Make("Bonuses Legend " + (i + 1), big, new Vector3(0, 80, 0));
+				Add<UISprite>(bonusesLegend, "spriteName", "IF_CP_icons_button_Axis_UP");
+				Add<BoxCollider>(bonusesLegend, "size", new Vector3(40, 40, 1));
+				Add<UIButton>(bonusesLegend).onClick.Add(new EventDelegate(() => combatPreview.ShowLegend()));
+				GameObject close = Make("Close Details" + i, big, new Vector3(0, -160, 0));
+				Add<UISprite>(close, "spriteName", "IF_CPM_Button_UP");
+				Add<BoxCollider>(close, "size", new Vector3(60, 30, 1));
+				Add<UIButton>(close).onClick.Add(new EventDelegate(() => combatPreview.HideDetails(close.name)));
+				Add<CombatPreviewPanelBig>(big, "_tail", tail, "_bonusesLegend", bonusesLegend,
+					"_axisInfStrength", Text("Axis Inf Strength", big, ""), "_axisArmorStrength", Text("Axis Armor Strength", big, ""),
+					"_alliedInfStrength", Text("Allied Inf Strength", big, ""), "_alliedArmorStrength", Text("Allied Armor Strength", big, ""));
+				big.SetActive(false);
+				Set(tail, "_smallPreview", small);
+				Set(tail, "_bigPreview", big);
+				Set(tail, "_smallRectangle", Corners(small, 80, 50));
+				Set(tail, "_bigRectangle", Corners(big, 150, 180));
+				tail.gameObject.SetActive(false);
+				slot.SetActive(false);
+			}
+			ui.CombatPreview = combatPreview = Add<CombatPreview>(preview, "_legend", legend, "_combatPreviews", previews, "_combatTails", tails,
+				"_combatButtons", buttons, "_combatPrev2Pos", Make("Combat Preview 2 Position", preview, new Vector3(300, -100, 0)).transform,
+				"_combatPos", solvedPositions);
+
+			ui.CombatPanel = BuildCombatPanel(root, combatPreview);
+		}
+
+		/// <summary>The four corners of a panel (top left, top right, bottom right, bottom left) a tail starts from.</summary>
+		static Transform[] Corners(GameObject panel, float halfWidth, float halfHeight)
+		{
+			return new[] { new Vector3(-halfWidth, halfHeight, 0), new Vector3(halfWidth, halfHeight, 0), new Vector3(halfWidth, -halfHeight, 0),
+				new Vector3(-halfWidth, -halfHeight, 0) }.Select((p, k) => Make("Corner " + k, panel, p).transform).ToArray();
+		}
+
+		/// <summary>The combat panel: the two sides' unit slots (Allied left, Axis right), the defender's terrain icons
+		/// "0".."2", the hits-taken counters, the retreat flags, the effect templates the animation copies, and the close
+		/// button that applies the result.</summary>
+		static CombatPanel BuildCombatPanel(GameObject root, CombatPreview combatPreview)
+		{
+			GameObject go = Make("Combat Panel", root);
+			GameObject panel = Make("Combat Resolution", go);
+			UISprite bkg = Add<UISprite>(panel, "spriteName", "IF_panel_combatResolutionAxis");
+			Func<string, float, UIWidget[]> units = (team, x) => Enumerable.Range(0, 3)
+				.Select(k => (UIWidget)Sprite(team + " Unit " + (k + 1), panel, "IF_CR_unit_slot")).Select((w, k) => { w.transform.localPosition = new Vector3(x, 100 - 100 * k, 0); return w; }).ToArray();
+			Func<string, float, UIWidget> terrain = (team, x) =>
+			{
+				UIWidget t = Sprite(team + " Terrain", panel, "IF_CR_terrain");
+				t.transform.localPosition = new Vector3(x, -220, 0);
+				for (int k = 0; k < 3; k++) Sprite(k.ToString(), t.gameObject, "").transform.localPosition = new Vector3(-60 + 60 * k, 0, 0);
+				return t;
+			};
+			Func<string, float, TMPro.TextMeshPro> hitsTaken = (team, x) =>
+			{
+				GameObject counter = Make(team + " Hits Taken", panel, new Vector3(x, 220, 0));
+				Add<UISprite>(counter, "spriteName", "IF_CR_hitsTaken");
+				return Text(team + " Hits", counter, "0");
+			};
+			GameObject effects = Make("Combat Effects", go);
+			Func<string, string, GameObject> effect = (name, sprite) =>
+			{
+				GameObject e = Make(name, effects);
+				Add<UISprite>(e, "spriteName", sprite);
+				Add<UISpriteAnimation>(e, "framesPerSecond", 12);
+				Add<CombatAnimation>(e);
+				return e;
+			};
+			Func<int, GameObject> hole = k =>
+			{
+				GameObject h = Make("Hole " + k, effects);
+				Add<UISprite>(h, "spriteName", "IF_CR_hole_" + k);
+				Sprite("top", h, "IF_CR_hole_" + k + "_top");
+				return h;
+			};
+			GameObject axisRetreat = Sprite("Axis Retreat", panel, "IF_CR_retreat_axis").gameObject;
+			GameObject alliedRetreat = Sprite("Allied Retreat", panel, "IF_CR_retreat_allied").gameObject;
+			MenuButton close = Button<MenuButton>("Combat Close Button", panel, new Vector3(0, -300, 0), "Close", null);
+			CombatPanel combatPanel = Add<CombatPanel>(go, "combatPanel", panel, "bkg", bkg,
+				"alliesHitsTaken", hitsTaken("Allied", -200), "axisHitsTaken", hitsTaken("Axis", 200),
+				"alliesUnits", units("Allied", -200), "axisUnits", units("Axis", 200),
+				"alliesTerrain", terrain("Allied", -200), "axisTerrain", terrain("Axis", 200),
+				"deathAni", effect("Death", "IF_CR_death"), "xplode01Ani", effect("Explosion 1", "IF_CR_xplode01"),
+				"xplode02Ani", effect("Explosion 2", "IF_CR_xplode02"), "xplode03Ani", effect("Explosion 3", "IF_CR_xplode03"),
+				"fireArmour1Ani", effect("Fire Armour 1", "IF_CR_fireArmour1"), "fireArmour2Ani", effect("Fire Armour 2", "IF_CR_fireArmour2"),
+				"fireInf1Ani", effect("Fire Inf 1", "IF_CR_fireInf1"), "fireInf2Ani", effect("Fire Inf 2", "IF_CR_fireInf2"),
+				"axisRetreat", axisRetreat, "alliedRetreat", alliedRetreat, "holesFx", new[] { hole(1), hole(2) },
+				"_closeButton", close, "_closeText", close.transform.Find("Label").GetComponent<TMPro.TextMeshPro>(),
+				"_combatPreview", combatPreview);
+			close.onClick.Add(new EventDelegate(combatPanel.CloseCombatPlay));
+			foreach (Transform e in effects.transform) e.gameObject.SetActive(false);
+			axisRetreat.SetActive(false);
+			alliedRetreat.SetActive(false);
+			panel.SetActive(false);
+			return combatPanel;
+		}
+
+
+		/// <summary>The online tournament's clock: IngameClock counts the player's time down (Timer) and ends the game
+		/// when it runs out; outside a tournament game it removes its sprite and itself.</summary>
+		static void BuildClock(GameObject root)
+		{
+			GameObject clock = Make("Tournament Clock", root, new Vector3(400, 330, 0));
+			Add<UISprite>(clock, "spriteName", "IF_Clock");
+			GameObject time = Make("Clock Time", clock);
+			Add<Timer>(time);
+			Add<TMPro.TextMeshPro>(time);
+			Add<IngameClock>(time, "_clockSprite", clock);
 		}
 	}
 }

@@ -30,6 +30,9 @@ namespace Start
 			Add<SaveGameManager>(saves);
 			GameObject network = Make("Network Game Manager");
 			Add<NetworkGameManager>(network);
+			// The online client's session (cookies, user); one kept from an earlier visit removes this copy.
+			GameObject session = Make("PBEM Session");
+			Add<PBEMSessionData>(session);
 
 			GameObject root = Make("UI Root");
 			GameObject uiCamera = Make("UI Camera", root);
@@ -71,7 +74,7 @@ namespace Start
 			BuildBasics(basics, main, mainMenu);
 			BuildOnline(root, main, online, onlineBoard, newGame, wrongPassword, mainMenu);
 
-			Activate(mainCamera.gameObject, sound, saves, network, root, html.gameObject);
+			Activate(mainCamera.gameObject, sound, saves, network, session, root, html.gameObject);
 		}
 
 		// ---------------------------------------------------------------- play, resume
@@ -231,11 +234,7 @@ namespace Start
 		static void BuildOnline(GameObject root, GameObject main, GameObject online, GameObject board, GameObject newGame,
 			GameObject wrongPassword, MainMenu mainMenu)
 		{
-			GameObject feedback = Make("Multiplayer Feedback", root, new Vector3(0, -300, 0));
-			GameObject feedbackSprite = Make("Feedback Sprite", feedback);
-			Add<UISprite>(feedbackSprite, "color", new Color(1, 1, 1, 0));
-			TMPro.TextMeshPro feedbackText = Add<TMPro.TextMeshPro>(Make("Feedback Text", feedbackSprite));
-			MultiplayerFeedback mpFeedback = Add<MultiplayerFeedback>(feedback, "_feedbackSprite", feedbackSprite, "_feedbackText", feedbackText);
+			MultiplayerFeedback mpFeedback = Feedback(root);
 
 			Multiplayer multiplayer = Add<Multiplayer>(online, "_mpFeedback", mpFeedback,
 				"_usernameLoginInput", InputField("Login Username", online, 0), "_passwordLoginInput", InputField("Login Password", online, 1),
@@ -249,9 +248,11 @@ namespace Start
 			MenuButton close = Button<MenuButton>("Online Close Button", online, 8, "Close", () => mainMenu.TransitionDown(online, main));
 			Set(multiplayer, "_closeButtons", new[] { close });
 
-			Set(multiplayer, "loadGameTable", Table<CurrentGamesTable>("Current Games", board, 0));
-			Set(multiplayer, "newGameTable", Table<IssueChallengeTable>("Issued Challenges", board, 1));
-			Set(multiplayer, "enterGameTable", Table<AcceptChallengeTable>("Open Challenges", board, 2));
+			Set(multiplayer, "loadGameTable", Table<CurrentGamesTable>("Current Games", board, 0,
+				"Scenario", "My Turn", "My Side", "Opponent", "Time Left", "Last Update"));
+			Set(multiplayer, "newGameTable", Table<IssueChallengeTable>("Issued Challenges", board, 1, "Scenario", "Your Side", "Issue Date"));
+			Set(multiplayer, "enterGameTable", Table<AcceptChallengeTable>("Open Challenges", board, 2,
+				"Scenario", "Opponent", "Your Side", "Issue Date"));
 			Button("Refresh Games Button", board, 3, "Refresh", multiplayer.RefreshGames);
 			Button("Load Game Button", board, 4, "Load Game", multiplayer.LoadGame);
 			Button("Join Button", board, 5, "Join", multiplayer.JoinGame);
@@ -277,13 +278,32 @@ namespace Start
 			Button("Close Password Button", wrongPassword, 3, "Close", multiplayer.ClosePassword);
 		}
 
-		static T Table<T>(string name, GameObject board, int row) where T : MultiplayerTable
+		/// <summary>A table in a scroll view, under a header whose columns (named like the rows' labels) sort it.</summary>
+		static T Table<T>(string name, GameObject board, int row, params string[] columns) where T : MultiplayerTable
 		{
+			GameObject header = Make(name + " Header", board, new Vector3(-300, 290 - 200 * row, 0));
 			GameObject view = Make(name + " View", board, new Vector3(-300, 250 - 200 * row, 0));
 			Add<UIScrollView>(view);
-			GameObject table = Make(name, view);
-			GameObject arrow = Make(name + " Arrow", view);
-			return Add<T>(table, "_arrow", Add<UISprite>(arrow, "spriteName", "IF_Sort_Arrow"));
+			GameObject arrow = Make("Sort Arrow", header);
+			T table = Add<T>(Make(name, view), "_arrow", Add<UISprite>(arrow, "spriteName", "IF_Sort_Arrow"));
+			for (int i = 0; i < columns.Length; i++)
+			{
+				GameObject column = Make(columns[i], header, new Vector3(-300 + 100 * i, 0, 0));
+				Add<BoxCollider>(column, "size", new Vector3(90, 30, 1));
+				Label(column, columns[i]);
+				Add<UIButton>(column).onClick.Add(new EventDelegate(() => table.SortBy(column.transform)));
+			}
+			return table;
+		}
+
+		/// <summary>The online toast (MultiplayerFeedback), in the menu and in the battle.</summary>
+		public static MultiplayerFeedback Feedback(GameObject root)
+		{
+			GameObject feedback = Make("Multiplayer Feedback", root, new Vector3(0, -300, 0));
+			GameObject feedbackSprite = Make("Feedback Sprite", feedback);
+			Add<UISprite>(feedbackSprite, "color", new Color(1, 1, 1, 0));
+			TMPro.TextMeshPro feedbackText = Add<TMPro.TextMeshPro>(Make("Feedback Text", feedbackSprite));
+			return Add<MultiplayerFeedback>(feedback, "_feedbackSprite", feedbackSprite, "_feedbackText", feedbackText);
 		}
 
 		static UIInput InputField(string name, GameObject parent, int row)

@@ -64,7 +64,7 @@ namespace Start
 				"_briefingButton", Button<MenuButton>("Briefing Button", menuPanel, new Vector3(0, 200, 0), "Briefing", menu.ShowDailyBriefing),
 				"_settingsButton", Button<MenuButton>("Settings Button", menuPanel, new Vector3(0, 140, 0), "Settings", null),
 				"_calendarButton", Button<MenuButton>("Calendar Button", menuPanel, new Vector3(0, 80, 0), "Calendar", menu.ShowCalendar),
-				"_supplyButton", Button<MenuButton>("Supply Button", menuPanel, new Vector3(0, 20, 0), "Supply", null),
+				"_supplyButton", Button<MenuButton>("Supply Map Button", menuPanel, new Vector3(0, 20, 0), "Supply", null),
 				"_reviewButton", Button<MenuButton>("Review Button", menuPanel, new Vector3(0, -40, 0), "Review", null),
 				"_resignButton", Button<MenuButton>("Resign Button", menuPanel, new Vector3(0, -100, 0), "Resign", null),
 				"_mainMenuButton", Button<MenuButton>("Main Menu Button", menuPanel, new Vector3(0, -160, 0), "Main Menu", menu.BackToMainMenu));
@@ -101,7 +101,7 @@ namespace Start
 			Ui ui = new Ui();
 			BuildCombat(root, ui);
 			Add<TutorialCombatManager>(Make("Tutorial Combat Manager", managers), "combatPanel", ui.CombatPanel);
-			Add<TutorialManager>(tutorialManager, "_tutorialMenu", menu, "_UICamera", camera, "_commitButton", commit.transform,
+			Add<TutorialManager>(tutorialManager, "_tutorialMenu", menu, "_UICamera", camera, "_turnIndicator", indicator, "_commitButton", commit.transform,
 				"_panelContainer", panels.transform);
 
 			foreach (GameObject go in kept) go.SetActive(true);

@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace HTTP
 {
@@ -43,38 +42,35 @@ namespace HTTP
 
 		public void Send()
 		{
-			Task.Run(() =>
+			try
 			{
-				try
+				Uri target = new Uri(uri);
+				if (!target.IsLoopback)
 				{
-					Uri target = new Uri(uri);
-					if (!target.IsLoopback)
+					throw new HTTPException("only loopback hosts are reachable: " + target.Host);
+				}
+				HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), target);
+				if (bytes != null)
+				{
+					message.Content = new ByteArrayContent(bytes);
+				}
+				foreach (KeyValuePair<string, string> header in headers)
+				{
+					if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null)
 					{
-						throw new HTTPException("only loopback hosts are reachable: " + target.Host);
-					}
-					HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), target);
-					if (bytes != null)
-					{
-						message.Content = new ByteArrayContent(bytes);
-					}
-					foreach (KeyValuePair<string, string> header in headers)
-					{
-						if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null)
-						{
-							message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-						}
-					}
-					using (HttpResponseMessage answer = client.Send(message))
-					{
-						response = new Response(answer);
+						message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
 					}
 				}
-				catch (Exception e)
+				using (HttpResponseMessage answer = client.Send(message))
 				{
-					exception = e;
+					response = new Response(answer);
 				}
-				done = true;
-			});
+			}
+			catch (Exception e)
+			{
+				exception = e;
+			}
+			done = true;
 		}
 	}
 }

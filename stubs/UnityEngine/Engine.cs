@@ -71,6 +71,8 @@ namespace UnityEngine
 					if (!mb.destroyed && mb.gameObject.activeInHierarchy) CallMessage(mb, "OnLevelWasLoaded", index);
 			}
 			s_anyLevelLoaded = true;
+			// As the engine does at the end of the loading frame: what an Awake destroyed is gone before any Start.
+			RunDestroys();
 		}
 		internal static void RequestLoad(string name) { s_pendingLevel = name; }
 

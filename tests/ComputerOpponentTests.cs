@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Start;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A game against the computer started from the main menu, and the AI's rules that game rests on.</summary>
+[Collection("engine")]
+public class ComputerOpponentTests
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+	static StringWriter output;
+
+	static void Run(params string[] lines)
+	{
+		foreach (string line in lines) Program.Execute(line, output);
+	}
+
+	static bool Shown(string name)
+	{
+		GameObject go = SceneKit.Find(name);
+		return go != null && go.activeInHierarchy;
+	}
+
+	static object Field(object target, string name)
+	{
+		return target.GetType().GetField(name, Any).GetValue(target);
+	}
+
+	static GameManager.GameState State
+	{
+		get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; }
+	}
+
+	/// <summary>
+	/// What a user playing the other side types, a line at a time, reading what is shown: Continue on the turn indicator,
+	/// the combat panel's Close, the combat to fight first, the briefing's Close, the replacements, then a pass.
+	/// While the computer plays, the user waits.
+	/// </summary>
+	static void PlayTheOtherSide(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++)
+		{
+			GameObject panel = (GameObject)Field(MenuManager.Instance, "_activeUI");
+			string combat = new[] { "buttonDetails0", "buttonDetails1", "buttonDetails2" }.FirstOrDefault(Shown);
+			if ((bool)Field(MenuManager.Instance, "_turnIndicatorShown")) Run("click \"Continue Button\"", "wait 2");
+			else if (Shown("Combat Close Button")) Run("click \"Combat Close Button\"", "wait 2");
+			else if ((State == GameManager.GameState.Combat || State == GameManager.GameState.Breakthrough) && combat != null) Run("click \"" + combat + "\"", "wait 2");
+			else if (AIManager.Instance.IsActive) Run("click \"Commit Button\"", "wait 5");
+			else if (panel != null && panel.name == "Daily Briefing") Run("click \"Close Button\"");
+			else if (Shown("Confirm Commit Button")) Run("click \"Confirm Commit Button\"", "wait 2");
+			else if (State == GameManager.GameState.Replacements)
+			{
+				foreach (Unit unit in GameManager.Instance.UnitsForReplacement.ToList()) Run("click \"" + unit.name + "\"");
+				Run("click \"Commit Button\"", "wait 2");
+			}
+			else if (State == GameManager.GameState.IdleNotActivated) Run("click \"Commit Button\"");
+			else Run("wait 2");
+		}
+	}
+
+	/// <summary>A face-to-face battle of that scenario, on its first day: the map and managers an AIBrain reads.</summary>
+	static void Battle(string scenario)
+	{
+		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"",
+			"call \"Face to Face\" PlayFaceToFace.OnScenarioClicked \"FTF Scenarios/" + scenario + "\"", "call \"Face to Face\" PlayFaceToFace.Play",
+			"wait 2");
+	}
+
+	// ---------------------------------------------------------------- the job, as typed
+
+	/// <summary>
+	/// From the menu, the computer plays its side through command strings (the log's "PlayCommand:" lines) for whole days
+	/// and into the next, while the user plays the other side and clicks Commit during the computer's turns too: those
+	/// clicks do nothing, and every turn ends in one commit, shown by the turn indicator.
+	/// </summary>
+	[Theory]
+	[InlineData("Race to the Meuse", true, "Von Rundstedt", 1, "> click \"Combat Close Button\"")]
+	[InlineData("Bitter End", false, "Monty", 2, "PlayCommand: replacement_")]
+	public void TheComputerPlaysItsSideFromTheMainMenuForWholeDays(string scenario, bool computerAxis, string opponent, int days, string played)
+	{
+		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1");
+		output = new StringWriter();
+		Engine.Log = output;
+		// The side switch makes the human Allied; each side's list holds the other side's generals.
+		if (computerAxis) Run("click \"Side Switch\"", "wait 1", "click \"Allied Opponents/Von Rundstedt\"");
+		else Run("click \"Axis Opponents/Monty\"");
+		Run("click \"CO Scenarios/" + scenario + "\"", "click \"Play CO Button\"", "wait 1");
+		Assert.Equal(new[] { "ComputerOpponent", computerAxis ? "Axis" : "Allied", opponent, scenario },
+			new[] { "GameMode", "AITeam", "AIAgent", "scenario" }.Select(k => PlayerPrefs.GetString(k)));
+		Assert.Equal(computerAxis ? Team.Axis : Team.Allied, AIManager.Instance.AITeam);
+
+		int lastDay = Timeline.Instance.CurrentDay + days, lastDayStart = -1;
+		PlayTheOtherSide(() =>
+		{
+			if (lastDayStart < 0 && Timeline.Instance.CurrentDay == lastDay) lastDayStart = output.ToString().Length;
+			return lastDayStart >= 0 && output.ToString().Substring(lastDayStart).Contains("PlayCommand: commit_")
+				&& (bool)Field(MenuManager.Instance, "_turnIndicatorShown");
+		});
+
+		string log = output.ToString();
+		Assert.Equal(lastDay, Timeline.Instance.CurrentDay);
+		foreach (string line in new[] { "PlayCommand: activate_", "PlayCommand: move_", played })
+			Assert.Contains(line, log);
+		Assert.Contains("PlayCommand: commit_", log.Substring(lastDayStart));
+		Assert.DoesNotContain("Exception", log);
+		string[] lines = log.Split('\n');
+		Assert.Equal(lines.Count(l => l.StartsWith("PlayCommand: commit_") || l.StartsWith("> click \"Confirm Commit Button\"")),
+			lines.Count(l => l.StartsWith("DEBUG --- GameManager.CommitTurn")));
+		Assert.All(log.Split("> click \"Continue Button\""), turn => Assert.True(turn.Split("GameManager.CommitTurn").Length <= 2, turn));
+	}
+
+	// ---------------------------------------------------------------- the AI's rules
+
+	/// <summary>
+	/// The agent's "default" entry at the start, then each day's entry replaces the weights and the tile lists; a day
+	/// with no entry keeps what is in force; no opponent (or an unknown one) plays the default agent.
+	/// </summary>
+	[Theory]
+	[InlineData("Monty", new string[0], 0.6f, 1.0f, "Dasburg Losheim Stadtkyll")]
+	[InlineData("Monty", new[] { "17", "18", "19", "20" }, 0.6f, 1.25f, "Dasburg Losheim Stadtkyll")]
+	[InlineData("Monty", new[] { "21" }, 0.8f, 1.0f, "Losheim Stadtkyll")]
+	[InlineData("Von Rundstedt", new[] { "20", "21" }, 1.25f, 0.6f, "")]
+	[InlineData("", new[] { "19" }, 1.0f, 0.75f, "")]
+	public void TheAgentsEntryForTheDayReplacesTheWeightsAndADayWithoutOneKeepsThem(string agent, string[] days, float offensive,
+		float defendSupply, string travelExclusions)
+	{
+		Battle("Race to the Meuse");
+		AIBrain brain = new AIBrain("Allied", agent);
+		foreach (string day in days) brain.AIEvent(day);
+
+		Assert.Equal(offensive, (float)Field(brain, "offensive"));
+		Assert.Equal(defendSupply, (float)Field(brain, "defendSupply"));
+		Assert.Equal(travelExclusions, string.Join(" ", ((HashSet<Tile>)Field(brain, "travelExclusions")).Select(t => t.name).OrderBy(n => n)));
+	}
+
+	/// <summary>
+	/// A commando rolled on the computer's Axis turn (every roll succeeds here): up to day 19 it hits the first Allied unit of
+	/// the opening list that is on the map, not yet hit and not sharing a tile with the Axis. The choice is played and
+	/// committed, and the computer's turn goes on.
+	/// </summary>
+	[Fact]
+	public void TheComputersCommandoHitsTheFirstListedAlliedUnitAndItsTurnGoesOn()
+	{
+		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1");
+		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
+			day.GetType().GetField("commandoChance").SetValue(day, 100f);
+		output = new StringWriter();
+		Engine.Log = output;
+		Run("click \"Play CO Button\"", "wait 5");
+
+		Assert.StartsWith("PlayCommand: commando_2 Infantry Division(Clone)", output.ToString().Split('\n').First(l => l.StartsWith("PlayCommand:")));
+		Assert.Equal(16, Timeline.Instance.CommandoDay);
+		Assert.True(GameMap.Instance.NameToUnit("2 Infantry Division").HasFinishedActivation);
+		Assert.Contains("PlayCommand: activate_", output.ToString());
+	}
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Start;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Saving in slots, the briefing's autosave and resuming from the main menu, typed as a user would.</summary>
+[Collection("engine")]
+public class SaveTests
+{
+	/// <summary>From the intro to Bitter End's first day (face to face or against Monty) with the Axis replacement placed: the Axis is idle,
+	/// and the fuel shortage has left a panzer unit out of supply.</summary>
+	static string[] Idle(string mode)
+	{
+		string[] play = mode == "FaceToFace"
+			? new[] { "click \"FTF Scenarios/Bitter End\"", "click \"Play FTF Button\"" }
+			: new[] { "click \"CO Scenarios/Bitter End\"", "click \"Axis Opponents/Monty\"", "click \"Play CO Button\"" };
+		return new[] { "wait 3", "click \"Play Button\"" }.Concat(play).Concat(new[] { "wait 3",
+			"click \"Close Button\"", "click \"12 VG Division(Clone)\"", "click \"Commit Button\"", "click \"Close Button\"" }).ToArray();
+	}
+
+	static readonly string[] OpenSave = { "click \"Menu Button\"", "wait 1", "click \"Save Game Button\"", "wait 1" };
+	static readonly string[] Pass = { "click \"Commit Button\"", "click \"Confirm Commit Button\"", "wait 2", "click \"Continue Button\"", "wait 2" };
+
+	static string[] SaveIn(string slot)
+	{
+		return new[] { "click \"" + slot + "\"", "click \"Save Button\"", "wait 1" };
+	}
+
+	static string Run(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		Engine.Log = output;
+		foreach (string line in lines) Program.Execute(line, output);
+		return output.ToString();
+	}
+
+	static string Resume(string data, string mode, string slot)
+	{
+		return MenuRun.Start(data, "wait 3", "click \"Play Button\"", mode == "FaceToFace" ? "click \"Resume FTF Button\"" : "click \"Resume CO Button\"",
+			"wait 1", "click \"" + slot + "\"", "click \"Resume Button\"", "wait 3");
+	}
+
+	static string Feedback { get { return SceneKit.Find("Save Feedback/Label").GetComponent<TMPro.TextMeshPro>().text; } }
+
+	/// <summary>The saves of a mode as a new start reads them from the data folder (none yet: empty).</summary>
+	static List<SaveGame> Saves(string data, string mode)
+	{
+		string path = Path.Combine(data, "save", mode + ".gd");
+		if (!File.Exists(path)) return new List<SaveGame>();
+		using (FileStream file = File.OpenRead(path))
+#pragma warning disable SYSLIB0011
+			return (List<SaveGame>)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file);
+#pragma warning restore SYSLIB0011
+	}
+
+	static SaveGame Slot(string data, string mode, string slot) { return Saves(data, mode).SingleOrDefault(s => s.saveSlot == slot); }
+
+	static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
+
+	/// <summary>Everything a save carries, as the running battle holds it.</summary>
+	static string Snapshot()
+	{
+		GameManager gm = GameManager.Instance;
+		Players players = Players.Instance;
+		VPManager vp = VPManager.Instance;
+		return string.Join("\n", new[] {
+			"day " + Timeline.Instance.CurrentDay + " time " + Timeline.Instance.CurrentTime + " side " + players.CurrentPlayer.Team
+				+ " commits " + gm.NumberOfCommits + " passes " + gm.Passes + " okw " + Scenario.Instance.okwIndex
+				+ " commando " + Timeline.Instance.CommandoDay + "/" + gm.selectedCommandoString,
+			"flags " + gm.britishReleased + gm.addedReinforcements + gm.hadFuelShortage + gm.hadSupplyCheck + gm.hadCommando
+				+ players.AxisPlayer.HadBriefing + players.AlliedPlayer.HadBriefing + players.AxisPlayer.AddedReplacements + players.AlliedPlayer.AddedReplacements,
+			"fuel " + string.Join(",", gm.FuelShortages) + " turns " + string.Join(",", MenuManager.Instance.TurnIndicatorTurns.Select(p => p.first + "=" + p.second)),
+			"vp " + vp.AlliedVP + "/" + vp.AxisVP + "/" + vp.ExitMapPoints + "/" + vp.CrossMeusePoints + "/" + vp.EliminatedAxisStrength + "/" + vp.EliminatedAlliedStrength
+				+ " " + string.Join(",", vp.TileObjectives.Select(o => o.first.name + "=" + o.second).OrderBy(s => s)),
+			"tiles " + string.Join(",", GameMap.Instance.Tiles.Select(t => t.name + "=" + t.Team).OrderBy(s => s)),
+			"units " + string.Join(",\n", GameMap.Instance.AllUnits.Select(u => u.name + ":" + u.Team + "/" + u.TotalStrength + "/" + u.Tile.name + "/"
+				+ u.HasFinishedActivation + "/" + u.OutOfSupplyDays).OrderBy(s => s)),
+			"delayed " + string.Join(",", UnityEngine.Object.FindObjectOfType<UnitDisplacement>().DelayedUnits.Select(r => r.name + ":" + r.team + "/" + r.strength + "/" + r.tile)),
+		});
+	}
+
+	// ---------------------------------------------------------------- the jobs, as typed
+
+	[Fact]
+	public void SavingInAnEmptySlotWritesTheModesFileAndShowsTheGameInTheSlot()
+	{
+		string data = MenuRun.NewData();
+		string output = MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(SaveIn("Slot 2")).ToArray());
+
+		Assert.Contains("SaveGame(FaceToFace, Slot 2)", output);
+		SaveGame save = Slot(data, "FaceToFace", "Slot 2");
+		Assert.Equal("Bitter End", save.scenarioName);
+		Assert.Equal(20, save.currentDay);
+		Assert.Equal(Team.Axis, save.team);
+		Assert.Equal(GameMap.Instance.AllUnits.Count, save.savedUnits.Count);
+		Assert.StartsWith("Bitter End\n06:00, 20 Dec 1944\n", SceneKit.Find("Save Panel/Slot 2/Label").GetComponent<TMPro.TextMeshPro>().text);
+	}
+
+	[Fact]
+	public void EachBriefingAutosavesTheSideAboutToPlay()
+	{
+		string data = MenuRun.NewData();
+		MenuRun.Start(data, Idle("FaceToFace"));
+		Assert.Equal(Team.Axis, Slot(data, "FaceToFace", "autosave").team);
+
+		Run(Pass);
+		Assert.Equal(GameManager.GameState.Replacements, State);
+		SaveGame autosave = Slot(data, "FaceToFace", "autosave");
+		Assert.Equal(Team.Allied, autosave.team);
+		Assert.Equal(Timeline.Instance.CurrentTime, autosave.currentTime);
+		Assert.Equal(1, autosave.numberOfPasses);
+	}
+
+	[Theory]
+	[InlineData("FaceToFace")]
+	[InlineData("ComputerOpponent")]
+	public void AGameSavedInOneStartResumesFromTheMainMenuInTheNextAsItWas(string mode)
+	{
+		string data = MenuRun.NewData();
+		MenuRun.Start(data, Idle(mode).Concat(OpenSave).Concat(SaveIn("Slot 3")).ToArray());
+		string saved = Snapshot();
+
+		string output = Resume(data, mode, "Slot 3");
+
+		Assert.Contains("Resuming Slot 3", output);
+		Assert.Equal("test1", Application.loadedLevelName);
+		Assert.Equal(mode, PlayerPrefs.GetString("GameMode"));
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(saved, Snapshot());
+		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
+
+		// Play goes on: the Axis passes and the Allies (the computer's side against Monty) take their turn.
+		Run(Pass);
+		Assert.Equal(Team.Allied, Players.Instance.CurrentPlayer.Team);
+		Assert.Equal(1, GameManager.Instance.Passes);
+		Assert.Equal(mode == "ComputerOpponent", AIManager.Instance.IsActive);
+	}
+
+	// ---------------------------------------------------------------- the rules the jobs rest on
+
+	[Fact]
+	public void AFilledSlotIsOverwrittenOnlyByASecondPressWithoutChoosingASlotInBetween()
+	{
+		string data = MenuRun.NewData();
+		MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(SaveIn("Slot 1")).ToArray());
+		Timeline.Instance.CurrentTime = 30;
+
+		Run(SaveIn("Slot 1"));
+		Assert.Equal("Press \"Save\" again if you wish to override the selected save slot.", Feedback);
+		Run(SaveIn("Slot 1"));
+		Assert.Equal(0, Slot(data, "FaceToFace", "Slot 1").currentTime);
+
+		Run("click \"Save Button\"", "wait 1");
+		Assert.Equal(30, Slot(data, "FaceToFace", "Slot 1").currentTime);
+		Assert.Single(Saves(data, "FaceToFace"), s => s.saveSlot == "Slot 1");
+	}
+
+	[Theory]
+	[InlineData("phase")]
+	[InlineData("undo")]
+	public void SavingIsRefusedWhileAPhaseIsUnderWayOrAnUndoIsPending(string busy)
+	{
+		string data = MenuRun.NewData();
+		string[] lines = Idle("FaceToFace");
+		// "phase": the Axis replacement is not placed yet; "undo": a tile is activated.
+		MenuRun.Start(data, busy == "phase" ? lines.Take(lines.Length - 3).ToArray() : lines.Concat(new[] { "click \"Losheim\"" }).ToArray());
+		Assert.Equal(busy == "phase", State == GameManager.GameState.Replacements);
+		Assert.Equal(busy == "undo", UndoSystem.Instance.CanUndo());
+
+		Run(OpenSave.Concat(SaveIn("Slot 4")).ToArray());
+
+		Assert.Equal("You cannot Save the game while you have moves in progress.", Feedback);
+		Assert.Null(Slot(data, "FaceToFace", "Slot 4"));
+	}
+
+	[Theory]
+	[InlineData("a later turn")]
+	[InlineData("activation")]
+	[InlineData("control and victory points")]
+	[InlineData("delayed units")]
+	[InlineData("commando")]
+	public void AResumedGameKeepsWhatTheSaveHolds(string field)
+	{
+		string data = MenuRun.NewData();
+		MenuRun.Start(data, Idle("FaceToFace"));
+		switch (field)
+		{
+			case "a later turn":
+				// The Allies to move later in the day with a pass counted, on a later day.
+				Run(Pass.Concat(new[] { "click \"Close Button\"", "click \"99 Infantry Division(Clone)\"", "click \"106 Infantry Division(Clone)\"",
+					"click \"Commit Button\"", "click \"Close Button\"" }).ToArray());
+				Timeline.Instance.CurrentDay = 21;
+				break;
+			case "activation":
+				Unit unit = GameMap.Instance.NameToUnit("12 SS Panzer Division");
+				unit.Activate(true);
+				unit.FinishActivation();
+				break;
+			case "control and victory points":
+				Tile bastogne = GameMap.Instance.NameToTile("Bastogne");
+				bastogne.SetTeam(Team.Axis);
+				VPManager vp = VPManager.Instance;
+				vp.AxisVP = 7; vp.AlliedVP = 2; vp.ExitMapPoints = 3; vp.CrossMeusePoints = 4; vp.EliminatedAxisStrength = 2; vp.EliminatedAlliedStrength = 5;
+				vp.TileObjectives.Add(new Pair<Tile, int>(bastogne, 3));
+				Scenario.Instance.okwIndex = 1;
+				break;
+			case "delayed units":
+				UnityEngine.Object.FindObjectOfType<UnitDisplacement>().LoadDelayedUnits(new[] {
+					new ScenarioDescription.Reinforcement { name = "167 VG Division", team = Team.Axis, strength = 4, tile = "Bitburg", day = 20 } });
+				break;
+			case "commando":
+				Timeline.Instance.CommandoDay = 20;
+				GameManager.Instance.selectedCommandoString = "99 Infantry Division";
+				break;
+		}
+		Run(OpenSave.Concat(SaveIn("Slot 2")).ToArray());
+		string saved = Snapshot();
+
+		Resume(data, "FaceToFace", "Slot 2");
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(saved, Snapshot());
+	}
+}

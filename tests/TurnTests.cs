@@ -1,0 +1,344 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PbemStandIn;
+using Start;
+using UnityEngine;
+using Xunit;
+using Program = Start.Program;
+
+/// <summary>Playing a turn in the battle scene as a user types it: activate, move, commit and combat, pass, end of day,
+/// victory, resign; then the rules these rest on (reach and stacking, combat dice with a fixed seed, retreat, victory).</summary>
+[Collection("engine")]
+public class TurnTests
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	internal static string Run(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter log = Engine.Log;
+		Engine.Log = output;
+		foreach (string line in lines) Program.Execute(line, output);
+		Engine.Log = log;
+		return output.ToString();
+	}
+
+	/// <summary>A face-to-face game from the menu, the first player idle. No commando and no fuel shortage is rolled
+	/// (their chances are set to 0 in the loaded timeline); a side with replacements places them first.</summary>
+	static void Idle(string scenario)
+	{
+		MenuRun.Start(MenuRun.NewData(), "wait 3", "click Play Button", "click Face to Face", "click \"FTF Scenarios/" + scenario + "\"");
+		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
+		{
+			day.GetType().GetField("commandoChance").SetValue(day, 0f);
+			day.GetType().GetField("axisFuelShortage").SetValue(day, 0);
+		}
+		Run("click Play FTF Button", "wait 3", "click Close Button");
+		Replacements();
+		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
+	}
+
+	/// <summary>The side's replacements phase, if it has one: a click on each unit that may take one, then Commit.</summary>
+	static void Replacements()
+	{
+		if (State == GameManager.GameState.Replacements)
+			Run(GameManager.Instance.UnitsForReplacement.Select(u => "click \"" + u.name + "\"").Concat(new[] { "click Commit Button", "click Close Button" }).ToArray());
+	}
+
+	static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
+	static Tile T(string name) { return GameMap.Instance.NameToTile(name); }
+	static Unit U(string name) { return GameMap.Instance.NameToUnit(name); }
+	static string Label(string name) { return SceneKit.Find(name).GetComponent<TMPro.TextMeshPro>().text; }
+	static bool Shown(string name) { GameObject go = SceneKit.Find(name); return go != null && go.activeInHierarchy; }
+	static string Popup { get { return Label("Popup Label"); } }
+
+	static void Place(string unit, string tile)
+	{
+		Unit u = U(unit);
+		u.Tile.RemoveUnit(u);
+		T(tile).AddUnit(u);
+	}
+
+	/// <summary>Both sides pass: the Axis commit, the Allied turn (its replacements first on Bitter End), the second pass.</summary>
+	static string TwoPasses()
+	{
+		string output = Run("click Commit Button", "click Confirm Commit Button", "wait 3", "click Continue Button", "wait 2", "click Close Button");
+		Replacements();
+		return output + Run("click Commit Button", "click Confirm Commit Button", "wait 3", "click Continue Button", "wait 2");
+	}
+
+	// ---------------------------------------------------------------- the jobs, as typed
+
+	[Fact]
+	public void ClickingATileActivatesItAndClickingAUnitSelectsItWithPopupsForWhatMayNot()
+	{
+		Idle("Race to the Meuse");
+
+		Run("click Elsenborn");
+		Assert.Equal("This tile can not be activated.", Popup);
+		Run("click Stadtkyll", "click \"1 SS Panzer Division(Clone)\"");
+		Assert.Equal("This unit may not move.", Popup);
+		Assert.Equal(GameManager.GameState.IdleActivated, State);
+		// Nothing has moved yet: another tile may be activated instead.
+		Run("click Losheim", "click \"3 FJ Division(Clone)\"");
+		Assert.Same(T("Losheim"), GameMap.Instance.ActivatedTile);
+		Assert.Equal(GameManager.GameState.Selected, State);
+		Assert.Same(U("3 FJ Division"), GameMap.Instance.Selected);
+		Assert.NotEqual(T("St Vith").DoNothing, T("St Vith").Action);
+	}
+
+	[Fact]
+	public void AUnitMovesOnlyWhereItMayAndMovingIntoAnEnemyTileShowsTheCombatPreview()
+	{
+		Idle("Bitter End");
+
+		// Prum already holds three Axis units.
+		Run("click Losheim", "click \"3 FJ Division(Clone)\"", "click Prum");
+		Assert.Equal("This space is not highlighted.", Popup);
+		Run("click \"St Vith\"", "wait 3");
+		Assert.Same(T("St Vith"), U("3 FJ Division").Tile);
+		Assert.True(T("St Vith").IsContested());
+		Assert.Equal("4", Label("Combat Preview 1/AxisDefends/small_preview/Axis Strength"));
+		Assert.Equal("10", Label("Combat Preview 1/AxisDefends/small_preview/Allied Strength"));
+
+		// The details: strengths by type and the likely hits, one bar per number of hits.
+		Run("click buttonDetails0", "wait 1");
+		Assert.True(Shown("Combat Preview 1/AxisDefends/big_preview"));
+		Assert.Equal("7", Label("Allied Armor Strength"));
+		// The attacker may take 0 to 10 hits from the ten defending strength points; the defender 0 to 3 from four shots,
+		// the town absorbing one.
+		Assert.Equal(11, SceneKit.Find("Likely Hits Axis").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
+		Assert.Equal(4, SceneKit.Find("Likely Hits Allied").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
+		Run("click \"Close Details0\"");
+		Assert.True(Shown("Combat Preview 1/AxisDefends/small_preview"));
+	}
+
+	[Fact]
+	public void CommitResolvesTheCombatsInThePickedOrderAndAppliesTheLosses()
+	{
+		Idle("Bitter End");
+		Run("click Losheim", "click \"3 FJ Division(Clone)\"", "click \"St Vith\"", "wait 3",
+			"click \"12 VG Division(Clone)\"", "click Malmedy", "wait 3");
+		// The dice of this seed: at Malmedy one hit each and the defender falls back; St Vith wipes out its attacker.
+		MyRandom.NewSeed(8);
+
+		Run("click Commit Button", "wait 1");
+		Assert.Equal(GameManager.GameState.Combat, State);
+		Assert.Equal("IF_CPM_RedButton_UP", SceneKit.Find("buttonDetails1").GetComponent<UISprite>().spriteName);
+		// The second listed combat first.
+		Run("click buttonDetails1", "wait 30");
+		Assert.Equal("1", Label("Allied Hits"));
+		Assert.Equal("1", Label("Axis Hits"));
+		Assert.True(Shown("Allied Retreat"));
+		Run("click Combat Close Button", "wait 3");
+		Assert.Equal(4, U("12 VG Division").TotalStrength);
+		Assert.Same(T("Trois Ponts"), U("30 Infantry Division").Tile);
+		Assert.Equal(4, U("30 Infantry Division").TotalStrength);
+		Assert.True(T("St Vith").IsContested());
+		Assert.True(Shown("Combat Preview 1"));
+
+		Run("click buttonDetails0", "wait 30", "click Combat Close Button", "wait 3");
+		Assert.Null(U("3 FJ Division"));
+		Assert.False(T("St Vith").IsContested());
+		Assert.Equal(Team.Axis, T("Malmedy").Team);
+		Assert.True(SceneKit.Get<bool>(MenuManager.Instance, "_turnIndicatorShown"));
+	}
+
+	[Fact]
+	public void ADefenderWithNowhereToGoIsWipedOutAndTheArmourBreaksThroughThenCommits()
+	{
+		Idle("Bitter End");
+		foreach (string name in new[] { "Lullange", "Longvilly", "Wiltz" }) T(name).SetTeam(Team.Axis);
+		Run("click Dasburg", "click \"2 Panzer Division(Clone)\"", "click Clervaux", "wait 3");
+		// Three hits on the three-strength defender (the town absorbs one of the four).
+		MyRandom.NewSeed(5);
+		Run("click Commit Button", "click Confirm Commit Button", "wait 30", "click Combat Close Button", "wait 2");
+
+		Assert.Null(U("28 Infantry Division"));
+		Assert.Equal(GameManager.GameState.BreakthroughSelected, State);
+		Assert.Same(U("2 Panzer Division"), GameMap.Instance.Selected);
+		Run("click Longvilly", "wait 3");
+		Assert.Same(T("Longvilly"), U("2 Panzer Division").Tile);
+		Run("click Commit Button", "click Confirm Commit Button", "wait 3");
+		Assert.True(SceneKit.Get<bool>(MenuManager.Instance, "_turnIndicatorShown"));
+	}
+
+	[Fact]
+	public void APassHandsTheTurnOnWithTimePassedAndTwoPassesEndTheDayIntoTheNextBriefing()
+	{
+		Idle("Bitter End");
+		string output = Run("click Commit Button", "click Confirm Commit Button", "wait 1", "screen");
+		Assert.Contains("Pass Popup \"Pass\"", output);
+		Assert.True(Timeline.Instance.CurrentTime > 0);
+		Assert.Contains("Subtitle \"" + Timeline.Instance.TimePassed + " minutes\"", output);
+		Run("wait 2", "click Continue Button", "wait 2");
+		Assert.Equal(Team.Allied, Players.Instance.CurrentPlayer.Team);
+
+		Run("click Close Button");
+		Replacements();
+		output = Run("click Commit Button", "click Confirm Commit Button", "wait 3", "click Continue Button", "wait 2", "screen");
+		Assert.Equal(21, Timeline.Instance.CurrentDay);
+		Assert.Equal(0, Timeline.Instance.CurrentTime);
+		Assert.Equal(Team.Axis, Players.Instance.CurrentPlayer.Team);
+		Assert.Contains("Date Label \"21 DECEMBER 1944\"", output);
+	}
+
+	[Fact]
+	public void TheLastDaysEndShowsTheVictoryScreenWithItsResult()
+	{
+		Idle("Race to the Meuse");
+		Timeline.Instance.CurrentDay = 18;
+		string output = TwoPasses() + Run("screen");
+
+		Assert.Equal(VictoryManager.VictoryType.Allied, GameManager.Instance.GameResult);
+		Assert.Contains("AlliedWin [IF_Victory_AlliedWin]", output);
+		Assert.Contains("DayLabel \"18 DECEMBER 1944\"", output);
+	}
+
+	[Fact]
+	public void ResignAsksFirstThenGivesTheGameToTheOtherSide()
+	{
+		Idle("Bitter End");
+		Run("click Menu Button", "wait 1", "click Resign Button", "wait 1");
+		Assert.True(Shown("Confirm Resign"));
+		Assert.Equal(VictoryManager.VictoryType.None, GameManager.Instance.GameResult);
+		string output = Run("click Confirm Resign Button", "wait 2", "screen");
+		Assert.Equal(VictoryManager.VictoryType.Allied, GameManager.Instance.GameResult);
+		Assert.Contains("AlliedWin [IF_Victory_AlliedWin]", output);
+		Assert.Contains("VPLabel \"VP: 0\"", output);
+	}
+
+	// ---------------------------------------------------------------- the rules these rest on
+
+	[Theory]
+	// Road into an enemy tile; a full friendly stack; a plain edge only as the first step.
+	[InlineData("Bitter End", "3 FJ Division", "St Vith", true)]
+	[InlineData("Bitter End", "3 FJ Division", "Prum", false)]
+	[InlineData("Bitter End", "3 FJ Division", "Elsenborn", true)]
+	[InlineData("Bitter End", "3 FJ Division", "Trois Ponts", false)]
+	// A British unit enters only the far bank of the Meuse.
+	[InlineData("The Endgame", "29 Armoured Brigade (Br)", "Namur", true)]
+	[InlineData("The Endgame", "29 Armoured Brigade (Br)", "Givet", false)]
+	public void ReachDependsOnEdgesRangeStackingAndTheBritishRestriction(string scenario, string unit, string tile, bool reachable)
+	{
+		Idle(scenario);
+		Assert.Equal(reachable, GameMap.Instance.GetReachableTiles(U(unit)).Contains(T(tile)));
+	}
+
+	[Fact]
+	public void ASecondUnitMayNotCrossTheRiverEdgeAnotherUsedThisTurn()
+	{
+		Idle("Bitter End");
+		Run("click Dasburg", "click \"2 Panzer Division(Clone)\"", "click Clervaux", "wait 3", "click \"5 FJ Division(Clone)\"");
+		Assert.Same(U("5 FJ Division"), GameMap.Instance.Selected);
+		Assert.True(GameMap.Instance.HasInterdiction(MapInterdictions.InterdictionType.AlreadyUsedRiver, T("Dasburg"), T("Clervaux")));
+		Assert.Equal(T("Clervaux").DoNothing, T("Clervaux").Action);
+	}
+
+	[Fact]
+	public void AnAxisUnitLeavesTheMapByAnExitTileForItsStrengthInVictoryPoints()
+	{
+		Idle("Bitter End");
+		T("Namur").SetTeam(Team.Axis);
+		Place("3 FJ Division", "Namur");
+		Run("wait 2", "click Namur", "click \"3 FJ Division(Clone)\"");
+		Assert.True(Shown("Namur/Axis Exit"));
+		Run("click \"Namur/Axis Exit\"", "wait 3");
+		Assert.Same(T("Namur Exit Tile"), U("3 FJ Division").Tile);
+		Assert.Equal(4, VPManager.Instance.ExitMapPoints);
+		Assert.Equal(GameManager.GameState.IdleActivated, State);
+	}
+
+	[Theory]
+	[InlineData(7)]
+	[InlineData(11)]
+	public void ACombatIsTheSameForTheSameSeedAndAbsorbedHitsSpareTheDefender(int seed)
+	{
+		Idle("Bitter End");
+		Place("3 FJ Division", "St Vith");
+		int[] first = null;
+		for (int k = 0; k < 2; k++)
+		{
+			MyRandom.NewSeed(seed);
+			CombatHelper helper = new CombatHelper(T("St Vith"));
+			helper.SolveCombat();
+			int[] hits = helper.GetCombatUnits().Select(u => u.HitsReceived).ToArray();
+			if (first == null) first = hits;
+			else Assert.Equal(first, hits);
+			int scored = helper.GetCombatUnits().Where(u => u.Team == Team.Axis).Sum(u => u.HitsScored);
+			int taken = helper.GetCombatUnits().Where(u => u.Team == Team.Allied).Sum(u => u.HitsReceived);
+			// St Vith is a town held by its defender: one hit absorbed; a retreat turns one more into the fallback.
+			Assert.Equal(Math.Max(0, scored - T("St Vith").HitsAbsorbed - (helper.GetRetreatTile() != null ? 1 : 0)), taken);
+		}
+	}
+
+	[Theory]
+	// Hits equal to strength always retreat; a chance of 0 or 10 in 10; above the table; an objective counts two more
+	// strength points from 7 (14 becomes 16, where 13 hits do not retreat).
+	[InlineData(3, 3, false, true)]
+	[InlineData(11, 1, false, false)]
+	[InlineData(15, 14, false, true)]
+	[InlineData(16, 10, false, true)]
+	[InlineData(14, 13, true, false)]
+	public void TheRetreatTableDecides(int strength, int hits, bool objective, bool retreat)
+	{
+		MyRandom.NewSeed(1);
+		RetreatTable table = (RetreatTable)Resources.Load("Combat/Retreat Table");
+		Assert.Equal(retreat, table.HasRetreat(strength, hits, objective));
+	}
+
+	[Theory]
+	[InlineData("Race to the Meuse", 18, "", VictoryManager.VictoryType.Allied)]
+	[InlineData("Race to the Meuse", 18, "Bastogne", VictoryManager.VictoryType.Draw)]
+	[InlineData("Race to the Meuse", 17, "", VictoryManager.VictoryType.None)]
+	[InlineData("Luck of the Draw", 17, "Namur", VictoryManager.VictoryType.Axis)]
+	[InlineData("Bitter End", 28, "", VictoryManager.VictoryType.Allied)]
+	[InlineData("The Endgame", 28, "", VictoryManager.VictoryType.Draw)]
+	public void VictoryIsCheckedPerScenario(string scenario, int day, string axisTile, VictoryManager.VictoryType result)
+	{
+		Idle(scenario);
+		Timeline.Instance.CurrentDay = day;
+		if (axisTile == "Namur")
+		{
+			foreach (string name in new[] { "Namur", "Huy", "Liege", "Herve", "Verviers", "Spa", "Malmedy", "Losheim" }) T(name).SetTeam(Team.Axis);
+			Place("3 FJ Division", "Namur");
+		}
+		else if (axisTile != "") T(axisTile).SetTeam(Team.Axis);
+		Assert.Equal(result, VictoryManager.Instance.CheckVictory(false));
+	}
+}
+
+/// <summary>The online tournament's clock: a game loaded with little time left ends when the clock runs out.</summary>
+[Collection("engine")]
+public class TournamentClockTests : IClassFixture<PbemStandInFixture>
+{
+	readonly PbemService service;
+
+	public TournamentClockTests(PbemStandInFixture fixture)
+	{
+		service = fixture.Server.Service;
+	}
+
+	[Fact]
+	public void WhenTheTournamentClockRunsOutTheOtherSideWins()
+	{
+		int id = service.CreateTournamentGame("Luck of the Draw", "vic", "wes", 5);
+		MenuRun.Start(MenuRun.NewData(), "wait 3");
+		string cookie = service.OpenSession("vic");
+		TurnTests.Run("call PBEM Session PBEMSessionData.SetCookie " + PbemService.SessionCookie + " " + cookie,
+			"call PBEM Session PBEMSessionData.AuthenticatingUser vic", "call PBEM Session PBEMSessionData.AuthenticationConfirmed",
+			"call UI Root MainMenu.LoginSuccess", "click Refresh Games Button", "wait 1",
+			"click GameRow" + id + "/Sprite", "click Load Game Button", "wait 2");
+		Assert.Equal("test1", Application.loadedLevelName);
+		Assert.Equal(VictoryManager.VictoryType.None, GameManager.Instance.GameResult);
+
+		string output = TurnTests.Run("wait 6", "screen");
+		Assert.True(GameManager.Instance.timedOut);
+		Assert.Equal(VictoryManager.VictoryType.Allied, GameManager.Instance.GameResult);
+		Assert.Contains("Pass Popup \"Time Expired\"", output);
+		// The victory panel from the player's side: the Axis player lost.
+		Assert.Contains("AxisLose [IF_Victory_AxisLose]", output);
+	}
+}
