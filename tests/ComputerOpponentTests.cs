@@ -62,6 +62,12 @@ public class ComputerOpponentTests
 		}
 	}
 
+	/// <summary>Sets a field of every day of the timeline asset the battle will load.</summary>
+	static void EveryDay(string field, object value)
+	{
+		foreach (object day in (Array)Field(Resources.Load("Timeline/Timeline1"), "days")) day.GetType().GetField(field).SetValue(day, value);
+	}
+
 	/// <summary>A face-to-face battle of that scenario, on its first day: the map and managers an AIBrain reads.</summary>
 	static void Battle(string scenario)
 	{
@@ -110,7 +116,8 @@ public class ComputerOpponentTests
 		string[] lines = log.Split('\n');
 		Assert.Equal(lines.Count(l => l.StartsWith("PlayCommand: commit_") || l.StartsWith("> click \"Confirm Commit Button\"")),
 			lines.Count(l => l.StartsWith("DEBUG --- GameManager.CommitTurn")));
-		Assert.All(log.Split("> click \"Continue Button\""), turn => Assert.True(turn.Split("GameManager.CommitTurn").Length <= 2, turn));
+		// The turn indicator comes once a turn: the computer never takes the user's turn.
+		Assert.All(log.Split("> click \"Continue Button\""), turn => Assert.True(turn.Split("GameManager.NextPlayer").Length <= 2, turn));
 	}
 
 	// ---------------------------------------------------------------- the AI's rules
@@ -146,8 +153,7 @@ public class ComputerOpponentTests
 	public void TheComputersCommandoHitsTheFirstListedAlliedUnitAndItsTurnGoesOn()
 	{
 		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1");
-		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
-			day.GetType().GetField("commandoChance").SetValue(day, 100f);
+		EveryDay("commandoChance", 100f);
 		output = new StringWriter();
 		Engine.Log = output;
 		Run("click \"Play CO Button\"", "wait 5");
@@ -156,5 +162,33 @@ public class ComputerOpponentTests
 		Assert.Equal(16, Timeline.Instance.CommandoDay);
 		Assert.True(GameMap.Instance.NameToUnit("2 Infantry Division").HasFinishedActivation);
 		Assert.Contains("PlayCommand: activate_", output.ToString());
+	}
+
+	/// <summary>
+	/// An attack of the computer's won with armour (what the combat panel calls when no defender is left): the computer
+	/// picks a tile its armour reaches by breakthrough, moves there, commits, and the combats and the turn go on.
+	/// </summary>
+	[Fact]
+	public void AfterAWonAttackTheComputersArmourBreaksThroughAndTheTurnGoesOn()
+	{
+		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1",
+			"click \"CO Scenarios/Bitter End\"");
+		// No fuel shortage: every panzer unit may move.
+		EveryDay("axisFuelShortage", 0);
+		output = new StringWriter();
+		Engine.Log = output;
+		Run("click \"Play CO Button\"");
+		PlayTheOtherSide(() => State == GameManager.GameState.Combat);
+		Unit panzer = GameMap.Instance.NameToUnit("2 Panzer Division");
+		Tile from = panzer.Tile;
+		GameManager.Instance.Breakthrough(from, new List<Unit> { panzer });
+		PlayTheOtherSide(() => Players.Instance.CurrentPlayer.Team == Team.Allied && !(bool)Field(MenuManager.Instance, "_turnIndicatorShown"));
+
+		string log = output.ToString();
+		Assert.Contains("PlayCommand: breakthrough_2 Panzer Division(Clone)_" + panzer.Tile.name + "\n", log);
+		Assert.NotSame(from, panzer.Tile);
+		Assert.Equal(2, log.Split("PlayCommand: commit_false").Length - 1);
+		Assert.False(GameManager.Instance.HasBreakthrough);
+		Assert.DoesNotContain("Exception", log);
 	}
 }

@@ -164,11 +164,12 @@ public class CombatHelper
 	}
 
 	/// <summary>
-	/// Expected hits equal the sum of the per-shot chances, by linearity of expectation.
+	/// Expected hits the given team takes equal the sum of the other team's per-shot chances, by
+	/// linearity of expectation.
 	/// </summary>
 	public double AverageHitsTaken(Team team)
 	{
-		Team actualTeam = team == Team.Allied ? Team.Allied : Team.Axis;
+		Team actualTeam = team == Team.Allied ? Team.Axis : Team.Allied;
 		double result = 0;
 		var bullets = GetTeam(actualTeam).GetBullets();
 		foreach (var bullet in bullets)					

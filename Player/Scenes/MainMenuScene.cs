@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Awesomium.Unity;
 using UnityEngine;
 using static Start.SceneKit;
@@ -109,10 +110,12 @@ namespace Start
 			Add<UISprite>(selected, "atlas", atlas);
 			Add<MyAnimation>(selected, "_duration", 0.5f, "_loop", true);
 			selected.SetActive(false);
-			UIButton[] slots = new UIButton[SaveSlots.Length];
+			// The resume panel also shows the game that each briefing saves in the slot "autosave".
+			string[] names = SaveSlots.Concat(new[] { "autosave" }).ToArray();
+			UIButton[] slots = new UIButton[names.Length];
 			for (int i = 0; i < slots.Length; i++)
 			{
-				slots[i] = Button(SaveSlots[i], savePanel, i, null, null, "IF_NG_GameBox_Blank");
+				slots[i] = Button(names[i], savePanel, i, null, null, "IF_NG_GameBox_Blank");
 				Add<TMPro.TextMeshPro>(Make("Label", slots[i].gameObject));
 				UIButton slot = slots[i];
 				// What the slot's button calls in the scene (SlotChosen is wired, not called by code).
