@@ -323,6 +323,11 @@ namespace Start
 				else if (c is TMPro.TextMeshPro) sb.Append(" \"").Append(OneLine(((TMPro.TextMeshPro)c).text)).Append('"');
 				else if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) sb.Append(" [").Append(((UISprite)c).spriteName).Append(']');
 				else if (c is tk2dSprite && ((tk2dSprite)c).CurrentSprite.name != null) sb.Append(" [").Append(((tk2dSprite)c).CurrentSprite.name).Append(']');
+				else if (c is Awesomium.Unity.WebUIComponent && ((Awesomium.Unity.WebUIComponent)c).Source != null)
+				{
+					Awesomium.Unity.WebUIComponent web = (Awesomium.Unity.WebUIComponent)c;
+					sb.Append(" <").Append(web.Source.IsFile ? web.Source.LocalPath : web.Source.ToString()).Append(web.PageText == null ? " (no page)>" : ">");
+				}
 			}
 			sb.AppendLine();
 			foreach (Transform child in t)

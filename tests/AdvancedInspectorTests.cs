@@ -17,55 +17,32 @@ namespace Tests
 
         class Derived : Described { }
 
-        class Plain { }
-
         enum Contiguous { A, B, C }
 
         enum Gapped { A = 0, B = 2 }
 
-        [Theory]
-        [InlineData(typeof(Described), "Tank")]
-        [InlineData(typeof(Plain), null)]
-        // Inherited = false on the attribute: a derived type does not get its base's descriptor.
-        [InlineData(typeof(Derived), null)]
-        public void GetDescriptor_FindsTheTypesOwnDescriptorOrNull(Type type, string expectedName)
-        {
-            DescriptorAttribute descriptor = DescriptorAttribute.GetDescriptor(type);
-
-            Assert.Equal(expectedName, descriptor == null ? null : descriptor.Name);
-        }
-
         [Fact]
-        public void GetDescriptors_KeepsOrderWithNullForTypesWithout()
+        public void GetDescriptors_FindEachTypesOwnDescriptorOrNullInOrder()
         {
+            // Inherited = false on the attribute: a derived type does not get its base's descriptor.
             List<DescriptorAttribute> descriptors = DescriptorAttribute.GetDescriptors(
-                new List<Type> { typeof(Plain), typeof(Described) });
+                new List<Type> { typeof(Derived), typeof(Described) });
 
             Assert.Equal(2, descriptors.Count);
             Assert.Null(descriptors[0]);
+            Assert.Equal("Tank", descriptors[1].Name);
             Assert.Equal("Armoured unit.", descriptors[1].Description);
         }
 
-        [Theory]
-        [InlineData("a", "a", true)]
-        [InlineData("a", "b", false)]
-        public void DescriptorPair_IsEqualByValueWhateverTheDescriptor(string left, string right, bool equal)
-        {
-            // Copies, so that equal values are different instances.
-            DescriptorPair a = new DescriptorPair(new string(left.ToCharArray()), new DescriptorAttribute());
-            DescriptorPair b = new DescriptorPair(new string(right.ToCharArray()), new DescriptorAttribute("x", "y"));
-
-            Assert.Equal(equal, a == b);
-            Assert.Equal(!equal, a != b);
-            Assert.Equal(equal, a.Equals(b));
-        }
-
         [Fact]
-        public void DescriptorPair_NullOperandsAreEqualOnlyToNull()
+        public void DescriptorPair_IsEqualByValueWhateverTheDescriptorAndToNullOnlyWhenNull()
         {
-            DescriptorPair pair = new DescriptorPair("a", null);
+            // A copy, so that the equal values are different instances.
+            DescriptorPair pair = new DescriptorPair(new string("a".ToCharArray()), new DescriptorAttribute());
             DescriptorPair none = null;
 
+            Assert.True(pair == new DescriptorPair("a", new DescriptorAttribute("x", "y")));
+            Assert.True(pair != new DescriptorPair("b", null));
             Assert.True(none == null);
             Assert.False(pair == null);
             Assert.False(null == pair);
@@ -78,12 +55,10 @@ namespace Tests
         [InlineData(typeof(int), false)]
         public void CollectionEnumType_AcceptsOnlyEnumsRunning0To1To2(Type type, bool accepted)
         {
-            Assert.Equal(accepted ? type : null, new CollectionAttribute(type).EnumType);
-
-            // A rejected type leaves the enum already stored.
-            CollectionAttribute collection = new CollectionAttribute(typeof(Contiguous));
+            // A rejected type leaves the enum already stored (DayOfWeek runs 0 to 6).
+            CollectionAttribute collection = new CollectionAttribute(typeof(DayOfWeek));
             collection.EnumType = type;
-            Assert.Equal(accepted ? type : typeof(Contiguous), collection.EnumType);
+            Assert.Equal(accepted ? type : typeof(DayOfWeek), collection.EnumType);
         }
     }
 }

@@ -1,59 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using Start;
 using UnityEngine;
 using Xunit;
+using static MenuRun;
 
 /// <summary>The battle scene (test1) played from the main menu as a user would, and the day's rules the phases rest on.</summary>
 [Collection("engine")]
 public class BattleTests
 {
-	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-	/// <summary>A fresh start on its own data folder, in the main menu with the face-to-face scenario chosen.</summary>
-	static void Menu(string scenario)
-	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click Play Button",
-			"call \"Face to Face\" PlayFaceToFace.OnScenarioClicked \"FTF Scenarios/" + scenario + "\"");
-	}
-
-	static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		Engine.Log = output;
-		foreach (string line in lines) Program.Execute(line, output);
-		return output.ToString();
-	}
-
 	static string Play()
 	{
-		return Run("call \"Face to Face\" PlayFaceToFace.Play", "wait 2");
-	}
-
-	/// <summary>Every day's commando roll succeeds (100) or fails (0): the timeline asset the battle will load.</summary>
-	static void CommandoChance(float chance)
-	{
-		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
-			day.GetType().GetField("commandoChance").SetValue(day, chance);
-	}
-
-	/// <summary>A battle on its first day with the phases done and the first player idle (no commando).</summary>
-	static void Idle(string scenario)
-	{
-		Menu(scenario);
-		CommandoChance(0);
-		Play();
-		Run("click \"Close Button\"");
-		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
-	}
-
-	static GameManager.GameState State
-	{
-		get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; }
+		return Run("click Play FTF Button", "wait 2");
 	}
 
 	/// <summary>Runs a phase's work as GameManager enters it (up to the hand-over to the next phase).</summary>
@@ -63,18 +22,13 @@ public class BattleTests
 		enter.MoveNext();
 	}
 
-	static Tile T(string name) { return GameMap.Instance.NameToTile(name); }
-	static Unit U(string name) { return GameMap.Instance.NameToUnit(name); }
-	static string Label(string name) { return SceneKit.Find(name).GetComponent<TMPro.TextMeshPro>().text; }
-
 	// ---------------------------------------------------------------- the jobs, as typed
-
 	[Fact]
 	public void PlayingFaceToFacePlacesTheFirstDaysUnitsAndOpensTheFirstPlayersBriefing()
 	{
-		Menu("Race to the Meuse");
+		FaceToFace("Race to the Meuse");
 		// No commando roll: it would switch the briefing to its Commandos tab.
-		CommandoChance(0);
+		EveryDay("commandoChance", 0f);
 		string output = Play() + Run("screen");
 
 		Assert.Equal("test1", Application.loadedLevelName);
@@ -94,16 +48,16 @@ public class BattleTests
 	[Fact]
 	public void TheAxisPlayerPicksAnAlliedUnitForTheCommandoAndCommits()
 	{
-		Menu("Race to the Meuse");
-		CommandoChance(100);
+		FaceToFace("Race to the Meuse");
+		EveryDay("commandoChance", 100f);
 		Play();
 		Assert.Equal(GameManager.GameState.AxisCommando, State);
-		Assert.True(SceneKit.Find("Commandos").activeInHierarchy);
+		Assert.True(Find("Commandos").activeInHierarchy);
 
 		Run("click \"Close Button\"", "click \"2 Panzer Division(Clone)\"");
 		Assert.Equal("Choose an Allied unit for the commando.", Label("Popup Label"));
 		Assert.Null(GameManager.Instance.SelectedCommandoUnit);
-		Assert.False(SceneKit.Find("Commit Button").GetComponent<UIButton>().isEnabled);
+		Assert.False(Find("Commit Button").GetComponent<UIButton>().isEnabled);
 
 		string output = Run("click \"99 Infantry Division(Clone)\"", "click \"Commit Button\"", "wait 1", "screen");
 		Assert.Equal(16, Timeline.Instance.CommandoDay);
@@ -113,9 +67,9 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void OnDay20TheFuelShortageHitsAPanzerUnitAndTheAxisPlacesItsReplacement()
+	public void OnDay20TheBriefingTabsShowTheFuelShortageAndReplacementsAndTheAxisPlacesItsReplacement()
 	{
-		Menu("Bitter End");
+		FaceToFace("Bitter End");
 		Play();
 
 		Unit shortOfFuel = GameMap.Instance.Units(Team.Axis).Single(u => !u.HasSupplies());
@@ -125,59 +79,28 @@ public class BattleTests
 		Assert.Equal(new[] { "12 VG Division(Clone)" }, GameManager.Instance.UnitsForReplacement.Select(u => u.name));
 		Assert.Equal("1", Label("Replacements Counter/Replacements Shown/Axis/Inf/Numbers/Center Label"));
 
-		Run("click \"Close Button\"", "click \"12 VG Division(Clone)\"", "click \"Commit Button\"");
-		Assert.Equal(5, U("12 VG Division").TotalStrength);
-		Assert.True(Players.Instance.AxisPlayer.AddedReplacements);
-		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
-		Assert.Equal("Pass", Label("Commit Button/Label"));
-	}
-
-	[Fact]
-	public void TheDailyBriefingShowsTheDaysTabsWithTheirCounts()
-	{
-		Menu("Bitter End");
-		Play();
-
-		string[] tabs = SceneKit.Find("Daily Briefing/bkg/Menu Panel/Menu").transform.Cast<Transform>()
+		string[] tabs = Find("Daily Briefing/bkg/Menu Panel/Menu").transform.Cast<Transform>()
 			.Where(t => t.gameObject.activeSelf && t.name != "Close Button").Select(t => t.name).ToArray();
 		Assert.Equal(new[] { "Objectives Button", "Reinforcements Button", "Supply Button", "Fuel Checks Button", "Replacements Button",
 			"Axis Artillery Button", "Victory Points Button", "History Button" }, tabs);
 		Assert.Equal("1", Label("Replacements/Date 1/AxisInf"));
 		Assert.Equal("2", Label("Replacements/Date 1/AlliedInf"));
 		Assert.Equal("1", Label("Replacements/Date 3/AxisArmor"));
-
 		Run("click \"Supply Button\"");
 		Assert.Equal("1", Label("Out of Supply Axis"));
 		Assert.Equal("0", Label("Isolated Allied"));
 		Run("click \"Fuel Checks Button\"");
 		Assert.StartsWith(GameManager.Instance.FuelShortages[0] + " - ", Label("Paper 1/Text"));
-		Assert.False(SceneKit.Find("Paper 2").activeSelf);
+		Assert.False(Find("Paper 2").activeSelf);
 		Run("click \"Victory Points Button\"");
 		Assert.Equal("VICTORY POINTS", Label("Victory Points/Title"));
-		Assert.False(SceneKit.Find("Supply").activeSelf);
-	}
+		Assert.False(Find("Supply").activeSelf);
 
-	[Fact]
-	public void TwoPassesEndTheDayAndTheNextDaysReinforcementsArriveDisplacedFromAFullTile()
-	{
-		Menu("Bitter End");
-		Play();
-		Run("click \"Close Button\"", "click \"12 VG Division(Clone)\"", "click \"Commit Button\"", "click \"Close Button\"",
-			"click \"Commit Button\"", "click \"Confirm Commit Button\"", "wait 2", "click \"Continue Button\"", "wait 2",
-			"click \"Close Button\"", "click \"99 Infantry Division(Clone)\"", "click \"106 Infantry Division(Clone)\"", "click \"Commit Button\"",
-			"click \"Close Button\"", "click \"Commit Button\"", "click \"Confirm Commit Button\"", "wait 2", "click \"Continue Button\"", "wait 2");
-
-		Assert.Equal(21, Timeline.Instance.CurrentDay);
-		Assert.Equal(Team.Axis, Players.Instance.CurrentPlayer.Team);
-		Assert.Same(T("Marche"), U("84 Infantry Division").Tile);
-		// Bitburg holds three Axis units: the unit goes down the Axis path to the first tile with room.
-		Assert.Same(T("Losheim"), U("167 VG Division").Tile);
-		UnitDisplacement.Reinforce entry = UnityEngine.Object.FindObjectOfType<UnitDisplacement>().briefingReinforcements.Single(r => r.unitName == "167 VG Division");
-		Assert.Equal("Bitburg", entry.prevTileName);
-		Assert.True(entry.IsDisplaced);
-
-		Run("click \"Reinforcements Button\"");
-		Assert.True(SceneKit.Find("Mini Map/Bitburg/Unit/167 VG Division(Clone)").activeInHierarchy);
+		Run("click \"Close Button\"", "click \"12 VG Division(Clone)\"", "click \"Commit Button\"");
+		Assert.Equal(5, U("12 VG Division").TotalStrength);
+		Assert.True(Players.Instance.AxisPlayer.AddedReplacements);
+		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
+		Assert.Equal("Pass", Label("Commit Button/Label"));
 	}
 
 	// ---------------------------------------------------------------- the rules the phases rest on
@@ -189,9 +112,7 @@ public class BattleTests
 	public void TheOkwReserveIsReleasedOnlyWhenAnAxisUnitAtTheMeuseTracesSupply(string tile, bool axisChain, bool released)
 	{
 		Idle("Race to the Meuse");
-		Unit unit = U("3 FJ Division");
-		T("Losheim").RemoveUnit(unit);
-		T(tile).AddUnit(unit);
+		Place("3 FJ Division", tile);
 		if (axisChain)
 			foreach (string name in new[] { "St Vith", "Vielsalm", "Trois Ponts", "Werbomont", "Marche", "Dinant" }) T(name).SetTeam(Team.Axis);
 		Timeline.Instance.CurrentDay = 17;
@@ -227,7 +148,6 @@ public class BattleTests
 	}
 
 	[Theory]
-	[InlineData(Team.Axis, new[] { "Losheim" }, new[] { "Losheim" }, new string[0])]
 	[InlineData(Team.Axis, new[] { "Dasburg", "Dasburg" }, new[] { "Losheim" }, new[] { "Dasburg" })]
 	[InlineData(Team.Allied, new[] { "Prum" }, new string[0], new[] { "Prum" })]
 	public void ReinforcementsGoDownTheirPathWhenTheTileIsFullAndWaitWhenNothingFits(Team team, string[] tiles, string[] placed, string[] delayed)

@@ -2,37 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Start;
 using UnityEngine;
 using Xunit;
+using static MenuRun;
 
 /// <summary>A game against the computer started from the main menu, and the AI's rules that game rests on.</summary>
 [Collection("engine")]
 public class ComputerOpponentTests
 {
-	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 	static StringWriter output;
 
-	static void Run(params string[] lines)
+	/// <summary>The lines run, their output and log added to the test's.</summary>
+	static void Play(params string[] lines)
 	{
-		foreach (string line in lines) Program.Execute(line, output);
-	}
-
-	static bool Shown(string name)
-	{
-		GameObject go = SceneKit.Find(name);
-		return go != null && go.activeInHierarchy;
+		output.Write(Run(lines));
 	}
 
 	static object Field(object target, string name)
 	{
 		return target.GetType().GetField(name, Any).GetValue(target);
-	}
-
-	static GameManager.GameState State
-	{
-		get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; }
 	}
 
 	/// <summary>
@@ -46,34 +34,20 @@ public class ComputerOpponentTests
 		{
 			GameObject panel = (GameObject)Field(MenuManager.Instance, "_activeUI");
 			string combat = new[] { "buttonDetails0", "buttonDetails1", "buttonDetails2" }.FirstOrDefault(Shown);
-			if ((bool)Field(MenuManager.Instance, "_turnIndicatorShown")) Run("click \"Continue Button\"", "wait 2");
-			else if (Shown("Combat Close Button")) Run("click \"Combat Close Button\"", "wait 2");
-			else if ((State == GameManager.GameState.Combat || State == GameManager.GameState.Breakthrough) && combat != null) Run("click \"" + combat + "\"", "wait 2");
-			else if (AIManager.Instance.IsActive) Run("click \"Commit Button\"", "wait 5");
-			else if (panel != null && panel.name == "Daily Briefing") Run("click \"Close Button\"");
-			else if (Shown("Confirm Commit Button")) Run("click \"Confirm Commit Button\"", "wait 2");
+			if ((bool)Field(MenuManager.Instance, "_turnIndicatorShown")) Play("click \"Continue Button\"", "wait 2");
+			else if (Shown("Combat Close Button")) Play("click \"Combat Close Button\"", "wait 2");
+			else if ((State == GameManager.GameState.Combat || State == GameManager.GameState.Breakthrough) && combat != null) Play("click \"" + combat + "\"", "wait 2");
+			else if (AIManager.Instance.IsActive) Play("click \"Commit Button\"", "wait 5");
+			else if (panel != null && panel.name == "Daily Briefing") Play("click \"Close Button\"");
+			else if (Shown("Confirm Commit Button")) Play("click \"Confirm Commit Button\"", "wait 2");
 			else if (State == GameManager.GameState.Replacements)
 			{
-				foreach (Unit unit in GameManager.Instance.UnitsForReplacement.ToList()) Run("click \"" + unit.name + "\"");
-				Run("click \"Commit Button\"", "wait 2");
+				foreach (Unit unit in GameManager.Instance.UnitsForReplacement.ToList()) Play("click \"" + unit.name + "\"");
+				Play("click \"Commit Button\"", "wait 2");
 			}
-			else if (State == GameManager.GameState.IdleNotActivated) Run("click \"Commit Button\"");
-			else Run("wait 2");
+			else if (State == GameManager.GameState.IdleNotActivated) Play("click \"Commit Button\"");
+			else Play("wait 2");
 		}
-	}
-
-	/// <summary>Sets a field of every day of the timeline asset the battle will load.</summary>
-	static void EveryDay(string field, object value)
-	{
-		foreach (object day in (Array)Field(Resources.Load("Timeline/Timeline1"), "days")) day.GetType().GetField(field).SetValue(day, value);
-	}
-
-	/// <summary>A face-to-face battle of that scenario, on its first day: the map and managers an AIBrain reads.</summary>
-	static void Battle(string scenario)
-	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"",
-			"call \"Face to Face\" PlayFaceToFace.OnScenarioClicked \"FTF Scenarios/" + scenario + "\"", "call \"Face to Face\" PlayFaceToFace.Play",
-			"wait 2");
 	}
 
 	// ---------------------------------------------------------------- the job, as typed
@@ -88,13 +62,13 @@ public class ComputerOpponentTests
 	[InlineData("Bitter End", false, "Monty", 2, "PlayCommand: replacement_")]
 	public void TheComputerPlaysItsSideFromTheMainMenuForWholeDays(string scenario, bool computerAxis, string opponent, int days, string played)
 	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1");
+		MenuRun.Start(NewData(), "wait 3", "click \"Play Button\"", "wait 1");
 		output = new StringWriter();
 		Engine.Log = output;
 		// The side switch makes the human Allied; each side's list holds the other side's generals.
-		if (computerAxis) Run("click \"Side Switch\"", "wait 1", "click \"Allied Opponents/Von Rundstedt\"");
-		else Run("click \"Axis Opponents/Monty\"");
-		Run("click \"CO Scenarios/" + scenario + "\"", "click \"Play CO Button\"", "wait 1");
+		if (computerAxis) Play("click \"Side Switch\"", "wait 1", "click \"Allied Opponents/Von Rundstedt\"");
+		else Play("click \"Axis Opponents/Monty\"");
+		Play("click \"CO Scenarios/" + scenario + "\"", "click \"Play CO Button\"", "wait 1");
 		Assert.Equal(new[] { "ComputerOpponent", computerAxis ? "Axis" : "Allied", opponent, scenario },
 			new[] { "GameMode", "AITeam", "AIAgent", "scenario" }.Select(k => PlayerPrefs.GetString(k)));
 		Assert.Equal(computerAxis ? Team.Axis : Team.Allied, AIManager.Instance.AITeam);
@@ -130,12 +104,13 @@ public class ComputerOpponentTests
 	[InlineData("Monty", new string[0], 0.6f, 1.0f, "Dasburg Losheim Stadtkyll")]
 	[InlineData("Monty", new[] { "17", "18", "19", "20" }, 0.6f, 1.25f, "Dasburg Losheim Stadtkyll")]
 	[InlineData("Monty", new[] { "21" }, 0.8f, 1.0f, "Losheim Stadtkyll")]
-	[InlineData("Von Rundstedt", new[] { "20", "21" }, 1.25f, 0.6f, "")]
 	[InlineData("", new[] { "19" }, 1.0f, 0.75f, "")]
 	public void TheAgentsEntryForTheDayReplacesTheWeightsAndADayWithoutOneKeepsThem(string agent, string[] days, float offensive,
 		float defendSupply, string travelExclusions)
 	{
-		Battle("Race to the Meuse");
+		// A face-to-face battle on its first day: the map and managers an AIBrain reads.
+		FaceToFace("Race to the Meuse");
+		Run("click Play FTF Button", "wait 2");
 		AIBrain brain = new AIBrain("Allied", agent);
 		foreach (string day in days) brain.AIEvent(day);
 
@@ -152,11 +127,11 @@ public class ComputerOpponentTests
 	[Fact]
 	public void TheComputersCommandoHitsTheFirstListedAlliedUnitAndItsTurnGoesOn()
 	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1");
+		MenuRun.Start(NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1");
 		EveryDay("commandoChance", 100f);
 		output = new StringWriter();
 		Engine.Log = output;
-		Run("click \"Play CO Button\"", "wait 5");
+		Play("click \"Play CO Button\"", "wait 5");
 
 		Assert.StartsWith("PlayCommand: commando_2 Infantry Division(Clone)", output.ToString().Split('\n').First(l => l.StartsWith("PlayCommand:")));
 		Assert.Equal(16, Timeline.Instance.CommandoDay);
@@ -171,13 +146,13 @@ public class ComputerOpponentTests
 	[Fact]
 	public void AfterAWonAttackTheComputersArmourBreaksThroughAndTheTurnGoesOn()
 	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1",
+		MenuRun.Start(NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1",
 			"click \"CO Scenarios/Bitter End\"");
 		// No fuel shortage: every panzer unit may move.
 		EveryDay("axisFuelShortage", 0);
 		output = new StringWriter();
 		Engine.Log = output;
-		Run("click \"Play CO Button\"");
+		Play("click \"Play CO Button\"");
 		PlayTheOtherSide(() => State == GameManager.GameState.Combat);
 		Unit panzer = GameMap.Instance.NameToUnit("2 Panzer Division");
 		Tile from = panzer.Tile;

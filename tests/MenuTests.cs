@@ -14,11 +14,6 @@ public class MenuTests
 		return music != null && music.GetComponent<AudioSource>().isPlaying;
 	}
 
-	static string Text(string labelOf)
-	{
-		return MenuRun.Find(labelOf).transform.Find("Label").GetComponent<TMPro.TextMeshPro>().text;
-	}
-
 	[Fact]
 	public void SettingsToggleTheStoredSettingsAndTheMusic()
 	{
@@ -76,8 +71,8 @@ public class MenuTests
 	{
 		string data = MenuRun.NewData();
 		MenuRun.Start(data, "wait 3", "call Language LanguageInterface.LanguageChosen Spanish");
-		Assert.Equal("Jugar", Text("Play Button"));
-		Assert.Equal("Música", Text("Music Toggle"));
+		Assert.Equal("Jugar", MenuRun.Label("Play Button/Label"));
+		Assert.Equal("Música", MenuRun.Label("Music Toggle/Label"));
 		Assert.Equal("Spanish", MenuRun.Settings(data).GetProperty("Language").GetString());
 
 		Program.Execute("call Language LanguageInterface.LanguageChosen Japanese", TextWriter.Null);

@@ -1,10 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Start;
 using UnityEngine;
 using Xunit;
+using static MenuRun;
 
 /// <summary>Saving in slots, the briefing's autosave and resuming from the main menu, typed as a user would.</summary>
 [Collection("engine")]
@@ -29,21 +28,13 @@ public class SaveTests
 		return new[] { "click \"" + slot + "\"", "click \"Save Button\"", "wait 1" };
 	}
 
-	static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		Engine.Log = output;
-		foreach (string line in lines) Program.Execute(line, output);
-		return output.ToString();
-	}
-
 	static string Resume(string data, string mode, string slot)
 	{
 		return MenuRun.Start(data, "wait 3", "click \"Play Button\"", mode == "FaceToFace" ? "click \"Resume FTF Button\"" : "click \"Resume CO Button\"",
 			"wait 1", "click \"" + slot + "\"", "click \"Resume Button\"", "wait 3");
 	}
 
-	static string Feedback { get { return SceneKit.Find("Save Feedback/Label").GetComponent<TMPro.TextMeshPro>().text; } }
+	static string Feedback { get { return Label("Save Feedback/Label"); } }
 
 	/// <summary>The saves of a mode as a new start reads them from the data folder (none yet: empty).</summary>
 	static List<SaveGame> Saves(string data, string mode)
@@ -57,8 +48,6 @@ public class SaveTests
 	}
 
 	static SaveGame Slot(string data, string mode, string slot) { return Saves(data, mode).SingleOrDefault(s => s.saveSlot == slot); }
-
-	static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
 
 	/// <summary>Everything a save carries, as the running battle holds it.</summary>
 	static string Snapshot()
@@ -85,24 +74,9 @@ public class SaveTests
 	// ---------------------------------------------------------------- the jobs, as typed
 
 	[Fact]
-	public void SavingInAnEmptySlotWritesTheModesFileAndShowsTheGameInTheSlot()
-	{
-		string data = MenuRun.NewData();
-		string output = MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(SaveIn("Slot 2")).ToArray());
-
-		Assert.Contains("SaveGame(FaceToFace, Slot 2)", output);
-		SaveGame save = Slot(data, "FaceToFace", "Slot 2");
-		Assert.Equal("Bitter End", save.scenarioName);
-		Assert.Equal(20, save.currentDay);
-		Assert.Equal(Team.Axis, save.team);
-		Assert.Equal(GameMap.Instance.AllUnits.Count, save.savedUnits.Count);
-		Assert.StartsWith("Bitter End\n06:00, 20 Dec 1944\n", SceneKit.Find("Save Panel/Slot 2/Label").GetComponent<TMPro.TextMeshPro>().text);
-	}
-
-	[Fact]
 	public void EachBriefingAutosavesTheSideAboutToPlay()
 	{
-		string data = MenuRun.NewData();
+		string data = NewData();
 		MenuRun.Start(data, Idle("FaceToFace"));
 		Assert.Equal(Team.Axis, Slot(data, "FaceToFace", "autosave").team);
 
@@ -119,11 +93,13 @@ public class SaveTests
 	[InlineData("ComputerOpponent")]
 	public void AGameSavedInOneStartResumesFromTheMainMenuInTheNextAsItWas(string mode)
 	{
-		string data = MenuRun.NewData();
-		MenuRun.Start(data, Idle(mode).Concat(OpenSave).Concat(SaveIn("Slot 3")).ToArray());
+		string data = NewData();
+		string output = MenuRun.Start(data, Idle(mode).Concat(OpenSave).Concat(SaveIn("Slot 3")).ToArray());
+		Assert.Contains("SaveGame(" + mode + ", Slot 3)", output);
+		Assert.StartsWith("Bitter End\n06:00, 20 Dec 1944\n", Label("Save Panel/Slot 3/Label"));
 		string saved = Snapshot();
 
-		string output = Resume(data, mode, "Slot 3");
+		output = Resume(data, mode, "Slot 3");
 
 		Assert.Contains("Resuming Slot 3", output);
 		Assert.Equal("test1", Application.loadedLevelName);
@@ -144,7 +120,7 @@ public class SaveTests
 	[Fact]
 	public void AFilledSlotIsOverwrittenOnlyByASecondPressWithoutChoosingASlotInBetween()
 	{
-		string data = MenuRun.NewData();
+		string data = NewData();
 		MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(SaveIn("Slot 1")).ToArray());
 		Timeline.Instance.CurrentTime = 30;
 
@@ -158,17 +134,14 @@ public class SaveTests
 		Assert.Single(Saves(data, "FaceToFace"), s => s.saveSlot == "Slot 1");
 	}
 
-	[Theory]
-	[InlineData("phase")]
-	[InlineData("undo")]
-	public void SavingIsRefusedWhileAPhaseIsUnderWayOrAnUndoIsPending(string busy)
+	/// <summary>The Axis replacement is not placed yet (the refusal while an undo is pending: UndoTests' job test).</summary>
+	[Fact]
+	public void SavingIsRefusedWhileAPhaseIsUnderWay()
 	{
-		string data = MenuRun.NewData();
+		string data = NewData();
 		string[] lines = Idle("FaceToFace");
-		// "phase": the Axis replacement is not placed yet; "undo": a tile is activated.
-		MenuRun.Start(data, busy == "phase" ? lines.Take(lines.Length - 3).ToArray() : lines.Concat(new[] { "click \"Losheim\"" }).ToArray());
-		Assert.Equal(busy == "phase", State == GameManager.GameState.Replacements);
-		Assert.Equal(busy == "undo", UndoSystem.Instance.CanUndo());
+		MenuRun.Start(data, lines.Take(lines.Length - 3).ToArray());
+		Assert.Equal(GameManager.GameState.Replacements, State);
 
 		Run(OpenSave.Concat(SaveIn("Slot 4")).ToArray());
 
@@ -176,46 +149,28 @@ public class SaveTests
 		Assert.Null(Slot(data, "FaceToFace", "Slot 4"));
 	}
 
-	[Theory]
-	[InlineData("a later turn")]
-	[InlineData("activation")]
-	[InlineData("control and victory points")]
-	[InlineData("delayed units")]
-	[InlineData("commando")]
-	public void AResumedGameKeepsWhatTheSaveHolds(string field)
+	/// <summary>A later turn (the Allies to move later in the day with a pass counted, on a later day), an activation,
+	/// control and victory points, the OKW release, a delayed unit and a commando: all come back as saved.</summary>
+	[Fact]
+	public void AResumedGameKeepsWhatTheSaveHolds()
 	{
-		string data = MenuRun.NewData();
+		string data = NewData();
 		MenuRun.Start(data, Idle("FaceToFace"));
-		switch (field)
-		{
-			case "a later turn":
-				// The Allies to move later in the day with a pass counted, on a later day.
-				Run(Pass.Concat(new[] { "click \"Close Button\"", "click \"99 Infantry Division(Clone)\"", "click \"106 Infantry Division(Clone)\"",
-					"click \"Commit Button\"", "click \"Close Button\"" }).ToArray());
-				Timeline.Instance.CurrentDay = 21;
-				break;
-			case "activation":
-				Unit unit = GameMap.Instance.NameToUnit("12 SS Panzer Division");
-				unit.Activate(true);
-				unit.FinishActivation();
-				break;
-			case "control and victory points":
-				Tile bastogne = GameMap.Instance.NameToTile("Bastogne");
-				bastogne.SetTeam(Team.Axis);
-				VPManager vp = VPManager.Instance;
-				vp.AxisVP = 7; vp.AlliedVP = 2; vp.ExitMapPoints = 3; vp.CrossMeusePoints = 4; vp.EliminatedAxisStrength = 2; vp.EliminatedAlliedStrength = 5;
-				vp.TileObjectives.Add(new Pair<Tile, int>(bastogne, 3));
-				Scenario.Instance.okwIndex = 1;
-				break;
-			case "delayed units":
-				UnityEngine.Object.FindObjectOfType<UnitDisplacement>().LoadDelayedUnits(new[] {
-					new ScenarioDescription.Reinforcement { name = "167 VG Division", team = Team.Axis, strength = 4, tile = "Bitburg", day = 20 } });
-				break;
-			case "commando":
-				Timeline.Instance.CommandoDay = 20;
-				GameManager.Instance.selectedCommandoString = "99 Infantry Division";
-				break;
-		}
+		Run(Pass.Concat(new[] { "click \"Close Button\"", "click \"99 Infantry Division(Clone)\"", "click \"106 Infantry Division(Clone)\"",
+			"click \"Commit Button\"", "click \"Close Button\"" }).ToArray());
+		Timeline.Instance.CurrentDay = 21;
+		U("12 SS Panzer Division").Activate(true);
+		U("12 SS Panzer Division").FinishActivation();
+		T("Bastogne").SetTeam(Team.Axis);
+		VPManager vp = VPManager.Instance;
+		vp.AxisVP = 7; vp.AlliedVP = 2; vp.ExitMapPoints = 3; vp.CrossMeusePoints = 4; vp.EliminatedAxisStrength = 2; vp.EliminatedAlliedStrength = 5;
+		vp.TileObjectives.Add(new Pair<Tile, int>(T("Bastogne"), 3));
+		Scenario.Instance.okwIndex = 1;
+		UnityEngine.Object.FindObjectOfType<UnitDisplacement>().LoadDelayedUnits(new[] {
+			new ScenarioDescription.Reinforcement { name = "167 VG Division", team = Team.Axis, strength = 4, tile = "Bitburg", day = 20 } });
+		// A commando is kept on its own day.
+		Timeline.Instance.CommandoDay = 21;
+		GameManager.Instance.selectedCommandoString = "99 Infantry Division";
 		Run(OpenSave.Concat(SaveIn("Slot 2")).ToArray());
 		string saved = Snapshot();
 

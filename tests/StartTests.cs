@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using Start;
@@ -26,6 +27,8 @@ static class MenuRun
 		SetStatic(typeof(UserPrefs), "_prefs", null);
 		SetStatic(typeof(LanguageManager), "_instance", null);
 		AudioListener.volume = 1f;
+		// The engine's dice (which unit of a side takes a hit, effects) the same at every run.
+		UnityEngine.Random.seed = 1;
 		Screen.SetResolution(1024, 768, false);
 		StringWriter output = new StringWriter();
 		Assert.Equal(0, Program.Run(new StringReader(string.Join("\n", lines)), output));
@@ -42,6 +45,64 @@ static class MenuRun
 	{
 		return SceneKit.Find(name);
 	}
+
+	/// <summary>Feeds the running program more lines; returns what it printed and logged meanwhile.</summary>
+	public static string Run(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter log = Engine.Log;
+		Engine.Log = output;
+		foreach (string line in lines) Program.Execute(line, output);
+		Engine.Log = log;
+		return output.ToString();
+	}
+
+	/// <summary>A fresh start on its own data folder, in the main menu with the face-to-face scenario chosen.</summary>
+	public static void FaceToFace(string scenario)
+	{
+		Start(NewData(), "wait 3", "click Play Button", "click Face to Face", "click \"FTF Scenarios/" + scenario + "\"");
+	}
+
+	/// <summary>Sets a field of every day of the timeline asset the battle will load (e.g. commandoChance 0: no commando roll).</summary>
+	public static void EveryDay(string field, object value)
+	{
+		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
+			day.GetType().GetField(field).SetValue(day, value);
+	}
+
+	/// <summary>A face-to-face game from the menu, the first player idle. No commando and no fuel shortage is rolled;
+	/// a side with replacements places them first.</summary>
+	public static void Idle(string scenario)
+	{
+		FaceToFace(scenario);
+		EveryDay("commandoChance", 0f);
+		EveryDay("axisFuelShortage", 0);
+		Run("click Play FTF Button", "wait 3", "click Close Button");
+		Replacements();
+		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
+	}
+
+	/// <summary>The side's replacements phase, if it has one: a click on each unit that may take one, then Commit.</summary>
+	public static void Replacements()
+	{
+		if (State == GameManager.GameState.Replacements)
+			Run(GameManager.Instance.UnitsForReplacement.Select(u => "click \"" + u.name + "\"").Concat(new[] { "click Commit Button", "click Close Button" }).ToArray());
+	}
+
+	public const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+	public static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
+	public static Tile T(string name) { return GameMap.Instance.NameToTile(name); }
+	public static Unit U(string name) { return GameMap.Instance.NameToUnit(name); }
+	public static string Label(string name) { return SceneKit.Find(name).GetComponent<TMPro.TextMeshPro>().text; }
+	/// <summary>A unit put on another tile through the map's own calls.</summary>
+	public static void Place(string unit, string tile)
+	{
+		Unit u = U(unit);
+		u.Tile.RemoveUnit(u);
+		T(tile).AddUnit(u);
+	}
+
+	public static bool Shown(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
 
 	static void SetStatic(Type type, string field, object value)
 	{

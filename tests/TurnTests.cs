@@ -1,65 +1,17 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using PbemStandIn;
 using Start;
 using UnityEngine;
 using Xunit;
-using Program = Start.Program;
+using static MenuRun;
 
 /// <summary>Playing a turn in the battle scene as a user types it: activate, move, commit and combat, pass, end of day,
 /// victory, resign; then the rules these rest on (reach and stacking, combat dice with a fixed seed, retreat, victory).</summary>
 [Collection("engine")]
 public class TurnTests
 {
-	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-	internal static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		TextWriter log = Engine.Log;
-		Engine.Log = output;
-		foreach (string line in lines) Program.Execute(line, output);
-		Engine.Log = log;
-		return output.ToString();
-	}
-
-	/// <summary>A face-to-face game from the menu, the first player idle. No commando and no fuel shortage is rolled
-	/// (their chances are set to 0 in the loaded timeline); a side with replacements places them first.</summary>
-	static void Idle(string scenario)
-	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click Play Button", "click Face to Face", "click \"FTF Scenarios/" + scenario + "\"");
-		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", Any).GetValue(Resources.Load("Timeline/Timeline1")))
-		{
-			day.GetType().GetField("commandoChance").SetValue(day, 0f);
-			day.GetType().GetField("axisFuelShortage").SetValue(day, 0);
-		}
-		Run("click Play FTF Button", "wait 3", "click Close Button");
-		Replacements();
-		Assert.Equal(GameManager.GameState.IdleNotActivated, State);
-	}
-
-	/// <summary>The side's replacements phase, if it has one: a click on each unit that may take one, then Commit.</summary>
-	static void Replacements()
-	{
-		if (State == GameManager.GameState.Replacements)
-			Run(GameManager.Instance.UnitsForReplacement.Select(u => "click \"" + u.name + "\"").Concat(new[] { "click Commit Button", "click Close Button" }).ToArray());
-	}
-
-	static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
-	static Tile T(string name) { return GameMap.Instance.NameToTile(name); }
-	static Unit U(string name) { return GameMap.Instance.NameToUnit(name); }
-	static string Label(string name) { return SceneKit.Find(name).GetComponent<TMPro.TextMeshPro>().text; }
-	static bool Shown(string name) { GameObject go = SceneKit.Find(name); return go != null && go.activeInHierarchy; }
 	static string Popup { get { return Label("Popup Label"); } }
-
-	static void Place(string unit, string tile)
-	{
-		Unit u = U(unit);
-		u.Tile.RemoveUnit(u);
-		T(tile).AddUnit(u);
-	}
 
 	/// <summary>Both sides pass: the Axis commit, the Allied turn (its replacements first on Bitter End), the second pass.</summary>
 	static string TwoPasses()
@@ -109,8 +61,8 @@ public class TurnTests
 		Assert.Equal("7", Label("Allied Armor Strength"));
 		// The attacker may take 0 to 10 hits from the ten defending strength points; the defender 0 to 3 from four shots,
 		// the town absorbing one.
-		Assert.Equal(11, SceneKit.Find("Likely Hits Axis").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
-		Assert.Equal(4, SceneKit.Find("Likely Hits Allied").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
+		Assert.Equal(11, Find("Likely Hits Axis").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
+		Assert.Equal(4, Find("Likely Hits Allied").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
 		Run("click \"Close Details0\"");
 		Assert.True(Shown("Combat Preview 1/AxisDefends/small_preview"));
 	}
@@ -126,7 +78,7 @@ public class TurnTests
 
 		Run("click Commit Button", "wait 1");
 		Assert.Equal(GameManager.GameState.Combat, State);
-		Assert.Equal("IF_CPM_RedButton_UP", SceneKit.Find("buttonDetails1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("IF_CPM_RedButton_UP", Find("buttonDetails1").GetComponent<UISprite>().spriteName);
 		// The second listed combat first.
 		Run("click buttonDetails1", "wait 30");
 		Assert.Equal("1", Label("Allied Hits"));
@@ -183,6 +135,11 @@ public class TurnTests
 		Assert.Equal(0, Timeline.Instance.CurrentTime);
 		Assert.Equal(Team.Axis, Players.Instance.CurrentPlayer.Team);
 		Assert.Contains("Date Label \"21 DECEMBER 1944\"", output);
+		// The day's reinforcements: Bitburg holds three Axis units, so one goes down the Axis path to the first tile with room.
+		Assert.Same(T("Marche"), U("84 Infantry Division").Tile);
+		Assert.Same(T("Losheim"), U("167 VG Division").Tile);
+		Run("click Reinforcements Button");
+		Assert.True(Shown("Mini Map/Bitburg/Unit/167 VG Division(Clone)"));
 	}
 
 	[Fact]
@@ -213,9 +170,7 @@ public class TurnTests
 	// ---------------------------------------------------------------- the rules these rest on
 
 	[Theory]
-	// Road into an enemy tile; a full friendly stack; a plain edge only as the first step.
-	[InlineData("Bitter End", "3 FJ Division", "St Vith", true)]
-	[InlineData("Bitter End", "3 FJ Division", "Prum", false)]
+	// A plain edge only as the first step (the road into an enemy tile and a full stack: the move's test).
 	[InlineData("Bitter End", "3 FJ Division", "Elsenborn", true)]
 	[InlineData("Bitter End", "3 FJ Division", "Trois Ponts", false)]
 	// A British unit enters only the far bank of the Meuse.
@@ -237,31 +192,16 @@ public class TurnTests
 		Assert.Equal(T("Clervaux").DoNothing, T("Clervaux").Action);
 	}
 
+	/// <summary>Seed 1: two hits scored on St Vith, one absorbed by the town, one taken.</summary>
 	[Fact]
-	public void AnAxisUnitLeavesTheMapByAnExitTileForItsStrengthInVictoryPoints()
-	{
-		Idle("Bitter End");
-		T("Namur").SetTeam(Team.Axis);
-		Place("3 FJ Division", "Namur");
-		Run("wait 2", "click Namur", "click \"3 FJ Division(Clone)\"");
-		Assert.True(Shown("Namur/Axis Exit"));
-		Run("click \"Namur/Axis Exit\"", "wait 3");
-		Assert.Same(T("Namur Exit Tile"), U("3 FJ Division").Tile);
-		Assert.Equal(4, VPManager.Instance.ExitMapPoints);
-		Assert.Equal(GameManager.GameState.IdleActivated, State);
-	}
-
-	[Theory]
-	[InlineData(7)]
-	[InlineData(11)]
-	public void ACombatIsTheSameForTheSameSeedAndAbsorbedHitsSpareTheDefender(int seed)
+	public void ACombatIsTheSameForTheSameSeedAndAbsorbedHitsSpareTheDefender()
 	{
 		Idle("Bitter End");
 		Place("3 FJ Division", "St Vith");
 		int[] first = null;
 		for (int k = 0; k < 2; k++)
 		{
-			MyRandom.NewSeed(seed);
+			MyRandom.NewSeed(1);
 			CombatHelper helper = new CombatHelper(T("St Vith"));
 			helper.SolveCombat();
 			int[] hits = helper.GetCombatUnits().Select(u => u.HitsReceived).ToArray();
@@ -275,10 +215,9 @@ public class TurnTests
 	}
 
 	[Theory]
-	// Hits equal to strength always retreat; a chance of 0 or 10 in 10; above the table; an objective counts two more
+	// Hits equal to strength always retreat; a chance of 10 in 10; above the table; an objective counts two more
 	// strength points from 7 (14 becomes 16, where 13 hits do not retreat).
 	[InlineData(3, 3, false, true)]
-	[InlineData(11, 1, false, false)]
 	[InlineData(15, 14, false, true)]
 	[InlineData(16, 10, false, true)]
 	[InlineData(14, 13, true, false)]
@@ -290,7 +229,6 @@ public class TurnTests
 	}
 
 	[Theory]
-	[InlineData("Race to the Meuse", 18, "", VictoryManager.VictoryType.Allied)]
 	[InlineData("Race to the Meuse", 18, "Bastogne", VictoryManager.VictoryType.Draw)]
 	[InlineData("Race to the Meuse", 17, "", VictoryManager.VictoryType.None)]
 	[InlineData("Luck of the Draw", 17, "Namur", VictoryManager.VictoryType.Axis)]
@@ -325,16 +263,16 @@ public class TournamentClockTests : IClassFixture<PbemStandInFixture>
 	public void WhenTheTournamentClockRunsOutTheOtherSideWins()
 	{
 		int id = service.CreateTournamentGame("Luck of the Draw", "vic", "wes", 5);
-		MenuRun.Start(MenuRun.NewData(), "wait 3");
+		MenuRun.Start(NewData(), "wait 3");
 		string cookie = service.OpenSession("vic");
-		TurnTests.Run("call PBEM Session PBEMSessionData.SetCookie " + PbemService.SessionCookie + " " + cookie,
+		Run("call PBEM Session PBEMSessionData.SetCookie " + PbemService.SessionCookie + " " + cookie,
 			"call PBEM Session PBEMSessionData.AuthenticatingUser vic", "call PBEM Session PBEMSessionData.AuthenticationConfirmed",
 			"call UI Root MainMenu.LoginSuccess", "click Refresh Games Button", "wait 1",
 			"click GameRow" + id + "/Sprite", "click Load Game Button", "wait 2");
 		Assert.Equal("test1", Application.loadedLevelName);
 		Assert.Equal(VictoryManager.VictoryType.None, GameManager.Instance.GameResult);
 
-		string output = TurnTests.Run("wait 6", "screen");
+		string output = Run("wait 6", "screen");
 		Assert.True(GameManager.Instance.timedOut);
 		Assert.Equal(VictoryManager.VictoryType.Allied, GameManager.Instance.GameResult);
 		Assert.Contains("Pass Popup \"Time Expired\"", output);

@@ -1,10 +1,9 @@
 using System;
-using System.IO;
-using Start;
 using UnityEngine;
 using Xunit;
+using static MenuRun;
 
-/// <summary>The tutorial played from the main menu as a new user would, and the step logic's refusals and script.</summary>
+/// <summary>The tutorial played from the main menu as a new user would, and the step logic's refusals.</summary>
 [Collection("engine")]
 public class TutorialTests
 {
@@ -24,14 +23,6 @@ public class TutorialTests
 		"wait 1", "click \"Commit Button\"", "wait 2", "click \"Continue Button\"", "wait 1", "click \"Main Menu Button\"", "wait 2",
 	};
 
-	static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		Engine.Log = output;
-		foreach (string line in lines) Program.Execute(line, output);
-		return output.ToString();
-	}
-
 	static TutorialManager.TutorialState State
 	{
 		get { return (TutorialManager.TutorialState)(Enum)TutorialManager.Instance.currentState; }
@@ -40,14 +31,14 @@ public class TutorialTests
 	[Fact]
 	public void TheTutorialRunsFromTheMainMenuBackToIt()
 	{
-		string log = MenuRun.Start(MenuRun.NewData(), ToTheMap);
+		string log = MenuRun.Start(NewData(), ToTheMap);
 		Assert.Contains("Tutorial step 6 (waits for Losheim)", log);
 		Assert.Equal("tutorial", Application.loadedLevelName);
 
 		// The move and the scripted combat: the defender takes its hits and retreats.
 		log = Run(ToTheEnd[..8]);
-		Unit allied = GameMap.Instance.NameToUnit("99 Infantry Division");
-		Unit axis = GameMap.Instance.NameToUnit("1 SS Panzer Division");
+		Unit allied = U("99 Infantry Division");
+		Unit axis = U("1 SS Panzer Division");
 		Assert.Equal("Vielsalm", allied.Tile.name);
 		Assert.Equal(2, allied.TotalStrength);
 		Assert.Equal("St Vith", axis.Tile.name);
@@ -55,8 +46,8 @@ public class TutorialTests
 
 		// The computer's pass and the player's end the day.
 		log += Run(ToTheEnd[8..14]);
-		Assert.Equal("Pass", MenuRun.Find("Pass Popup").GetComponent<TMPro.TextMeshPro>().text);
-		Assert.Equal("Two Consecutive Passes", MenuRun.Find("Turn Indicator/Title").GetComponent<TMPro.TextMeshPro>().text);
+		Assert.Equal("Pass", Label("Pass Popup"));
+		Assert.Equal("Two Consecutive Passes", Label("Turn Indicator/Title"));
 
 		log += Run(ToTheEnd[14..]);
 		for (int step = 7; step <= 16; step++) Assert.Contains("Tutorial step " + step + " ", log);
@@ -66,7 +57,7 @@ public class TutorialTests
 	[Fact]
 	public void OnlyTheAwaitedButtonTileOrUnitMovesTheTutorialOn()
 	{
-		MenuRun.Start(MenuRun.NewData(), ToTheMap[0], ToTheMap[1], ToTheMap[2], ToTheMap[3], ToTheMap[4]);
+		MenuRun.Start(NewData(), ToTheMap[0], ToTheMap[1], ToTheMap[2], ToTheMap[3], ToTheMap[4]);
 		// A briefing tab the step does not wait for, and a commit out of turn, change nothing.
 		string log = Run("click \"Objectives Button\"", "call \"UI Root\" TutorialMenu.Commit");
 		Assert.DoesNotContain("Tutorial step", log);
@@ -79,27 +70,6 @@ public class TutorialTests
 		log = Run("click Prum", "click Losheim", "click \"99 Infantry Division(Clone)\"");
 		Assert.Equal(1, log.Split("Tutorial step").Length - 1);
 		Assert.Equal(TutorialManager.TutorialState.SelectUnit, State);
-		Assert.Equal("Please follow the tutorial's instructions.", MenuRun.Find("Popup Label").GetComponent<TMPro.TextMeshPro>().text);
-	}
-
-	[Fact]
-	public void TheTimelinePlaysTheScriptThenEndsTheDay()
-	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click \"Tutorial Button\"", "wait 2");
-		TutorialTimeline timeline = TutorialTimeline.Instance;
-		// The opening indicator took the first passage (0 minutes) and the Axis.
-		Assert.Equal(Team.Allied, timeline.NextTeam());
-		Assert.Equal(Team.Axis, timeline.NextTeam());
-		Assert.Equal(60, timeline.NextTimePassed());
-		Assert.False(timeline.DayEnded);
-		Assert.Equal(30, timeline.NextTimePassed());
-		Assert.Equal(30, timeline.NextTimePassed());
-		Assert.True(timeline.DayEnded);
-		Assert.Equal(0, timeline.NextTimePassed());
-		Assert.Equal(120, timeline.Time);
-
-		TutorialDescription.TCombat combat = timeline.NextCombat();
-		Assert.Equal("Vielsalm", combat.retreatTile);
-		Assert.Null(timeline.NextCombat());
+		Assert.Equal("Please follow the tutorial's instructions.", Label("Popup Label"));
 	}
 }

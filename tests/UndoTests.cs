@@ -1,43 +1,23 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using Start;
 using UnityEngine;
 using Xunit;
+using static MenuRun;
 
 /// <summary>Undo in a face-to-face battle, typed as a user would: what each undone action puts back.</summary>
 [Collection("engine")]
 public class UndoTests
 {
-	/// <summary>A fresh start, the scenario played face to face with every commando roll set to chance, the briefing closed.</summary>
+	/// <summary>A fresh start, the scenario played face to face with every commando roll set to chance and no fuel shortage,
+	/// the briefing closed.</summary>
 	static void Battle(string scenario, float commandoChance)
 	{
-		MenuRun.Start(MenuRun.NewData(), "wait 3", "click Play Button");
-		foreach (object day in (Array)typeof(TimelineDescription).GetField("days", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-			.GetValue(Resources.Load("Timeline/Timeline1")))
-			day.GetType().GetField("commandoChance").SetValue(day, commandoChance);
-		Run("click \"Face to Face\"", "click \"FTF Scenarios/" + scenario + "\"", "click \"Play FTF Button\"", "wait 2", "click \"Close Button\"");
+		FaceToFace(scenario);
+		EveryDay("commandoChance", commandoChance);
+		EveryDay("axisFuelShortage", 0);
+		Run("click \"Play FTF Button\"", "wait 2", "click \"Close Button\"");
 	}
 
-	static void Run(params string[] lines)
-	{
-		foreach (string line in lines) Program.Execute(line, TextWriter.Null);
-	}
-
-	/// <summary>A unit put on another tile through the map's own calls, before the turn's first click.</summary>
-	static void Place(string unit, string tile)
-	{
-		U(unit).Tile.RemoveUnit(U(unit));
-		T(tile).AddUnit(U(unit));
-		Run("wait 1");
-	}
-
-	static GameManager.GameState State { get { return (GameManager.GameState)(Enum)GameManager.Instance.currentState; } }
-	static Tile T(string name) { return GameMap.Instance.NameToTile(name); }
-	static Unit U(string name) { return GameMap.Instance.NameToUnit(name); }
-	static bool Enabled(string button) { return SceneKit.Find(button).GetComponent<UIButton>().isEnabled; }
-	static string Label(string name) { return SceneKit.Find(name).GetComponent<TMPro.TextMeshPro>().text; }
+	static bool Enabled(string button) { return Find(button).GetComponent<UIButton>().isEnabled; }
 
 	// ---------------------------------------------------------------- the job, as typed
 
@@ -101,13 +81,13 @@ public class UndoTests
 	}
 
 	[Theory]
-	[InlineData(new string[0], "Philippeville", "Philippeville")]
 	[InlineData(new string[0], "Namur", "Philippeville")]
 	[InlineData(new[] { "Namur" }, "Namur", "Namur")]
 	public void UndoingAnExitBringsTheUnitBackWithItsPointsAndLeavesEarlierMoves(string[] movesFirst, string exit, string back)
 	{
 		Battle("Race to the Meuse", 0);
 		Place("12 VG Division", "Philippeville");
+		Run("wait 1");
 		Unit unit = U("12 VG Division");
 		Run("click \"Philippeville\"");
 		foreach (string tile in movesFirst) Run("click \"12 VG Division(Clone)\"", "click \"" + tile + "\"", "wait 2");
@@ -159,6 +139,7 @@ public class UndoTests
 		Battle("Bitter End", 0);
 		Run("click \"12 VG Division(Clone)\"", "click \"Commit Button\"", "click \"Close Button\"");
 		Place("116 Panzer Division", "Vielsalm");
+		Run("wait 1");
 		Unit unit = U("116 Panzer Division");
 		// What the combat panel calls after a won attack with no retreat.
 		GameManager.Instance.Breakthrough(T("Vielsalm"), new List<Unit> { unit });

@@ -24,11 +24,6 @@ namespace Start
 			public string B;
 			public string Edge;            // EdgeType name: Normal, Path, River, Road
 		}
-
-		// Tiles sit on a grid this far apart (world units, orthographic camera looking down -z at the x/y
-		// plane). Stacked units are 40 apart (Tile.unitHeight) and reinforcements enter at x = +-750
-		// (GameManager), so the map spans x -750..750 and y -300..300.
-		public const float Spacing = 150;
 		// Suggested tile collider edge (x and y) and Tile._unitXDisplacementFactor (the horizontal offset
 		// of each side on a contested tile; the unit prefabs' colliders are 36 x 36).
 		public const float TileSize = 140;

@@ -19,23 +19,16 @@ namespace Start
 	{
 		public static void Build()
 		{
-			Camera mainCamera = MainCamera("Main Camera", new Vector3(0, 0, -10), 600);
-
-			// Kept from the main menu (DontDestroyOnLoad); made here when the battle is loaded straight away.
+			Camera mainCamera;
+			GameObject map;
 			List<GameObject> kept = new List<GameObject>();
-			if (SoundManager.Instance == null) kept.Add(BuildSoundManager());
+			GameObject managers = BuildBase(out mainCamera, kept, out map);
 			if (SaveGameManager.Instance == null)
 			{
 				GameObject saves = Make("Save Game Manager");
 				Add<SaveGameManager>(saves);
 				kept.Add(saves);
 			}
-
-			GameObject map = BuildMap();
-
-			GameObject managers = Make("Managers");
-			Add<StateStack>(Make("State Stack", managers));
-			Add<Players>(Make("Players", managers));
 			Add<UndoSystem>(Make("Undo System", managers));
 			Add<VPManager>(Make("VP Manager", managers));
 			Add<Timeline>(Make("Timeline", managers));
@@ -58,6 +51,20 @@ namespace Start
 
 			foreach (GameObject go in kept) go.SetActive(true);
 			Activate(mainCamera.gameObject, map, managers, ui.Root, ui.HtmlViewer);
+		}
+
+		/// <summary>What the battle and the tutorial start with: the main camera, the sound manager (kept from the main
+		/// menu by DontDestroyOnLoad; made here when the scene is loaded straight away), the map, and the managers' root
+		/// with StateStack and Players.</summary>
+		static GameObject BuildBase(out Camera mainCamera, List<GameObject> kept, out GameObject map)
+		{
+			mainCamera = MainCamera("Main Camera", new Vector3(0, 0, -10), 600);
+			if (SoundManager.Instance == null) kept.Add(BuildSoundManager());
+			map = BuildMap();
+			GameObject managers = Make("Managers");
+			Add<StateStack>(Make("State Stack", managers));
+			Add<Players>(Make("Players", managers));
+			return managers;
 		}
 
 		// ---------------------------------------------------------------- the map
@@ -99,7 +106,6 @@ namespace Start
 				tiles[link.A].SetNeighbour(new TileNeighbour(tiles[link.B], (EdgeType)Enum.Parse(typeof(EdgeType), link.Edge)));
 
 			GameObject vp = Make("VP Container", map);
-			Add<TMPro.TextMeshPro>(Make("VP Label", vp), "text", "VP");
 			vp.SetActive(false);
 
 			Func<string[], List<Tile>> list = names => names.Select(n => tiles[n]).ToList();

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Awesomium.Unity;
 using UnityEngine;
 using static Start.SceneKit;
 
@@ -193,21 +192,12 @@ namespace Start
 				| System.Reflection.BindingFlags.Public).Invoke(target, new[] { arg });
 		}
 
-		/// <summary>The help and history pages (web views on their own cameras) and the camera switcher.</summary>
+		/// <summary>The main menu's help and history pages, closed by "Hide Help Button".</summary>
 		static HtmlViewer BuildHtmlViewer(GameObject mainCamera)
 		{
-			GameObject viewer = Make("Html Viewer");
-			GameObject htmlCamera = Make("Html Camera", viewer);
-			Add<Camera>(htmlCamera, "orthographicSize", 384f, "depth", 10f);
-			WebUIComponent web = Add<WebUIComponent>(Make("Web View", htmlCamera));
-			GameObject historyCamera = Make("History Camera", viewer);
-			Add<Camera>(historyCamera, "orthographicSize", 384f, "depth", 10f);
-			WebUIComponent historyWeb = Add<WebUIComponent>(Make("History Web View", historyCamera));
-			HtmlViewer html = Add<HtmlViewer>(viewer, "_webUI", web, "_secondWebUI", historyWeb, "_htmlCamera", htmlCamera);
-			Add<CameraSwitcher>(viewer, "_mainCamera", mainCamera, "_helpCamera", htmlCamera, "_historyCamera", historyCamera);
+			GameObject htmlCamera;
+			HtmlViewer html = MainMenuScene.BuildHtmlViewer(mainCamera, out htmlCamera);
 			Button<MenuButton>("Hide Help Button", htmlCamera, new Vector3(400, 300, 0), "Close", html.GameHideHelp);
-			htmlCamera.SetActive(false);
-			historyCamera.SetActive(false);
 			return html;
 		}
 

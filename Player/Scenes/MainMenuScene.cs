@@ -55,7 +55,11 @@ namespace Start
 			Set(mainMenu, "_onlineObjectsUp", new[] { main, online });
 			Set(mainMenu, "_onlineObjectCenter", onlineBoard);
 
-			HtmlViewer html = BuildHtmlViewer(mainCamera.gameObject);
+			GameObject htmlCamera;
+			HtmlViewer html = BuildHtmlViewer(mainCamera.gameObject, out htmlCamera);
+			// The close buttons are named after the HtmlViewer method they call.
+			CloseButton(htmlCamera, "MainMenuHideHistory");
+			CloseButton(htmlCamera, "MainMenuHideHelp");
 
 			// The main panel.
 			Button("Play Button", main, 0, "Play", () => mainMenu.TransitionUp(main, play));
@@ -323,21 +327,19 @@ namespace Start
 
 		// ---------------------------------------------------------------- help and history
 
-		static HtmlViewer BuildHtmlViewer(GameObject mainCamera)
+		/// <summary>The help and history pages (web views on their own cameras) and the camera switcher (the battle's too).</summary>
+		internal static HtmlViewer BuildHtmlViewer(GameObject mainCamera, out GameObject htmlCamera)
 		{
 			GameObject viewer = Make("Html Viewer");
-			GameObject htmlCamera = Make("Html Camera", viewer);
-			Add<Camera>(htmlCamera, "orthographicSize", 384f, "depth", 10f);
+			htmlCamera = Make("Html Camera", viewer);
+			Add<Camera>(htmlCamera, "orthographicSize", 384f);
 			WebUIComponent web = Add<WebUIComponent>(Make("Web View", htmlCamera));
 			GameObject historyCamera = Make("History Camera", viewer);
-			Add<Camera>(historyCamera, "orthographicSize", 384f, "depth", 10f);
+			Add<Camera>(historyCamera, "orthographicSize", 384f);
 			WebUIComponent historyWeb = Add<WebUIComponent>(Make("History Web View", historyCamera));
 
 			HtmlViewer html = Add<HtmlViewer>(viewer, "_webUI", web, "_secondWebUI", historyWeb, "_htmlCamera", htmlCamera);
 			Add<CameraSwitcher>(viewer, "_mainCamera", mainCamera, "_helpCamera", htmlCamera, "_historyCamera", historyCamera);
-			// The close buttons are named after the HtmlViewer method they call.
-			CloseButton(htmlCamera, "MainMenuHideHistory");
-			CloseButton(htmlCamera, "MainMenuHideHelp");
 			htmlCamera.SetActive(false);
 			historyCamera.SetActive(false);
 			return html;

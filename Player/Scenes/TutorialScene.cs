@@ -25,15 +25,10 @@ namespace Start
 	{
 		internal static void BuildTutorial()
 		{
-			Camera mainCamera = MainCamera("Main Camera", new Vector3(0, 0, -10), 600);
+			Camera mainCamera;
+			GameObject map;
 			List<GameObject> kept = new List<GameObject>();
-			if (SoundManager.Instance == null) kept.Add(BuildSoundManager());
-
-			GameObject map = BuildMap();
-
-			GameObject managers = Make("Managers");
-			Add<StateStack>(Make("State Stack", managers));
-			Add<Players>(Make("Players", managers));
+			GameObject managers = BuildBase(out mainCamera, kept, out map);
 			Add<TutorialTimeline>(Make("Tutorial Timeline", managers));
 			Add<CameraScript>(Make("Camera Script", managers));
 			GameObject tutorialManager = Make("Tutorial Manager", managers);

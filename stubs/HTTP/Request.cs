@@ -23,11 +23,6 @@ namespace HTTP
 
 		public bool isDone { get { return done; } }
 
-		public Request(string method, string uri)
-			: this(method, uri, null)
-		{
-		}
-
 		public Request(string method, string uri, byte[] bytes)
 		{
 			this.method = method;

@@ -24,13 +24,10 @@ namespace SimpleJSON
 	public class JSONNode
 	{
 		public virtual JSONNode this[string aKey] { get { return null; } set { } }
-		public virtual JSONNode this[int aIndex] { get { return null; } set { } }
 		public virtual string Value { get { return ""; } set { } }
-		public virtual int Count { get { return 0; } }
 
 		public virtual void Add(string aKey, JSONNode aItem) { }
 		public virtual void Add(JSONNode aItem) { Add("", aItem); }
-		public virtual JSONNode Remove(string aKey) { return null; }
 
 		public virtual int AsInt
 		{
@@ -38,23 +35,7 @@ namespace SimpleJSON
 			set { Value = value.ToString(CultureInfo.InvariantCulture); }
 		}
 
-		public virtual float AsFloat
-		{
-			get { float v; return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f; }
-			set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
-		}
-
-		public virtual bool AsBool
-		{
-			get { bool v; return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value) && Value != "0"; }
-			set { Value = value ? "true" : "false"; }
-		}
-
-		public virtual JSONArray AsArray { get { return this as JSONArray; } }
-		public virtual JSONClass AsObject { get { return this as JSONClass; } }
-
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }
-		public static implicit operator string(JSONNode d) { return d == null ? null : d.Value; }
 
 		/// <summary>The node as JSON text.</summary>
 		public override string ToString()
@@ -111,29 +92,12 @@ namespace SimpleJSON
 			set { Add(aKey, value); }
 		}
 
-		public override JSONNode this[int aIndex]
-		{
-			get { return aIndex >= 0 && aIndex < mItems.Count ? mItems[aIndex].Value : null; }
-			set { if (aIndex >= 0 && aIndex < mItems.Count) mItems[aIndex] = new KeyValuePair<string, JSONNode>(mItems[aIndex].Key, value); }
-		}
-
-		public override int Count { get { return mItems.Count; } }
-
 		/// <summary>Sets the key (replacing its value), or appends when the key is empty.</summary>
 		public override void Add(string aKey, JSONNode aItem)
 		{
 			int i = string.IsNullOrEmpty(aKey) ? -1 : IndexOf(aKey);
 			if (i >= 0) mItems[i] = new KeyValuePair<string, JSONNode>(aKey, aItem);
 			else mItems.Add(new KeyValuePair<string, JSONNode>(string.IsNullOrEmpty(aKey) ? System.Guid.NewGuid().ToString() : aKey, aItem));
-		}
-
-		public override JSONNode Remove(string aKey)
-		{
-			int i = IndexOf(aKey);
-			if (i < 0) return null;
-			JSONNode node = mItems[i].Value;
-			mItems.RemoveAt(i);
-			return node;
 		}
 
 		internal override void Write(StringBuilder sb)
@@ -159,27 +123,13 @@ namespace SimpleJSON
 	{
 		readonly List<JSONNode> mItems = new List<JSONNode>();
 
-		public override JSONNode this[int aIndex]
-		{
-			get { return aIndex >= 0 && aIndex < mItems.Count ? mItems[aIndex] : new JSONLazyCreator(this); }
-			set
-			{
-				if (aIndex >= 0 && aIndex < mItems.Count) mItems[aIndex] = value;
-				else mItems.Add(value);
-			}
-		}
-
 		public override JSONNode this[string aKey]
 		{
 			get { return new JSONLazyCreator(this); }
 			set { mItems.Add(value); }
 		}
 
-		public override int Count { get { return mItems.Count; } }
-
 		public override void Add(string aKey, JSONNode aItem) { mItems.Add(aItem); }
-
-		public override JSONNode Remove(string aKey) { return null; }
 
 		internal override void Write(StringBuilder sb)
 		{
@@ -236,17 +186,6 @@ namespace SimpleJSON
 			{
 				JSONClass node = new JSONClass();
 				node.Add(aKey, value);
-				Become(node);
-			}
-		}
-
-		public override JSONNode this[int aIndex]
-		{
-			get { return new JSONLazyCreator(this); }
-			set
-			{
-				JSONArray node = new JSONArray();
-				node.Add(value);
 				Become(node);
 			}
 		}

@@ -58,17 +58,4 @@ public class EventDelegate
 		list.Add(del);
 		return del;
 	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list != null && del != null) list.Add(del);
-	}
 }

@@ -1,11 +1,11 @@
 // Stand-in for the NGUI UI kit's button (UIButton): keeps its state and sprites, swaps the target
-// sprite's name on hover/press/disable, and runs onClick when clicked while enabled. No drawing.
+// sprite's name on press/disable, and runs onClick when clicked while enabled. No drawing.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Pressed, Disabled }
 
 	/// <summary>The button whose onClick is running.</summary>
 	public static UIButton current;
@@ -70,8 +70,7 @@ public class UIButton : MonoBehaviour
 		Init();
 		mState = state;
 		string name = mNormalSprite;
-		if (state == State.Hover) name = hoverSprite;
-		else if (state == State.Pressed) name = pressedSprite;
+		if (state == State.Pressed) name = pressedSprite;
 		else if (state == State.Disabled) name = disabledSprite;
 		if (string.IsNullOrEmpty(name)) name = mNormalSprite;
 		SetSprite(name);
@@ -81,11 +80,6 @@ public class UIButton : MonoBehaviour
 	{
 		UISprite sprite = TargetSprite;
 		if (sprite != null && !string.IsNullOrEmpty(name)) sprite.spriteName = name;
-	}
-
-	protected virtual void OnHover(bool isOver)
-	{
-		if (isEnabled) SetState(isOver ? State.Hover : State.Normal);
 	}
 
 	protected virtual void OnPress(bool isPressed)

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public static UICamera current;
-	public static Camera currentCamera;
 	/// <summary>The UI object under the pointer, set by whoever delivers the pointer (the start).</summary>
 	public static GameObject hoveredObject;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	[SerializeField] float mAlpha = 1f;
-	public int depth;
 	public int sortingOrder;
 
 	public override float alpha

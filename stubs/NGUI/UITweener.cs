@@ -6,7 +6,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn }
 
 	/// <summary>The tween whose onFinished is running.</summary>
 	public static UITweener current;
@@ -55,8 +55,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void PlayForward() { Play(true); }
-
-	public void PlayReverse() { Play(false); }
 
 	/// <summary>Goes back to the start of the current direction and shows that value.</summary>
 	public void ResetToBeginning()
@@ -126,15 +124,6 @@ public class TweenScale : UITweener
 	protected override void OnUpdate(float factor)
 	{
 		value = from + (to - from) * factor;
-	}
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		EndAtOnce(comp);
-		return comp;
 	}
 }
 

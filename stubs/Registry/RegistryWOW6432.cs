@@ -4,11 +4,7 @@ namespace Read64bitRegistryFrom32bitApp
 {
 	public enum RegHive
 	{
-		HKEY_CLASSES_ROOT,
-		HKEY_CURRENT_USER,
-		HKEY_LOCAL_MACHINE,
-		HKEY_USERS,
-		HKEY_CURRENT_CONFIG
+		HKEY_LOCAL_MACHINE
 	}
 
 	public static class RegistryWOW6432

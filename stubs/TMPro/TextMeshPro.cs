@@ -28,17 +28,5 @@ namespace TMPro
 			get { return m_size; }
 			set { m_size = value; }
 		}
-
-		public float width
-		{
-			get { return m_size.x; }
-			set { m_size = new Vector2(value, m_size.y); }
-		}
-
-		public float height
-		{
-			get { return m_size.y; }
-			set { m_size = new Vector2(m_size.x, value); }
-		}
 	}
 }

@@ -122,6 +122,5 @@ namespace UnityEngine
 	public sealed class WWW
 	{
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 	}
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
 			if (!s_scenes.ContainsKey(name)) s_sceneOrder.Add(name);
 			s_scenes[name] = build;
 		}
-		public static IEnumerable<string> SceneNames { get { return s_sceneOrder; } }
 
 		/// <summary>Loads a scene now: destroys the objects not kept by DontDestroyOnLoad, runs the builder, sends OnLevelWasLoaded.</summary>
 		public static void LoadLevel(string name)
@@ -493,10 +492,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			s_invokes.RemoveAll(e => e.owner == (object)mb && (method == null || e.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_invokes.Any(e => e.owner == (object)mb && (method == null || e.method == method));
 		}
 		static void RunInvokes()
 		{

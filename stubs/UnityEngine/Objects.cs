@@ -25,8 +25,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string value) { _name = value; }
 
-		public int GetInstanceID() { return _id; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other)
 		{
@@ -53,7 +51,6 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -62,7 +59,6 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -70,7 +66,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type).ToArray(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T)).Cast<T>().ToArray(); }
 	}
 
@@ -87,10 +82,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool inScene)
 		{
 			this.name = name;
@@ -113,7 +104,6 @@ namespace UnityEngine
 			activeSelfFlag = value;
 			Engine.ActivationChanged(this, was);
 		}
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type componentType)
@@ -138,17 +128,10 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
@@ -157,8 +140,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, includeInactive).ToArray(); }
 		IEnumerable<Component> Collect(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !ActiveChain) yield break;
@@ -177,47 +158,16 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = _transform; t != null; t = t.parentRef)
-				if (includeInactive || t.gameObject.ActiveChain) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.Message(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in Engine.Subtree(_transform)) any |= Engine.Message(t.gameObject, methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = _transform; t != null; t = t.parentRef) any |= Engine.Message(t.gameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -247,11 +197,6 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.SceneObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -263,41 +208,16 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return gameObjectRef; } }
 		public Transform transform { get { return gameObjectRef != null ? gameObjectRef.transform : null; } }
-		public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
-		public bool CompareTag(string tag) { return gameObjectRef.tag == tag; }
 
 		public Renderer renderer { get { return gameObjectRef.renderer; } }
 		public AudioSource audio { get { return gameObjectRef.audio; } }
 		public Camera camera { get { return gameObjectRef.camera; } }
-		public Collider collider { get { return gameObjectRef.collider; } }
 
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return gameObjectRef.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObjectRef.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObjectRef.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return gameObjectRef.GetComponentInParent(type); }
-		public T[] GetComponentsInParent<T>() { return gameObjectRef.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObjectRef.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObjectRef.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObjectRef.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObjectRef.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { gameObjectRef.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { gameObjectRef.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -314,7 +234,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && gameObjectRef != null && gameObjectRef.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -324,50 +243,14 @@ namespace UnityEngine
 		internal bool started;
 		internal bool enabledState;
 
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object r = Engine.CallByName(this, methodName, value);
-			IEnumerator routine = r as IEnumerator;
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-			so.name = "";
-			Cloner.FillDefaults(so);
-			Engine.CallMessage(so, "Awake");
-			Engine.CallMessage(so, "OnEnable");
-			return so;
-		}
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(Cloner.FindType(className)); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public class TextAsset : Object
@@ -378,7 +261,6 @@ namespace UnityEngine
 		public TextAsset(string text) { _text = text ?? ""; }
 
 		public string text { get { return _text; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(_text); } }
 		public override string ToString() { return _text; }
 	}
 }

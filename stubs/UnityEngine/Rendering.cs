@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		float? _aspect;
@@ -15,21 +13,12 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float fieldOfView = 60f;
-		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public float aspect
 		{
 			get { return _aspect ?? (float)Screen.width / Screen.height; }
 			set { _aspect = value; }
 		}
-		public void ResetAspect() { _aspect = null; }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		// The enabled camera on an active object tagged MainCamera.
 		public static Camera main
@@ -44,8 +33,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Engine.FindAll(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); } }
 
 		// Camera space: x right, y up, z forward (distance from the camera).
 		Vector3 ToCamera(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
@@ -63,34 +50,18 @@ namespace UnityEngine
 			Vector3 l = new Vector3((position.x / Screen.width * 2f - 1f) * w, (position.y / Screen.height * 2f - 1f) * h, position.z);
 			return FromCamera(l);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-		}
-		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.rotation * Vector3.forward);
 		}
-		public Ray ViewportPointToRay(Vector3 position) { return ScreenPointToRay(ViewportToScreenPoint(position)); }
 	}
 
 	public class Renderer : Component
 	{
 		Material _shared;
-		Material[] _sharedMaterials;
 		bool _instanced;
 
 		public bool enabled = true;
-		public int sortingOrder;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		public Material sharedMaterial
 		{
@@ -110,16 +81,6 @@ namespace UnityEngine
 				return _shared;
 			}
 			set { _shared = value; _instanced = true; }
-		}
-		public Material[] sharedMaterials
-		{
-			get { return _sharedMaterials ?? (_shared != null ? new[] { _shared } : new Material[0]); }
-			set { _sharedMaterials = value; _shared = value != null && value.Length > 0 ? value[0] : null; _instanced = false; }
-		}
-		public Material[] materials
-		{
-			get { return new[] { material }; }
-			set { sharedMaterials = value; _instanced = true; }
 		}
 	}
 
@@ -150,28 +111,15 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, Texture> e in source._textures) _textures[e.Key] = e.Value;
 		}
 		internal Material() { }
-
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetColor(string propertyName, Color color) { _colors[propertyName] = color; }
-		public Color GetColor(string propertyName) { Color c; return _colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetFloat(string propertyName, float value) { _floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float f; return _floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return _textures.TryGetValue(propertyName, out t) ? t : null; }
-		public bool HasProperty(string propertyName) { return _colors.ContainsKey(propertyName) || _floats.ContainsKey(propertyName) || _textures.ContainsKey(propertyName); }
 	}
 
 	public class Texture : Object
 	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		internal Texture2D() { }
 	}
 
 	// A movie plays for its duration in game time.
@@ -182,11 +130,7 @@ namespace UnityEngine
 
 		public float duration { get; set; }
 		public AudioClip audioClip { get; set; }
-		public bool loop { get; set; }
-		public bool isPlaying { get { return _playing && (loop || Engine.time - _started < duration); } }
-		public bool isReadyToPlay { get { return true; } }
 		public void Play() { if (!_playing) _started = Engine.time; _playing = true; }
-		public void Pause() { _playing = false; }
 		public void Stop() { _playing = false; }
 	}
 
@@ -195,17 +139,12 @@ namespace UnityEngine
 		Vector3[] _vertices = new Vector3[0];
 		Vector2[] _uv = new Vector2[0];
 		int[] _triangles = new int[0];
-		Color[] _colors = new Color[0];
 
 		// The arrays are copied in and out, as the engine does.
 		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
 		public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = (int[])(value ?? new int[0]).Clone(); } }
-		public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = (Color[])(value ?? new Color[0]).Clone(); } }
-		public int vertexCount { get { return _vertices.Length; } }
 		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
-		public void Clear() { _vertices = new Vector3[0]; _uv = new Vector2[0]; _triangles = new int[0]; _colors = new Color[0]; }
 	}
 
 	public sealed class MeshFilter : Component
@@ -228,34 +167,24 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 
 		public bool isPlaying
 		{
 			get { return _playing && clip != null && (loop || Engine.time - _started < clip.length); }
 		}
-		public float time { get { return _playing ? (float)(Engine.time - _started) : 0f; } set { _started = Engine.time - value; } }
 		public void Play() { if (clip == null) return; _started = Engine.time; _playing = true; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { _playing = false; }
-		public void Pause() { _playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public static class AudioListener
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool Raycast(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
 	}
@@ -305,10 +234,6 @@ namespace UnityEngine
 		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Vector3 point { get { return m_Point; } }
-		public float distance { get { return m_Distance; } }
-		public Vector3 normal { get { return Vector3.zero; } }
 	}
 
 	// Ray casts against the box and sphere colliders of active objects on the mask's layers, nearest first.
@@ -316,7 +241,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
@@ -331,9 +255,6 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.m_Distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -342,13 +263,6 @@ namespace UnityEngine
 			return hits.Length > 0;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
 	}
 
 	public static class Gizmos
@@ -356,9 +270,6 @@ namespace UnityEngine
 		public static Color color { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public sealed class GUISkin : Object
@@ -370,6 +281,5 @@ namespace UnityEngine
 	{
 		public static GUISkin skin { get; set; }
 		public static bool Button(Rect position, string text) { return false; }
-		public static void Label(Rect position, string text) { }
 	}
 }

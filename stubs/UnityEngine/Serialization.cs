@@ -24,8 +24,6 @@ namespace UnityEngine
 			if (o != null) s_cache[path] = o;
 			return o;
 		}
-		public static Object Load(string path, Type systemTypeInstance) { return As(Load(path), systemTypeInstance); }
-		public static T Load<T>(string path) where T : Object { return (T)As(Load(path), typeof(T)); }
 		public static void UnloadAsset(Object assetToUnload)
 		{
 			foreach (string key in s_cache.Where(e => ReferenceEquals(e.Value, assetToUnload)).Select(e => e.Key).ToArray()) s_cache.Remove(key);

@@ -8,36 +8,16 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
-	}
-
 	public static class Application
 	{
 		internal static string loadedLevelNameValue = "";
 		internal static int loadedLevelValue = -1;
 
 		public static string loadedLevelName { get { return loadedLevelNameValue; } }
-		public static int loadedLevel { get { return loadedLevelValue; } }
-		public static int levelCount { get { return new List<string>(Engine.SceneNames).Count; } }
 
 		// The scene is loaded at the end of the current frame.
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-		public static void LoadLevel(int index)
-		{
-			List<string> names = new List<string>(Engine.SceneNames);
-			Engine.RequestLoad(index >= 0 && index < names.Count ? names[index] : null);
-		}
 		public static void Quit() { Engine.QuitRequested = true; }
-
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static string version { get { return "1.0"; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; }
 
 		// The folder named by GAME_DATA, else ./data; created on demand.
 		public static string persistentDataPath
@@ -53,21 +33,13 @@ namespace UnityEngine
 		}
 		// The game's own data folder: the start's output folder, where StreamingAssets are copied.
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-		public static string temporaryCachePath { get { return persistentDataPath; } }
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
 
 	public static class Time
 	{
-		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
 		public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
-		public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return (float)Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
-		public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
 	}
 
 	public struct Resolution
@@ -86,26 +58,11 @@ namespace UnityEngine
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
 		public static bool fullScreen { get; set; }
-		public static float dpi { get { return 96f; } }
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			s_width = width;
 			s_height = height;
 			fullScreen = fullscreen;
-		}
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
-		public static Resolution currentResolution { get { return new Resolution { width = s_width, height = s_height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions
-		{
-			get
-			{
-				return new[]
-				{
-					new Resolution { width = 1024, height = 768, refreshRate = 60 },
-					new Resolution { width = 1280, height = 720, refreshRate = 60 },
-					new Resolution { width = 1920, height = 1080, refreshRate = 60 },
-				};
-			}
 		}
 	}
 
@@ -116,19 +73,9 @@ namespace UnityEngine
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { Out.WriteLine(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Out.WriteLine(Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Err.WriteLine(Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Err.WriteLine(exception.ToString()); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return false; } }
 	}
 
 	// Kept in PlayerPrefs.json under persistentDataPath; written on every change.
@@ -178,20 +125,7 @@ namespace UnityEngine
 			JToken t = Prefs[key];
 			return t != null && t.Type == JTokenType.String ? (string)t : defaultValue;
 		}
-		public static bool HasKey(string key) { return Prefs[key] != null; }
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-		public static void DeleteAll() { Prefs.RemoveAll(); Save(); }
 		public static void Save() { File.WriteAllText(s_file ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), Prefs.ToString()); }
-	}
-
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
 	}
 
 	// The input of one frame, set by the start (or a test) before Engine.Step; Engine clears it after the frame.
@@ -264,20 +198,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return s_held.Contains(Mouse(button)); }
 		public static bool GetMouseButtonDown(int button) { return s_down.Contains(Mouse(button)); }
 		public static bool GetMouseButtonUp(int button) { return s_up.Contains(Mouse(button)); }
-		public static bool GetButton(string buttonName) { return s_held.Contains(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return s_down.Contains(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return s_up.Contains(buttonName); }
-		public static bool GetKey(string name) { return s_held.Contains(name); }
-		public static bool GetKeyDown(string name) { return s_down.Contains(name); }
-		public static bool GetKeyUp(string name) { return s_up.Contains(name); }
-		public static float GetAxis(string axisName) { return 0f; }
 		public static bool anyKey { get { return s_held.Count > 0; } }
-		public static bool anyKeyDown { get { return s_down.Count > 0; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool touchSupported { get { return false; } }
-		public static bool mousePresent { get { return true; } }
 	}
 
 	public static class Random
@@ -285,18 +207,9 @@ namespace UnityEngine
 		static System.Random s_random = new System.Random();
 
 		public static int seed { set { s_random = new System.Random(value); } }
-		public static float value { get { return (float)s_random.NextDouble(); } }
 		// Max exclusive for ints, inclusive for floats.
 		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double a = s_random.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_random.NextDouble());
-				return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-			}
-		}
 	}
 
 	public struct LayerMask
@@ -308,21 +221,8 @@ namespace UnityEngine
 		}
 
 		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0) mask |= 1 << l;
-			}
-			return mask;
-		}
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 			get { return parentRef; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if (parent == parentRef) return;
@@ -52,25 +51,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.parentRef)
-				if (t == parent) return true;
-			return false;
-		}
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray()) c.parent = null;
-		}
-		public int GetSiblingIndex() { return parentRef != null ? parentRef.children.IndexOf(this) : 0; }
-		public void SetSiblingIndex(int index)
-		{
-			if (parentRef == null) return;
-			parentRef.children.Remove(this);
-			parentRef.children.Insert(Math.Max(0, Math.Min(index, parentRef.children.Count)), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		// A name finds a direct child; a path ("a/b/c") walks down the hierarchy. Inactive children are found too.
 		public Transform Find(string name)
@@ -93,7 +73,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -105,34 +84,17 @@ namespace UnityEngine
 			get { return parentRef == null ? _localRotation : parentRef.rotation * _localRotation; }
 			set { _localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return parentRef == null ? _localScale : Vector3.Scale(parentRef.lossyScale, _localScale); }
 		}
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = Quaternion.Inverse(rotation) * (point - position);
 			Vector3 s = lossyScale;
 			return new Vector3(Div(p.x, s.x), Div(p.y, s.y), Div(p.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 	}
-
-	public enum Space { World = 0, Self = 1 }
 }

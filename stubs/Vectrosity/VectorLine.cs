@@ -5,9 +5,9 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-	public enum LineType { Continuous, Discrete }
+	public enum LineType { Continuous }
 
-	public enum Joins { None, Fill, Weld }
+	public enum Joins { None, Weld }
 
 	public class VectorLine
 	{

@@ -55,9 +55,4 @@ public class tk2dSprite : MonoBehaviour
 	{
 		_spriteName = spriteName;
 	}
-
-	public void SetSprite(int newSpriteId)
-	{
-		spriteId = newSpriteId;
-	}
 }
