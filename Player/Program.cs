@@ -268,7 +268,7 @@ namespace Start
 			Engine.Steps(SettleFrames);
 		}
 
-		/// <summary>type &lt;object&gt; &lt;text&gt;: sets a UIInput's value.</summary>
+		/// <summary>type &lt;object&gt; &lt;text&gt;: sets a UIInput's value, a popup list's choice or a slider's value (a number).</summary>
 		public static void TypeText(string rest, TextWriter output)
 		{
 			List<string> tokens = Tokenize(rest);
@@ -277,6 +277,21 @@ namespace Start
 				GameObject go = SceneKit.Find(string.Join(" ", tokens.Take(i)));
 				UIInput input = go != null ? go.GetComponent<UIInput>() : null;
 				UIPopupList popup = go != null ? go.GetComponent<UIPopupList>() : null;
+				UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+				if (input == null && slider != null)
+				{
+					// As moving the slider to that value does (its onChange runs).
+					float v;
+					string text = string.Join(" ", tokens.Skip(i));
+					if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+					{
+						output.WriteLine("not a number: " + text);
+						return;
+					}
+					slider.value = v;
+					Engine.Steps(SettleFrames);
+					return;
+				}
 				if (input == null && popup != null)
 				{
 					// A popup list's choice, as picking one of its items sets it.
@@ -303,35 +318,62 @@ namespace Start
 			Engine.Run(s);
 		}
 
-		/// <summary>The renderer's stand-in: the active objects as an indented tree, with their visible text and sprite.</summary>
+		/// <summary>The renderer's stand-in: the active objects in some camera's view as an indented tree, with their
+		/// visible text and sprite, disabled buttons marked and clickable world objects (tiles, units) with their place.</summary>
 		public static string ScreenText()
 		{
 			StringBuilder sb = new StringBuilder();
+			List<Camera> cameras = Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Camera>())
+				.Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
 			foreach (GameObject root in Engine.Roots())
-				if (root.activeInHierarchy) Print(root.transform, 0, sb);
+				if (root.activeInHierarchy) Print(root.transform, 0, sb, cameras);
 			return sb.ToString();
 		}
 
-		static void Print(Transform t, int depth, StringBuilder sb)
+		// An orthographic camera sees orthographicSize * 2 high and that times its aspect wide around itself.
+		static bool InView(Vector3 position, List<Camera> cameras)
 		{
-			sb.Append(' ', depth * 2).Append(t.name);
+			foreach (Camera cam in cameras)
+			{
+				Vector3 p = cam.WorldToScreenPoint(position);
+				if (p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height) return true;
+			}
+			return false;
+		}
+
+		// An object is printed when something of it is seen or heard, or when it holds such an object.
+		static void Print(Transform t, int depth, StringBuilder sb, List<Camera> cameras)
+		{
+			if (!InView(t.position, cameras)) return;
+			// A widget or panel faded out (alpha 0) is not seen, nor is what it holds.
+			UIRect rect = t.GetComponent<UIRect>();
+			if (rect != null && rect.enabled && rect.alpha <= 0f) return;
+			StringBuilder line = new StringBuilder();
 			foreach (Component c in t.GetComponents<Component>())
 			{
 				Behaviour b = c as Behaviour;
 				if (b != null && !b.enabled) continue;
-				if (c is UILabel) sb.Append(" \"").Append(OneLine(((UILabel)c).text)).Append('"');
-				else if (c is TMPro.TextMeshPro) sb.Append(" \"").Append(OneLine(((TMPro.TextMeshPro)c).text)).Append('"');
-				else if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) sb.Append(" [").Append(((UISprite)c).spriteName).Append(']');
-				else if (c is tk2dSprite && ((tk2dSprite)c).CurrentSprite.name != null) sb.Append(" [").Append(((tk2dSprite)c).CurrentSprite.name).Append(']');
+				if (c is UILabel) line.Append(" \"").Append(OneLine(((UILabel)c).text)).Append('"');
+				else if (c is TMPro.TextMeshPro) line.Append(" \"").Append(OneLine(((TMPro.TextMeshPro)c).text)).Append('"');
+				else if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) line.Append(" [").Append(((UISprite)c).spriteName).Append(']');
+				else if (c is tk2dSprite && ((tk2dSprite)c).CurrentSprite.name != null) line.Append(" [").Append(((tk2dSprite)c).CurrentSprite.name).Append(']');
 				else if (c is Awesomium.Unity.WebUIComponent && ((Awesomium.Unity.WebUIComponent)c).Source != null)
 				{
 					Awesomium.Unity.WebUIComponent web = (Awesomium.Unity.WebUIComponent)c;
-					sb.Append(" <").Append(web.Source.IsFile ? web.Source.LocalPath : web.Source.ToString()).Append(web.PageText == null ? " (no page)>" : ">");
+					line.Append(" <").Append(web.Source.IsFile ? web.Source.LocalPath : web.Source.ToString()).Append(web.PageText == null ? " (no page)>" : ">");
 				}
+				else if (c is UIButton && !((UIButton)c).isEnabled) line.Append(" (disabled)");
+				else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) line.Append(" (playing ").Append(((AudioSource)c).clip.name).Append(')');
 			}
-			sb.AppendLine();
+			// A clickable world object (not under the UI's camera): where it is, so units show on their tiles.
+			if (t.GetComponent<Collider>() != null && !IsUI(t.gameObject) && t.root.GetComponentsInChildren<UICamera>(true).Length == 0)
+				line.Append(" @").Append((int)Math.Round(t.position.x)).Append(',').Append((int)Math.Round(t.position.y));
+			StringBuilder children = new StringBuilder();
 			foreach (Transform child in t)
-				if (child.gameObject.activeSelf) Print(child, depth + 1, sb);
+				if (child.gameObject.activeSelf) Print(child, depth + 1, children, cameras);
+			if (line.Length == 0 && children.Length == 0) return;
+			sb.Append(' ', depth * 2).Append(t.name).Append(line).AppendLine();
+			sb.Append(children);
 		}
 
 		static string OneLine(string text)

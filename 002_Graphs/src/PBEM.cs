@@ -133,15 +133,16 @@ public class PBEM
 	}
 
 	/// <summary>
-	/// side: the accepter's side; firstPlayer: the side 1 player, who moves first.
+	/// side: the accepter's side; sideOnePlayer: the side 1 player. The service hands the first turn to the player of
+	/// the side that starts the scenario (a new game opens on that side's phase), which is not always side 1.
 	/// </summary>
-	public void AcceptChallenge(PBEMChallenge challenge, string password, int side, string firstPlayer, Action<int> callback)
+	public void AcceptChallenge(PBEMChallenge challenge, string password, int side, string sideOnePlayer, Action<int> callback)
 	{
 		ApiUrl url = urls.NewApiUrl("accept_challenge")
 			.AddParam("id", challenge.id)
 			.AddParam("password", password ?? string.Empty)
 			.AddParam("side", side)
-			.AddParam("name", firstPlayer ?? string.Empty);
+			.AddParam("name", sideOnePlayer ?? string.Empty);
 		Send(url, null, answer => callback(Code(answer)));
 	}
 

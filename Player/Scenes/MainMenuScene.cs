@@ -194,7 +194,9 @@ namespace Start
 			GameObject language = Make("Language", settings, Row(5));
 			UIPopupList languages = Add<UIPopupList>(language, "value", "English");
 			languages.items.AddRange(new[] { "English", "Spanish", "Japanese" });
-			Add<LanguageInterface>(language);
+			LanguageInterface chooser = Add<LanguageInterface>(language);
+			// The list's choice goes to LanguageChosen (the scene's event trigger passes the chosen item).
+			languages.onChange.Add(new EventDelegate(() => chooser.LanguageChosen(UIPopupList.current.value)));
 			Label(language, "Language");
 
 			GameObject more = Make("More Settings", settings, new Vector3(300, 0, 0));
@@ -231,8 +233,12 @@ namespace Start
 			BasicsScene scene = Add<BasicsScene>(basics, "_pages", pages, "_unit", Add<UISprite>(unit), "_unitStart", start,
 				"_unitDestination", destination, "_unitSpeed", 1f, "_bkgSelected", Add<UISprite>(tile),
 				"_bkgBottomSelected", Add<UISprite>(bottom));
-			Button("Next Page Button", basics, 5, "Next", scene.NextPage);
-			Button("Previous Page Button", basics, 6, "Previous", scene.PreviousPage);
+			// NextPage and PreviousPage have no bounds check: each page holds only the buttons that lead to another page.
+			for (int i = 0; i < pages.Length; i++)
+			{
+				if (i < pages.Length - 1) Button("Next Page Button", pages[i].gameObject, 5, "Next", scene.NextPage);
+				if (i > 0) Button("Previous Page Button", pages[i].gameObject, 6, "Previous", scene.PreviousPage);
+			}
 			Button("Basics Back Button", basics, 7, "Back", () => { mainMenu.TransitionDown(basics, main); scene.ResetPages(); });
 		}
 

@@ -22,8 +22,26 @@ public class UIInput : MonoBehaviour
 
 public class UIPopupList : MonoBehaviour
 {
+	public static UIPopupList current;
+
 	public List<string> items = new List<string>();
-	public string value;
+	[SerializeField] string mSelectedItem;
+	/// <summary>Runs when the chosen item changes (the scene's event trigger).</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	public string value
+	{
+		get { return mSelectedItem; }
+		set
+		{
+			if (value == mSelectedItem) return;
+			mSelectedItem = value;
+			UIPopupList previous = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = previous;
+		}
+	}
 }
 
 public class UISlider : MonoBehaviour

@@ -14,7 +14,7 @@
 //   issue_challenge?scenario=&low=&high=&side=&password=&paired=   {"error":0,"id":n}
 //   cancel_challenge?id=                                       {"error":0}
 //   check_challenge_password?id=&password=                     {"error":0,"valid":true|false}
-//   accept_challenge?id=&password=&side=&name=                 {"error":0,"games":[id...]}
+//   accept_challenge?id=&password=&side=&name=                 {"error":0,"games":[id...]}   first turn: the scenario's first side
 //   download_game?id=                                          {"error":0,"game":{game..., "ErrorCode","MapName","Data","PlayerNext","ScoreSide","WinningSide"}}
 //   mark_game_viewed?id=&viewed=                               {"error":0}
 //   upload_game?id=&notify=&next=&next_side=   POST body {"Data","ScoreSide","GameOver","WinningSide"}   {"error":0}

@@ -101,12 +101,25 @@ namespace PbemStandIn
 			}
 		}
 
-		// A tournament game, as the service's tournament organiser would make it; side 1 (Axis) moves first.
+		// The side that moves first in each scenario: the starting team of its starting day in the game's data
+		// (Resources/Scenarios/<name>). The game opens a new game on that side's phase, so its player gets the first turn.
+		static readonly Dictionary<string, int> FirstSides = new Dictionary<string, int>
+		{
+			{ "Race to the Meuse", 1 }, { "Luck of the Draw", 1 }, { "Bitter End", 1 }, { "The Endgame", 2 }
+		};
+
+		static int FirstSide(string mapName)
+		{
+			int side;
+			return mapName != null && FirstSides.TryGetValue(mapName, out side) ? side : 1;
+		}
+
+		// A tournament game, as the service's tournament organiser would make it; the scenario's first side moves first.
 		public int CreateTournamentGame(string mapName, string axisPlayer, string alliedPlayer, int seconds)
 		{
 			lock (sync)
 			{
-				Game game = NewGame(mapName, axisPlayer, 1, alliedPlayer, 2, axisPlayer);
+				Game game = NewGame(mapName, axisPlayer, 1, alliedPlayer, 2, FirstSide(mapName) == 1 ? axisPlayer : alliedPlayer);
 				game.Tournament = true;
 				foreach (Player p in game.Players)
 				{
@@ -240,10 +253,10 @@ namespace PbemStandIn
 			}
 		}
 
-		// The accepter takes the side the challenger left (the client also sends it as side); firstPlayer: the player
-		// the client names to move first (the side 1 player).
+		// The accepter takes the side the challenger left (the client also sends it as side); sideOnePlayer: the side 1
+		// player, as the client names him. The scenario's first side moves first (FirstSide), not always side 1.
 		// A paired challenge makes a second game with the sides swapped.
-		public JObject AcceptChallenge(string user, int id, string password, int side, string firstPlayer)
+		public JObject AcceptChallenge(string user, int id, string password, int side, string sideOnePlayer)
 		{
 			lock (sync)
 			{
@@ -263,12 +276,12 @@ namespace PbemStandIn
 				challenges.Remove(c);
 				string sideOne = c.Side == 1 ? c.Challenger : user;
 				string sideTwo = c.Side == 1 ? user : c.Challenger;
-				string first = firstPlayer == sideTwo ? sideTwo : sideOne;
+				bool sideOneFirst = FirstSide(c.MapName) == 1;
 				JArray ids = new JArray();
-				ids.Add(NewGame(c.MapName, sideOne, 1, sideTwo, 2, first).Id);
+				ids.Add(NewGame(c.MapName, sideOne, 1, sideTwo, 2, sideOneFirst ? sideOne : sideTwo).Id);
 				if (c.Paired)
 				{
-					ids.Add(NewGame(c.MapName, sideTwo, 1, sideOne, 2, sideTwo).Id);
+					ids.Add(NewGame(c.MapName, sideTwo, 1, sideOne, 2, sideOneFirst ? sideTwo : sideOne).Id);
 				}
 				JObject o = Error(ERR_OK);
 				o["games"] = ids;
