@@ -140,6 +140,27 @@ public class ComputerOpponentTests
 	}
 
 	/// <summary>
+	/// 1 SS Panzer and 116 Panzer set up together on Werbomont: once the computer's armour may move, 116 Panzer goes on
+	/// to Manhay and that activation is committed, rather than 116 Panzer being sent to the tile it stands on, turn after turn.
+	/// </summary>
+	[Fact]
+	public void TheComputersPanzerBesideTheSSOnWerbomontGoesOnToManhayAndTheActivationEnds()
+	{
+		MenuRun.Start(NewData(), "wait 3", "click \"Play Button\"", "wait 1", "click \"Side Switch\"", "wait 1");
+		EveryDay("commandoChance", 0f);
+		foreach (ScenarioDescription.Reinforcement unit in (Array)typeof(ScenarioDescription).GetField("reinforcements", Any).GetValue(Resources.Load("Scenarios/Race to the Meuse")))
+			if (unit.name == "1 SS Panzer Division" || unit.name == "116 Panzer Division") unit.tile = "Werbomont";
+		output = new StringWriter();
+		Engine.Log = output;
+		Play("click \"Play CO Button\"");
+		Func<string> werbomont = () => output.ToString().Split("PlayCommand: activate_Werbomont").Skip(1).FirstOrDefault();
+		PlayTheOtherSide(() => werbomont() != null && werbomont().Contains("PlayCommand: commit_"));
+
+		Assert.Contains("PlayCommand: move_116 Panzer Division(Clone)_Manhay\n", werbomont().Split("PlayCommand: commit_false")[0]);
+		Assert.Same(T("Manhay"), U("116 Panzer Division").Tile);
+	}
+
+	/// <summary>
 	/// An attack of the computer's won with armour (what the combat panel calls when no defender is left): the computer
 	/// picks a tile its armour reaches by breakthrough, moves there, commits, and the combats and the turn go on.
 	/// </summary>

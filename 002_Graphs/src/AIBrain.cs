@@ -256,7 +256,7 @@ public class AIBrain {
 
 		if (sp1 != null && (sp1.Tile == spa || sp1.Tile == werbomont)) {
 			var pz = gmCO.NameToUnit("116 Panzer Division");
-			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && gmCO.UnitCanReach(pz, sp1unit.Tile, "Move")) {
+			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && pz.Tile != sp1unit.Tile && gmCO.UnitCanReach(pz, sp1unit.Tile, "Move")) {
 				return GetMove(pz, sp1unit.Tile);
 			}
 
