@@ -159,37 +159,14 @@ namespace Start
 		/// <summary>The save panel and its slots "Slot 1".."Slot 4" (each with a "Label"), as in the main menu.</summary>
 		static GameObject BuildSavePanel(GameObject parent)
 		{
-			GameObject savePanel = Make("Save Panel", parent, new Vector3(300, 0, 0));
-			Add<UIPanel>(savePanel, "mAlpha", 0f);
-			GameObject selected = Make("Selected Slot", savePanel);
-			UIAtlas atlas = Add<UIAtlas>(Make("Slot Atlas", savePanel));
-			atlas.spriteList.Add(new UISpriteData { name = "IF_NG_Selected" });
-			Add<UISprite>(selected, "atlas", atlas);
-			Add<MyAnimation>(selected, "_duration", 0.5f, "_loop", true);
-			selected.SetActive(false);
-			string[] names = MainMenuScene.SaveSlots;
-			UIButton[] slots = new UIButton[names.Length];
-			for (int i = 0; i < slots.Length; i++)
+			SavePanel panel = MainMenuScene.BuildSavePanel(parent, new Vector3(300, 0, 0), MainMenuScene.SaveSlots, (name, i, savePanel) =>
 			{
-				UIButton slot = slots[i] = Button<UIButton>(names[i], savePanel, new Vector3(0, 150 - 70 * i, 0), "Empty Save Slot.", null);
+				UIButton slot = Button<UIButton>(name, savePanel, new Vector3(0, 150 - 70 * i, 0), "Empty Save Slot.", null);
 				slot.normalSprite = "IF_NG_GameBox_Blank";
-				// What the slot's button calls in the scene (SlotChosen is wired, not called by code).
-				slot.onClick.Add(new EventDelegate(() => CallPrivate(savePanel.GetComponent<SavePanel>(), "SlotChosen", slot)));
-			}
-			GameObject feedback = Make("Save Feedback", savePanel);
-			Add<UISprite>(feedback, "color", new Color(1, 1, 1, 0));
-			Add<FadingTextPopup>(feedback, "_fadeDuration", 0.25f, "_visibleDuration", 2f);
-			Add<TMPro.TextMeshPro>(Make("Label", feedback));
-			feedback.SetActive(false);
-			SavePanel panel = Add<SavePanel>(savePanel, "_selectedAnimation", selected, "_transitionTime", 0.25f, "_slots", slots, "_feedback", feedback);
-			Button<MenuButton>("Save Button", savePanel, new Vector3(0, -150, 0), "Save", panel.SaveGame, false);
-			return savePanel;
-		}
-
-		static void CallPrivate(object target, string method, object arg)
-		{
-			target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
-				| System.Reflection.BindingFlags.Public).Invoke(target, new[] { arg });
+				return slot;
+			});
+			Button<MenuButton>("Save Button", panel.gameObject, new Vector3(0, -150, 0), "Save", panel.SaveGame, false);
+			return panel.gameObject;
 		}
 
 		/// <summary>The main menu's help and history pages, closed by "Hide Help Button".</summary>

@@ -106,7 +106,29 @@ namespace Start
 			Set(face, "_scenarioSprites", ScenarioSprites(ftf, "FTF ", face.OnScenarioClicked));
 			Button("Play FTF Button", ftf, 7, "Play", face.Play);
 
-			GameObject savePanel = Make("Save Panel", play, new Vector3(0, 300, 0));
+			// The resume panel also shows the game that each briefing saves in the slot "autosave".
+			SavePanel saveComponent = BuildSavePanel(play, new Vector3(0, 300, 0), SaveSlots.Concat(new[] { "autosave" }).ToArray(), (name, i, parent) =>
+			{
+				UIButton slot = Button(name, parent, i, null, null, "IF_NG_GameBox_Blank");
+				Add<TMPro.TextMeshPro>(Make("Label", slot.gameObject));
+				return slot;
+			});
+			GameObject savePanel = saveComponent.gameObject;
+
+			PlayPanel panel = Add<PlayPanel>(play, "_playComputer", computer, "_playFace", face, "_savePanel", saveComponent);
+			Button("Resume CO Button", co, 8, "Resume", panel.ResumeCO);
+			Button("Resume FTF Button", ftf, 8, "Resume", panel.ResumeFTF);
+			Button("Resume Button", savePanel, 5, "Resume", panel.Resume);
+			Button("Play Back Button", play, 9, "Back", () => mainMenu.TransitionDown(play, main));
+		}
+
+		/// <summary>
+		/// A save panel with its SavePanel: the selected slot's animation, a slot button for each name (made by slotButton
+		/// from the name, its row and the panel) and the feedback popup.
+		/// </summary>
+		public static SavePanel BuildSavePanel(GameObject parent, Vector3 position, string[] names, Func<string, int, GameObject, UIButton> slotButton)
+		{
+			GameObject savePanel = Make("Save Panel", parent, position);
 			Add<UIPanel>(savePanel, "mAlpha", 0f);
 			GameObject selected = Make("Selected Slot", savePanel);
 			UIAtlas atlas = Add<UIAtlas>(Make("Slot Atlas", savePanel));
@@ -114,14 +136,10 @@ namespace Start
 			Add<UISprite>(selected, "atlas", atlas);
 			Add<MyAnimation>(selected, "_duration", 0.5f, "_loop", true);
 			selected.SetActive(false);
-			// The resume panel also shows the game that each briefing saves in the slot "autosave".
-			string[] names = SaveSlots.Concat(new[] { "autosave" }).ToArray();
 			UIButton[] slots = new UIButton[names.Length];
 			for (int i = 0; i < slots.Length; i++)
 			{
-				slots[i] = Button(names[i], savePanel, i, null, null, "IF_NG_GameBox_Blank");
-				Add<TMPro.TextMeshPro>(Make("Label", slots[i].gameObject));
-				UIButton slot = slots[i];
+				UIButton slot = slots[i] = slotButton(names[i], i, savePanel);
 				// What the slot's button calls in the scene (SlotChosen is wired, not called by code).
 				slot.onClick.Add(new EventDelegate(() => Call(savePanel.GetComponent<SavePanel>(), "SlotChosen", slot)));
 			}
@@ -130,14 +148,7 @@ namespace Start
 			Add<FadingTextPopup>(feedback, "_fadeDuration", 0.25f, "_visibleDuration", 2f);
 			Add<TMPro.TextMeshPro>(Make("Label", feedback));
 			feedback.SetActive(false);
-			SavePanel saveComponent = Add<SavePanel>(savePanel, "_selectedAnimation", selected, "_transitionTime", 0.25f,
-				"_slots", slots, "_feedback", feedback);
-
-			PlayPanel panel = Add<PlayPanel>(play, "_playComputer", computer, "_playFace", face, "_savePanel", saveComponent);
-			Button("Resume CO Button", co, 8, "Resume", panel.ResumeCO);
-			Button("Resume FTF Button", ftf, 8, "Resume", panel.ResumeFTF);
-			Button("Resume Button", savePanel, 5, "Resume", panel.Resume);
-			Button("Play Back Button", play, 9, "Back", () => mainMenu.TransitionDown(play, main));
+			return Add<SavePanel>(savePanel, "_selectedAnimation", selected, "_transitionTime", 0.25f, "_slots", slots, "_feedback", feedback);
 		}
 
 		static UISprite[] ScenarioSprites(GameObject parent, string prefix, Action<UISprite> clicked)
