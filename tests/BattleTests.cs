@@ -103,6 +103,20 @@ public class BattleTests
 		Assert.Equal("Pass", Label("Commit Button/Label"));
 	}
 
+	[Fact]
+	public void AMechUnitThatTakesTheInfReplacementUsesItUp()
+	{
+		// On 24 December the Allies place theirs and pass first; the Axis has one Inf replacement and no Mech one.
+		Idle("The Endgame");
+		Run("click Commit Button", "click Confirm Commit Button", "wait 3", "click Continue Button", "wait 2", "click Close Button");
+		Assert.Equal(GameManager.GameState.Replacements, State);
+
+		Run("click \"15 PG Division(Clone)\"", "click \"26 VG Division(Clone)\"");
+		Assert.Equal(4, U("15 PG Division").TotalStrength);
+		Assert.Equal(3, U("26 VG Division").TotalStrength);
+		Assert.Equal("0", Label("Replacements Counter/Replacements Shown/Axis/Inf/Numbers/Center Label"));
+	}
+
 	// ---------------------------------------------------------------- the rules the phases rest on
 
 	[Theory]

@@ -553,7 +553,7 @@ public class GameManager : StateMachineBase
 			yield return new WaitForSeconds(0.4f);
 
 			unit.AddReplacement();
-			_replacements.Remove(unit.UnitType);
+			_replacements.Remove(_replacements.Contains(unit.UnitType) ? unit.UnitType : UnitType.Inf);
 			RefreshReplacements();
 			
 			if (_unitsForReplacement == null || _unitsForReplacement.Count == 0)
@@ -1227,7 +1227,7 @@ public class GameManager : StateMachineBase
 		{
 			unit.AddReplacement();
 			EventManager.UnitReplacement(unit);
-			_replacements.Remove(unit.UnitType);
+			_replacements.Remove(_replacements.Contains(unit.UnitType) ? unit.UnitType : UnitType.Inf);
 			RefreshReplacements();
             UndoSystem.Instance.RegisterReplacement(unit);
 		}
