@@ -178,7 +178,7 @@ namespace Start
 			object[] values = null;
 			for (Type k = comp.GetType(); k != null && method == null; k = k.BaseType)
 			{
-				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != member[1]) continue;
 					object[] converted = ConvertArgs(m.GetParameters(), args);
@@ -194,7 +194,7 @@ namespace Start
 				return;
 			}
 			object result = null;
-			try { result = method.Invoke(method.IsStatic ? null : comp, values); }
+			try { result = method.Invoke(comp, values); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 			if (result is IEnumerator && comp is MonoBehaviour) ((MonoBehaviour)comp).StartCoroutine((IEnumerator)result);
 			Engine.Steps(SettleFrames);

@@ -14,7 +14,7 @@ public class CommitPanelIphone : MonoBehaviour
 		// Show clock only if online game and tournament mode turned on
 		if ( PlayerPrefs.GetString("GameMode") != "Online" || PlayerPrefs.GetInt("TournamentMode") != 1)
         {
-            // The clock stays only when the mode is Online and Tournament is 1. A child
+            // The clock stays only when the mode is Online and TournamentMode is 1. A child
             // IngameClock must exist.
             Destroy(GetComponentInChildren<IngameClock>().gameObject);
         }

@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI kit's button (UIButton): keeps its state and sprites, swaps the target
+// Stand-in for the NGUI UI kit's button (UIButton): keeps its state and sprites, swaps its
 // sprite's name on press/disable, and runs onClick when clicked while enabled. No drawing.
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,8 +10,6 @@ public class UIButton : MonoBehaviour
 	/// <summary>The button whose onClick is running.</summary>
 	public static UIButton current;
 
-	/// <summary>The object whose UISprite shows the state's sprite (this object when null).</summary>
-	public GameObject tweenTarget;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	// Public in the game's copy of the kit (CombatPreview writes it directly).
@@ -49,11 +47,7 @@ public class UIButton : MonoBehaviour
 
 	UISprite TargetSprite
 	{
-		get
-		{
-			GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-			return go.GetComponent<UISprite>();
-		}
+		get { return GetComponent<UISprite>(); }
 	}
 
 	void Init()

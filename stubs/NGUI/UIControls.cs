@@ -6,7 +6,6 @@ using UnityEngine;
 public class UIInput : MonoBehaviour
 {
 	[SerializeField] string mValue = "";
-	public bool isSelected;
 
 	public string value
 	{
@@ -16,7 +15,6 @@ public class UIInput : MonoBehaviour
 
 	public void RemoveFocus()
 	{
-		isSelected = false;
 	}
 }
 

@@ -169,7 +169,7 @@ namespace PbemStandIn
 				case "challenges":
 					return Service.ListChallenges(user, q["map"]);
 				case "issue_challenge":
-					return Service.IssueChallenge(user, q["scenario"], Int(q["low"]), Int(q["high"]), Int(q["side"]), q["password"], q["paired"] == "1");
+					return Service.IssueChallenge(user, q["scenario"], Int(q["side"]), q["password"], q["paired"] == "1");
 				case "cancel_challenge":
 					return Service.CancelChallenge(user, Int(q["id"]));
 				case "check_challenge_password":

@@ -46,7 +46,6 @@ namespace PbemStandIn
 			public int Side;
 			public string Password;
 			public bool Paired;
-			public int Low, High;
 			public DateTime Issued;
 		}
 
@@ -204,7 +203,7 @@ namespace PbemStandIn
 			}
 		}
 
-		public JObject IssueChallenge(string user, string mapName, int low, int high, int side, string password, bool paired)
+		public JObject IssueChallenge(string user, string mapName, int side, string password, bool paired)
 		{
 			if (string.IsNullOrEmpty(mapName) || (side != 1 && side != 2))
 			{
@@ -215,7 +214,7 @@ namespace PbemStandIn
 				Challenge c = new Challenge
 				{
 					Id = nextId++, MapName = mapName, Challenger = user, Side = side,
-					Password = password ?? string.Empty, Paired = paired, Low = low, High = high, Issued = Clock()
+					Password = password ?? string.Empty, Paired = paired, Issued = Clock()
 				};
 				challenges.Add(c);
 				JObject o = Error(ERR_OK);

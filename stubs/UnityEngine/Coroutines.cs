@@ -19,14 +19,10 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	// A running coroutine: a stack of iterators (a yielded IEnumerator runs nested) and what it waits for.
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Wait { Frame, FixedUpdate, EndOfFrame, Seconds, Other }
+		internal enum Wait { Frame, EndOfFrame, Seconds, Other }
 
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
@@ -52,7 +48,6 @@ namespace UnityEngine
 			switch (_wait)
 			{
 				case Wait.Frame: return phase == Wait.Frame && Engine.frameCount > _frame;
-				case Wait.FixedUpdate: return phase == Wait.FixedUpdate && Engine.frameCount > _frame;
 				case Wait.EndOfFrame: return phase == Wait.EndOfFrame && (Engine.frameCount > _frame || _frame == Engine.frameCount);
 				case Wait.Seconds: return phase == Wait.Frame && Engine.frameCount > _frame && Engine.TimeReached(_due);
 				default: return _child == null && phase == Wait.Frame && Engine.frameCount > _frame;
@@ -93,7 +88,6 @@ namespace UnityEngine
 					_due = Engine.time + ((WaitForSeconds)y).seconds;
 				}
 				else if (y is WaitForEndOfFrame) _wait = Wait.EndOfFrame;
-				else if (y is WaitForFixedUpdate) _wait = Wait.FixedUpdate;
 				else if (y is Coroutine && !((Coroutine)y).done)
 				{
 					_wait = Wait.Other;

@@ -85,7 +85,6 @@ namespace UnityEngine
 
 			RunStarts();
 			Broadcast("FixedUpdate");
-			RunCoroutines(Coroutine.Wait.FixedUpdate);
 			RunStarts();
 			Broadcast("Update");
 			RunCoroutines(Coroutine.Wait.Frame);

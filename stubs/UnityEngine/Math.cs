@@ -77,15 +77,6 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
-	public struct Vector4
-	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
-	}
-
 	public struct Quaternion
 	{
 		public float x;
@@ -161,15 +152,6 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	public struct Color32
-	{
-		public byte r;
-		public byte g;
-		public byte b;
-		public byte a;
-		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
-	}
-
 	public struct Rect
 	{
 		public float x;
@@ -190,7 +172,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return _origin; } set { _origin = value; } }
 		public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return _origin + _direction * distance; }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", _origin, _direction); }
 	}
 

@@ -186,7 +186,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		internal virtual bool Raycast(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
+		internal bool Raycast(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
 	}
 
 	public sealed class BoxCollider : Collider
@@ -204,45 +204,20 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
-		public override Bounds bounds { get { float r = WorldRadius; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f); } }
-		internal override bool Raycast(Ray ray, out float distance)
-		{
-			Vector3 oc = ray.origin - transform.TransformPoint(center);
-			float r = WorldRadius;
-			float b = Vector3.Dot(oc, ray.direction), c = Vector3.Dot(oc, oc) - r * r;
-			float disc = b * b - c;
-			distance = 0f;
-			if (disc < 0f) return false;
-			float sq = Mathf.Sqrt(disc), t = -b - sq;
-			if (t < 0f) t = -b + sq;
-			if (t < 0f) return false;
-			distance = c <= 0f ? 0f : t;
-			return true;
-		}
-	}
-
 	public struct RaycastHit
 	{
 		internal Collider m_Collider;
-		internal Vector3 m_Point;
 		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
 	}
 
-	// Ray casts against the box and sphere colliders of active objects on the mask's layers, nearest first.
+	// Ray casts against the colliders of active objects on the mask's layers, nearest first.
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Object o in Engine.FindAll(typeof(Collider)))
@@ -251,16 +226,10 @@ namespace UnityEngine
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float d;
 				if (c.Raycast(ray, out d) && d <= distance)
-					hits.Add(new RaycastHit { m_Collider = c, m_Distance = d, m_Point = ray.GetPoint(d) });
+					hits.Add(new RaycastHit { m_Collider = c, m_Distance = d });
 			}
-			return hits.OrderBy(h => h.m_Distance).ToArray();
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
-			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-			return hits.Length > 0;
+			hitInfo = hits.OrderBy(h => h.m_Distance).FirstOrDefault();
+			return hits.Count > 0;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 	}

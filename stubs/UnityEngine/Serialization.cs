@@ -46,7 +46,7 @@ namespace UnityEngine
 		const int MaxDepth = 7;
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
-		static readonly Type[] s_engineStructs = { typeof(Vector2), typeof(Vector3), typeof(Vector4), typeof(Quaternion), typeof(Color), typeof(Color32), typeof(Rect), typeof(Bounds), typeof(LayerMask) };
+		static readonly Type[] s_engineStructs = { typeof(Vector2), typeof(Vector3), typeof(Quaternion), typeof(Color), typeof(Rect), typeof(Bounds), typeof(LayerMask) };
 
 		static bool IsEngineBase(Type t)
 		{

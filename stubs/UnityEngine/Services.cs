@@ -42,14 +42,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
 	}
 
-	public struct Resolution
-	{
-		public int width;
-		public int height;
-		public int refreshRate;
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-	}
-
 	public static class Screen
 	{
 		static int s_width = 1024;

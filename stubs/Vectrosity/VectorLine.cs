@@ -1,6 +1,6 @@
 // Stand-in for the Vectrosity line kit (Vectrosity.VectorLine, LineType, Joins): a line keeps its
-// name, points, material, width and colour; MakeSpline fills the points with a curve through the
-// given ones. Nothing is drawn: Draw3D only records that the line was drawn.
+// name, points, material and colour; MakeSpline fills the points with a curve through the
+// given ones. Nothing is drawn: Draw3D does nothing.
 using UnityEngine;
 
 namespace Vectrosity
@@ -14,21 +14,17 @@ namespace Vectrosity
 		public string name;
 		public Vector3[] points3;
 		public Material material;
-		public float lineWidth;
 		public LineType lineType;
 		public Joins joins = Joins.None;
 		public bool continuousTexture;
 		public bool active = true;
 		public Color color = Color.white;
-		/// <summary>How many times Draw3D ran.</summary>
-		public int drawCount;
 
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType)
 		{
 			this.name = name;
 			this.points3 = points;
 			this.material = material;
-			this.lineWidth = width;
 			this.lineType = lineType;
 		}
 
@@ -68,7 +64,6 @@ namespace Vectrosity
 
 		public void Draw3D()
 		{
-			drawCount++;
 		}
 
 		public void SetColor(Color color)
