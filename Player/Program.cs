@@ -354,7 +354,7 @@ namespace Start
 				Behaviour b = c as Behaviour;
 				if (b != null && !b.enabled) continue;
 				if (c is UILabel) line.Append(" \"").Append(OneLine(((UILabel)c).text)).Append('"');
-				else if (c is TMPro.TextMeshPro) line.Append(" \"").Append(OneLine(((TMPro.TextMeshPro)c).text)).Append('"');
+				else if (c is TMPro.TextMeshPro && ((TMPro.TextMeshPro)c).color.a > 0f) line.Append(" \"").Append(OneLine(((TMPro.TextMeshPro)c).text)).Append('"');
 				else if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) line.Append(" [").Append(((UISprite)c).spriteName).Append(']');
 				else if (c is tk2dSprite && ((tk2dSprite)c).CurrentSprite.name != null) line.Append(" [").Append(((tk2dSprite)c).CurrentSprite.name).Append(']');
 				else if (c is Awesomium.Unity.WebUIComponent && ((Awesomium.Unity.WebUIComponent)c).Source != null)

@@ -84,7 +84,8 @@ public class MenuTests
 
 		string output = MenuRun.Start(data, "wait 3", "screen");
 		Assert.Contains("\"プレイ\"", output);
-		Program.Execute("call Language LanguageInterface.LanguageChosen English", TextWriter.Null);
+		// The list starts on the stored language, so choosing English from it is a change.
+		Program.Execute("type Language English", TextWriter.Null);
 		play = MenuRun.Find("Play Button").transform.Find("Label").GetComponent<TMPro.TextMeshPro>();
 		Assert.Equal("Play", play.text);
 		Assert.Null(play.font);

@@ -31,7 +31,7 @@ public class SaveTests
 	static string Resume(string data, string mode, string slot)
 	{
 		return MenuRun.Start(data, "wait 3", "click \"Play Button\"", mode == "FaceToFace" ? "click \"Resume FTF Button\"" : "click \"Resume CO Button\"",
-			"wait 1", "click \"" + slot + "\"", "click \"Resume Button\"", "wait 3");
+			"wait 1", "screen", "click \"" + slot + "\"", "click \"Resume Button\"", "wait 3");
 	}
 
 	static string Feedback { get { return Label("Save Feedback/Label"); } }
@@ -102,6 +102,8 @@ public class SaveTests
 		output = Resume(data, mode, "Slot 3");
 
 		Assert.Contains("Resuming Slot 3", output);
+		// The resume panel lies in view: its slots are on the screen before one is clicked.
+		Assert.Contains("Slot 3 [IF_NG_GameBox_Axis]", output);
 		Assert.Equal("test1", Application.loadedLevelName);
 		Assert.Equal(mode, PlayerPrefs.GetString("GameMode"));
 		Assert.Empty(Engine.Exceptions);

@@ -125,7 +125,8 @@ public class TurnTests
 		Assert.Contains("Pass Popup \"Pass\"", output);
 		Assert.True(Timeline.Instance.CurrentTime > 0);
 		Assert.Contains("Subtitle \"" + Timeline.Instance.TimePassed + " minutes\"", output);
-		Run("wait 2", "click Continue Button", "wait 2");
+		// Continue fades the indicator out: none of it stays on the screen.
+		Assert.DoesNotContain("Turn Indicator", Run("wait 2", "click Continue Button", "wait 2", "screen"));
 		Assert.Equal(Team.Allied, Players.Instance.CurrentPlayer.Team);
 
 		Run("click Close Button");
@@ -275,7 +276,7 @@ public class TournamentClockTests : IClassFixture<PbemStandInFixture>
 		string output = Run("wait 6", "screen");
 		Assert.True(GameManager.Instance.timedOut);
 		Assert.Equal(VictoryManager.VictoryType.Allied, GameManager.Instance.GameResult);
-		Assert.Contains("Pass Popup \"Time Expired\"", output);
+		Assert.Equal("Time Expired", Label("Pass Popup"));
 		// The victory panel from the player's side: the Axis player lost.
 		Assert.Contains("AxisLose [IF_Victory_AxisLose]", output);
 	}

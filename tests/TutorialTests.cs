@@ -47,7 +47,7 @@ public class TutorialTests
 		// The computer's pass and the player's end the day.
 		log += Run(ToTheEnd[8..14]);
 		Assert.Equal("Pass", Label("Pass Popup"));
-		Assert.Equal("Two Consecutive Passes", Label("Turn Indicator/Title"));
+		Assert.Equal("Two Consecutive Passes", Label("Turn Indicator/bkg/Title"));
 
 		log += Run(ToTheEnd[14..]);
 		for (int step = 7; step <= 16; step++) Assert.Contains("Tutorial step " + step + " ", log);

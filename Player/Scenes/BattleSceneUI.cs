@@ -182,23 +182,23 @@ namespace Start
 
 		static TurnIndicator BuildTurnIndicator(GameObject root)
 		{
-			// Starts active: its Awake hides it.
+			// Starts active: its Awake hides it. All that is seen lies in bkg, the part that fades.
 			GameObject go = Make("Turn Indicator", root);
 			GameObject bkg = Make("bkg", go);
 			Add<UISprite>(bkg, "spriteName", "IF_TurnIndicator");
 			GameObject daysBkg = Make("bkg", Make("Days", bkg));
 			for (int day = 16; day <= 28; day++) Sprite(day.ToString(), daysBkg, "IF_TI_day_" + day);
-			GameObject scroll = Make("Scroll", go);
+			GameObject scroll = Make("Scroll", bkg);
 			Add<UISprite>(scroll, "spriteName", "IF_TI_scroll");
 			Add<UILabel>(Make("Axis Label", scroll), "text", "");
-			TurnIndicator indicator = Add<TurnIndicator>(go, "_bkg", bkg.transform, "_title", Text("Title", go, ""),
-				"_subtitle", Text("Subtitle", go, ""), "_scrollSprite", scroll.GetComponent<UISprite>(),
+			TurnIndicator indicator = Add<TurnIndicator>(go, "_bkg", bkg.transform, "_title", Text("Title", bkg, ""),
+				"_subtitle", Text("Subtitle", bkg, ""), "_scrollSprite", scroll.GetComponent<UISprite>(),
 				"_axisDusk", Make("Axis Dusk", go, new Vector3(300, -100, 0)), "_axis", Make("Axis", go, new Vector3(150, -100, 0)),
 				"_allies", Make("Allies", go, new Vector3(-150, -100, 0)), "_alliesDusk", Make("Allies Dusk", go, new Vector3(-300, -100, 0)),
 				"_leftTimeLimit", Make("Left Time Limit", bkg, new Vector3(-300, 50, 0)).transform,
 				"_rightTimeLimit", Make("Right Time Limit", bkg, new Vector3(300, 50, 0)).transform);
-			Set(indicator, "_continueButton", Button<MenuButton>("Continue Button", go, new Vector3(0, -200, 0), "Continue", () => MenuManager.Instance.ContinueNextPlayer()));
-			Set(indicator, "_reviewButton", Button<MenuButton>("Review Button", go, new Vector3(200, -200, 0), "Review", null, false));
+			Set(indicator, "_continueButton", Button<MenuButton>("Continue Button", bkg, new Vector3(0, -200, 0), "Continue", () => MenuManager.Instance.ContinueNextPlayer()));
+			Set(indicator, "_reviewButton", Button<MenuButton>("Review Button", bkg, new Vector3(200, -200, 0), "Review", null, false));
 			return indicator;
 		}
 

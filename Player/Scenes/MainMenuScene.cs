@@ -107,7 +107,7 @@ namespace Start
 			Button("Play FTF Button", ftf, 7, "Play", face.Play);
 
 			// The resume panel also shows the game that each briefing saves in the slot "autosave".
-			SavePanel saveComponent = BuildSavePanel(play, new Vector3(0, 300, 0), SaveSlots.Concat(new[] { "autosave" }).ToArray(), (name, i, parent) =>
+			SavePanel saveComponent = BuildSavePanel(play, Vector3.zero, SaveSlots.Concat(new[] { "autosave" }).ToArray(), (name, i, parent) =>
 			{
 				UIButton slot = Button(name, parent, i, null, null, "IF_NG_GameBox_Blank");
 				Add<TMPro.TextMeshPro>(Make("Label", slot.gameObject));
@@ -203,7 +203,7 @@ namespace Start
 			Label(volume, "Master Volume");
 
 			GameObject language = Make("Language", settings, Row(5));
-			UIPopupList languages = Add<UIPopupList>(language, "value", "English");
+			UIPopupList languages = Add<UIPopupList>(language, "value", UserPrefs.GetString("Language", "English"));
 			languages.items.AddRange(new[] { "English", "Spanish", "Japanese" });
 			LanguageInterface chooser = Add<LanguageInterface>(language);
 			// The list's choice goes to LanguageChosen (the scene's event trigger passes the chosen item).
