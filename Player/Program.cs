@@ -366,10 +366,12 @@ namespace Start
 				else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) line.Append(" (playing ").Append(((AudioSource)c).clip.name).Append(')');
 			}
 			// A clickable world object (not under the UI's camera): where it is, so units show on their tiles.
-			if (t.GetComponent<Collider>() != null && !IsUI(t.gameObject) && t.root.GetComponentsInChildren<UICamera>(true).Length == 0)
+			bool ui = t.root.GetComponentsInChildren<UICamera>(true).Length > 0;
+			if (t.GetComponent<Collider>() != null && !IsUI(t.gameObject) && !ui)
 				line.Append(" @").Append((int)Math.Round(t.position.x)).Append(',').Append((int)Math.Round(t.position.y));
 			StringBuilder children = new StringBuilder();
-			foreach (Transform child in t)
+			// The UI's objects as they stand on the screen, top to bottom.
+			foreach (Transform child in ui ? t.Cast<Transform>().OrderByDescending(c => c.position.y) : t.Cast<Transform>())
 				if (child.gameObject.activeSelf) Print(child, depth + 1, children, cameras);
 			if (line.Length == 0 && children.Length == 0) return;
 			sb.Append(' ', depth * 2).Append(t.name).Append(line).AppendLine();

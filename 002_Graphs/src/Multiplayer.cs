@@ -514,6 +514,7 @@ public class Multiplayer : MonoBehaviour
 		}
 		else
 		{
+			UnityEngine.PlayerPrefs.SetInt("StopTimer", 0);
 			SceneLoader.LoadScene("test1");
 		}
 	}

@@ -277,13 +277,15 @@ namespace Start
 			Set(multiplayer, "newGameTable", Table<IssueChallengeTable>("Issued Challenges", board, 1, "Scenario", "Your Side", "Issue Date"));
 			Set(multiplayer, "enterGameTable", Table<AcceptChallengeTable>("Open Challenges", board, 2,
 				"Scenario", "Opponent", "Your Side", "Issue Date"));
-			Button("Refresh Games Button", board, 3, "Refresh", multiplayer.RefreshGames);
-			Button("Load Game Button", board, 4, "Load Game", multiplayer.LoadGame);
-			Button("Join Button", board, 5, "Join", multiplayer.JoinGame);
-			Button("Cancel Challenge Button", board, 6, "Cancel", multiplayer.CancelChallenge);
-			Button("Refresh Challenges Button", board, 7, "Refresh", multiplayer.RefreshChallenges);
-			Button("New Game Button", board, 8, "New Game", () => mainMenu.TransitionUp(board, newGame));
-			Button("Online Board Back Button", board, 9, "Back", () => mainMenu.TransitionDown(board, main));
+			// The tables fill the left of the board, their buttons stand in a column on the right.
+			GameObject buttons = Make("Board Buttons", board, new Vector3(390, 0, 0));
+			Button("Refresh Games Button", buttons, 3, "Refresh", multiplayer.RefreshGames);
+			Button("Load Game Button", buttons, 4, "Load Game", multiplayer.LoadGame);
+			Button("Join Button", buttons, 5, "Join", multiplayer.JoinGame);
+			Button("Cancel Challenge Button", buttons, 6, "Cancel", multiplayer.CancelChallenge);
+			Button("Refresh Challenges Button", buttons, 7, "Refresh", multiplayer.RefreshChallenges);
+			Button("New Game Button", buttons, 8, "New Game", () => mainMenu.TransitionUp(board, newGame));
+			Button("Online Board Back Button", buttons, 9, "Back", () => mainMenu.TransitionDown(board, main));
 
 			NewGameMenu menu = Add<NewGameMenu>(newGame, "_passwordInput", InputField("Challenge Password", newGame, 5));
 			Set(menu, "_scenarioSprites", ScenarioSprites(newGame, "Online ", menu.OnScenarioClicked));
@@ -305,8 +307,8 @@ namespace Start
 		/// <summary>A table in a scroll view, under a header whose columns (named like the rows' labels) sort it.</summary>
 		static T Table<T>(string name, GameObject board, int row, params string[] columns) where T : MultiplayerTable
 		{
-			GameObject header = Make(name + " Header", board, new Vector3(-300, 290 - 200 * row, 0));
-			GameObject view = Make(name + " View", board, new Vector3(-300, 250 - 200 * row, 0));
+			GameObject header = Make(name + " Header", board, new Vector3(-120, 290 - 200 * row, 0));
+			GameObject view = Make(name + " View", board, new Vector3(-120, 250 - 200 * row, 0));
 			Add<UIScrollView>(view);
 			GameObject arrow = Make("Sort Arrow", header);
 			T table = Add<T>(Make(name, view), "_arrow", Add<UISprite>(arrow, "spriteName", "IF_Sort_Arrow"));

@@ -342,9 +342,11 @@ namespace PbemStandIn
 					return Error(ERR_NOT_FOUND);
 				}
 				CheckClock(game);
+				bool over = body != null && body["GameOver"] != null && (bool)body["GameOver"];
 				if (game.GameOver)
 				{
-					return Error(ERR_GAME_OVER);
+					// A viewer's upload that says the game is over changes nothing; one that plays on is refused.
+					return Error(over ? ERR_OK : ERR_GAME_OVER);
 				}
 				if (game.TurnPlayer != user)
 				{
@@ -370,7 +372,7 @@ namespace PbemStandIn
 				game.TurnPlayer = next.Name;
 				game.TurnStarted = now;
 				game.LastChange = now;
-				if (body["GameOver"] != null && (bool)body["GameOver"])
+				if (over)
 				{
 					int winningSide = body["WinningSide"] == null ? 0 : (int)body["WinningSide"];
 					Finish(game, winningSide);
