@@ -104,7 +104,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AMechUnitThatTakesTheInfReplacementUsesItUp()
+	public void AMechUnitThatTakesTheInfReplacementUsesItUpAndItsUndoGivesItBack()
 	{
 		// On 24 December the Allies place theirs and pass first; the Axis has one Inf replacement and no Mech one.
 		Idle("The Endgame");
@@ -115,6 +115,11 @@ public class BattleTests
 		Assert.Equal(4, U("15 PG Division").TotalStrength);
 		Assert.Equal(3, U("26 VG Division").TotalStrength);
 		Assert.Equal("0", Label("Replacements Counter/Replacements Shown/Axis/Inf/Numbers/Center Label"));
+
+		// The undo gives back the Inf replacement that was taken, which an Inf unit can then take.
+		Run("click Undo Button", "click \"26 VG Division(Clone)\"");
+		Assert.Equal(3, U("15 PG Division").TotalStrength);
+		Assert.Equal(4, U("26 VG Division").TotalStrength);
 	}
 
 	// ---------------------------------------------------------------- the rules the phases rest on

@@ -1227,9 +1227,10 @@ public class GameManager : StateMachineBase
 		{
 			unit.AddReplacement();
 			EventManager.UnitReplacement(unit);
-			_replacements.Remove(_replacements.Contains(unit.UnitType) ? unit.UnitType : UnitType.Inf);
+			UnitType taken = _replacements.Contains(unit.UnitType) ? unit.UnitType : UnitType.Inf;
+			_replacements.Remove(taken);
 			RefreshReplacements();
-            UndoSystem.Instance.RegisterReplacement(unit);
+            UndoSystem.Instance.RegisterReplacement(unit, taken);
 		}
 		else
 		{
@@ -1251,11 +1252,11 @@ public class GameManager : StateMachineBase
 		SetState(GameState.IdleNotActivated);
 	}
 
-    public void AddUnitReplacement(Unit unit)
+    public void AddUnitReplacement(Unit unit, UnitType taken)
     {
         if (unit != null)
         {
-            _replacements.Add(unit.UnitType);
+            _replacements.Add(taken);
             RefreshReplacements(true);
         }
     }

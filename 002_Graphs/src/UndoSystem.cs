@@ -34,6 +34,8 @@ public class UndoSystem : SingletonComponent<UndoSystem>
 		// The moves an exit was made of: the move onto the exit tile, and the move before it when
 		// the exit started away from the activated tile.
 		public List<Entry> moves;
+		// The replacement type a unit took: its own, or Inf when none of its own was left.
+		public UnitType replacementType;
 	}
 
 	private List<Entry> _entries = new List<Entry>();
@@ -79,11 +81,12 @@ public class UndoSystem : SingletonComponent<UndoSystem>
 		_entries.Add(entry);
 	}
 
-	public void RegisterReplacement(Unit unit)
+	public void RegisterReplacement(Unit unit, UnitType taken)
 	{
 		Entry entry = new Entry();
 		entry.type = RegisterType.Replacement;
 		entry.unit = unit;
+		entry.replacementType = taken;
 		_entries.Add(entry);
 	}
 
@@ -170,7 +173,7 @@ public class UndoSystem : SingletonComponent<UndoSystem>
 			// The replacement added one strength point; the unit was below its original strength, so
 			// it stays above zero.
 			entry.unit.TotalStrength = entry.unit.TotalStrength - 1;
-			GameManager.Instance.AddUnitReplacement(entry.unit);
+			GameManager.Instance.AddUnitReplacement(entry.unit, entry.replacementType);
 			EventManager.Undo();
 			break;
 
