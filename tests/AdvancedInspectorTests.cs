@@ -47,6 +47,10 @@ namespace Tests
             Assert.False(pair == null);
             Assert.False(null == pair);
             Assert.False(pair.Equals(null));
+            // Equal pairs hash alike, and a pair may wrap no value.
+            Assert.Single(new HashSet<DescriptorPair> { pair, new DescriptorPair("a", null) });
+            Assert.True(new DescriptorPair(null, null) == new DescriptorPair(null, new DescriptorAttribute()));
+            Assert.False(new DescriptorPair(null, null) == pair);
         }
 
         [Theory]

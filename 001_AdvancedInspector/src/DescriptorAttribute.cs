@@ -354,8 +354,8 @@ namespace AdvancedInspector
         {
             DescriptorPair other = (obj as DescriptorPair);
             if (other == null) { return false; }
-            // A null Value throws here, because Equals is called on it before anything is checked.
-            return Value.Equals(other.Value);
+            // The static Equals also compares a null Value without throwing.
+            return System.Object.Equals(Value, other.Value);
         }
 
         /// <summary>
@@ -366,9 +366,8 @@ namespace AdvancedInspector
         /// </returns>
         public override int GetHashCode()
         {
-            // This uses the default reference hash, so two pairs that compare equal can still hash
-            // differently.
-            return base.GetHashCode();
+            // The value's hash, so two pairs that compare equal also hash alike.
+            return Value == null ? 0 : Value.GetHashCode();
         }
 
         /// <summary>
