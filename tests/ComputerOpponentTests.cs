@@ -73,11 +73,12 @@ public class ComputerOpponentTests
 			new[] { "GameMode", "AITeam", "AIAgent", "scenario" }.Select(k => PlayerPrefs.GetString(k)));
 		Assert.Equal(computerAxis ? Team.Axis : Team.Allied, AIManager.Instance.AITeam);
 
-		int lastDay = Timeline.Instance.CurrentDay + days, lastDayStart = -1;
+		int lastDay = Timeline.Instance.CurrentDay + days, lastDayStart = 0;
 		PlayTheOtherSide(() =>
 		{
-			if (lastDayStart < 0 && Timeline.Instance.CurrentDay == lastDay) lastDayStart = output.ToString().Length;
-			return lastDayStart >= 0 && output.ToString().Substring(lastDayStart).Contains("PlayCommand: commit_")
+			// The step in which the last day begins counts: the computer may commit in it.
+			if (Timeline.Instance.CurrentDay < lastDay) lastDayStart = output.ToString().Length;
+			return Timeline.Instance.CurrentDay == lastDay && output.ToString().Substring(lastDayStart).Contains("PlayCommand: commit_")
 				&& (bool)Field(MenuManager.Instance, "_turnIndicatorShown");
 		});
 

@@ -123,7 +123,9 @@ public class SaveTests
 	public void AFilledSlotIsOverwrittenOnlyByASecondPressWithoutChoosingASlotInBetween()
 	{
 		string data = NewData();
-		MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(SaveIn("Slot 1")).ToArray());
+		MenuRun.Start(data, Idle("FaceToFace").Concat(OpenSave).Concat(new[] { "click \"Save Button\"", "wait 1" }).ToArray());
+		Assert.Equal("Please choose a valid slot.", Feedback);
+		Run(SaveIn("Slot 1"));
 		Timeline.Instance.CurrentTime = 30;
 
 		Run(SaveIn("Slot 1"));

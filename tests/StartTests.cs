@@ -143,6 +143,11 @@ public class StartTests
 
 		MenuRun.Start(data);
 		Assert.Equal("mainmenu", Application.loadedLevelName);
+
+		// A settings file cut short reads as empty settings, and the next setting writes it anew.
+		File.WriteAllText(Path.Combine(data, "settings.txt"), "{\"Intro Video\": 1, \"Langu");
+		MenuRun.Start(data, "click Intro Video Toggle");
+		Assert.Equal(1, MenuRun.Settings(data).GetProperty("Intro Video").GetInt32());
 	}
 
 	[Fact]

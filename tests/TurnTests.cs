@@ -63,6 +63,8 @@ public class TurnTests
 		// the town absorbing one.
 		Assert.Equal(11, Find("Likely Hits Axis").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
 		Assert.Equal(4, Find("Likely Hits Allied").transform.Cast<Transform>().Count(t => t.name == "HitsTaken(Clone)"));
+		// Fewer raw hits than the town absorbs count as no hit: the bars' chances add up to one.
+		Assert.Equal(1, new CombatHelper(T("St Vith")).HitsTakenProb(Team.Allied).Sum(), 6);
 		Run("click \"Close Details0\"");
 		Assert.True(Shown("Combat Preview 1/AxisDefends/small_preview"));
 	}
@@ -123,6 +125,8 @@ public class TurnTests
 		Idle("Bitter End");
 		string output = Run("click Commit Button", "click Confirm Commit Button", "wait 1", "screen");
 		Assert.Contains("Pass Popup \"Pass\"", output);
+		// Past its delay the popup fades over a while.
+		Assert.Contains("Pass Popup \"Pass\"", Run("wait 0.7", "screen"));
 		Assert.True(Timeline.Instance.CurrentTime > 0);
 		Assert.Contains("Subtitle \"" + Timeline.Instance.TimePassed + " minutes\"", output);
 		// Continue fades the indicator out: none of it stays on the screen.

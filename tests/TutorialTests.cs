@@ -54,6 +54,17 @@ public class TutorialTests
 		Assert.Equal("mainmenu", Application.loadedLevelName);
 	}
 
+	/// <summary>In Japanese the panel's text is sized once, however often it is translated again.</summary>
+	[Fact]
+	public void InJapaneseThePanelsTextShrinksOnce()
+	{
+		MenuRun.Start(NewData(), ToTheMap[0], "call Language LanguageInterface.LanguageChosen Japanese", ToTheMap[1], ToTheMap[2]);
+		Translator translator = Find("Tutorial Panel/Label").GetComponent<Translator>();
+		float size = translator.GetComponent<TMPro.TextMeshPro>().fontSize;
+		translator.SetId(translator.GetId());
+		Assert.Equal(size, translator.GetComponent<TMPro.TextMeshPro>().fontSize);
+	}
+
 	[Fact]
 	public void OnlyTheAwaitedButtonTileOrUnitMovesTheTutorialOn()
 	{

@@ -744,7 +744,7 @@ public class AIBrain {
 					return -1;
 				else if (a1.UsableStrength < a2.UsableStrength)
 					return 1;
-				return a1.TotalScore > a2.TotalScore ? -1 : 1;
+				return a2.TotalScore.CompareTo(a1.TotalScore);
 			});
 
 			// Only the first five tiles that hold AI units are scored, in the order from line 703,
@@ -793,7 +793,7 @@ public class AIBrain {
 				// unit whose start tile had negative supply.
 				if (GameMap.Instance.GetDistance(u.Tile, u.TurnInitialTile) >= 1.95f && !u.Tile.HasCombat()) {
 					tilesToTest.Add(u.Tile);
-				} else if (TileToAITile(u.TurnInitialTile).supply < 0f && u.TurnInitialTile.Units(AITeam).Count == 1) {
+				} else if (TileToAITile(u.TurnInitialTile) != null && TileToAITile(u.TurnInitialTile).supply < 0f && u.TurnInitialTile.Units(AITeam).Count == 1) {
 					tilesToTest.Add(u.Tile);
 				}
 			}
@@ -997,14 +997,15 @@ public class AIBrain {
 		var unitTypes = GameManager.Instance.Replacements;
 		var units = new List<Unit>(GameManager.Instance.UnitsForReplacement.ToArray());
 		// The most wanted replacements come first: units farthest from the enemy, and not armored
-		// or elite. The comparer never returns 0, so ties fall in no set order.
-		units.Sort((a1, a2) => UnitReplacementValue(a1) < UnitReplacementValue(a2) ? -1 : 1);
+		// or elite. Ties fall in no set order.
+		units.Sort((a1, a2) => UnitReplacementValue(a1).CompareTo(UnitReplacementValue(a2)));
 
 		var returner = new List<Unit>();
 		for (int i = 0; i < unitTypes.Count; i++) {
-			// One unit is taken for each requested type. The same unit can be taken twice if a
-			// type is listed twice, and a type with no matching unit is left out.
-			var rep = units.FirstOrDefault(obj => obj.UnitType == unitTypes[i]);
+			// One unit is taken for each requested type. The same unit is taken again only while the
+			// replacements already chosen for it leave it below its original strength, and a type
+			// with no matching unit is left out.
+			var rep = units.FirstOrDefault(obj => obj.UnitType == unitTypes[i] && obj.TotalStrength + returner.Count(r => r == obj) < obj.OriginalStrength);
             if (rep != null)
 			{
 				returner.Add(rep);
@@ -1137,7 +1138,7 @@ public class AIBrain {
 		}
 
 		// Last pass, calculate ordered tile importance.
-		this._aiTiles.Sort((a1, a2) => a1.TotalScore > a2.TotalScore ? -1 : 1);
+		this._aiTiles.Sort((a1, a2) => a2.TotalScore.CompareTo(a1.TotalScore));
 		float increment = 0f;
 		foreach (var info in this._aiTiles) {
 			// Importance falls in equal steps from 1 by rank of TotalScore, e.g. with 4 tiles it

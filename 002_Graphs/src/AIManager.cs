@@ -86,14 +86,12 @@ public class AIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Clears the static reference on destroy, even when another object holds it.
+    /// Clears the static reference on destroy, when this object holds it.
     /// </summary>
     void OnDestroy() {
         if(_instance == this) {
             _instance = null;
         }
-
-        _instance = null;
     }
 
     public IEnumerator AxisCommando() {

@@ -127,10 +127,10 @@ public class AITileInfo {
         float enemyThreat = EnemyThreat();
 
         // Both values are normalised to 0..1. If the threat is more than twice the friendly force,
-        // the score rises in proportion. Example: friendly 0.2 and threat 0.6 gives ×1.5. Because
-        // the check is strict, friendlyForces is never zero inside this branch.
+        // the score rises in proportion. Example: friendly 0.2 and threat 0.6 gives ×1.5. No
+        // friendly force at all counts as one strength point (1/12), so the ratio stays finite.
         if(friendlyForces * 2f < enemyThreat) {
-            defendability *= enemyThreat / friendlyForces / 2f;
+            defendability *= enemyThreat / Mathf.Max(friendlyForces, 1f / 12f) / 2f;
         }
 
         float distanceToEnemy = GameMap.Instance.DistanceFromEnemy(tile);
@@ -347,7 +347,7 @@ public class AITileInfo {
     /// enemy loses 3 with 1 absorbed and the AI loses 1, giving 2.
     /// </summary>
     private float GetCombatResult(CombatHelper combatHelper) {
-        int aiTeamInitialStrength = tile.TeamStrength(AITeam);
+        int aiTeamInitialStrength = combatHelper.GetTeam(AITeam).SumStrength();
         double aiTeamStrengthLostValue = combatHelper.AverageHitsTaken(AITeam);
         double aiResult = aiTeamInitialStrength - aiTeamStrengthLostValue;
 

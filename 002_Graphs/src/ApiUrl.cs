@@ -53,7 +53,8 @@ public class ApiUrl
 
     public ApiUrl AddParam(string key, float value)
     {
-        return AddParam(key, value.ToString());
+        // A decimal point whatever the device's locale.
+        return AddParam(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public override string ToString()

@@ -58,7 +58,7 @@ public class Borderline : MonoBehaviour {
 		this.line = new VectorLine(this.transform.name + "Border",
 		                           new Vector3[this._linePoints.Length * (int) this.smoothness + 1],
 		                           this.Material,
-		                           this._width,
+		                           this._width * widthMultiplier,
 		                           LineType.Continuous);
 
 		this.line.MakeSpline(this._linePoints, this._linePoints.Length * this.smoothness, this._loop);
@@ -117,8 +117,9 @@ public class Borderline : MonoBehaviour {
 
 		if (!this._isVisible) return;
 
-		// Without continuous updating the line keeps the material, colour and width from Start.
-		if (!updateContinously) return;
+		// Without continuous updating the line keeps the material, colour and width it was built
+		// with, and is rebuilt only after it was destroyed.
+		if (!updateContinously && this.line != null) return;
 		this.UpdateBorder();
 
 	}

@@ -151,13 +151,17 @@ public class CombatHelper
 			} 
 		}
 
-		// Absorbed hits shift the result down: prob[0] is the chance of scoring exactly
+		// Absorbed hits shift the result down: prob[0] is the chance of scoring at most
 		// absorbedHits raw hits.
 		double[] prob = new double[bullets.Length - absorbedHits + 1];
 
 		for (int i = 0; i <= bullets.Length - absorbedHits; i++)
 		{
 			prob[i] = probtable[bullets.Length, i + absorbedHits];
+		}
+		for (int i = 0; i < absorbedHits; i++)
+		{
+			prob[0] += probtable[bullets.Length, i];
 		}
 
 		return prob;
@@ -480,7 +484,7 @@ public class CombatHelper
 
 			if (dist1 < dist2) return -1;
 			else if (dist1 > dist2) return 1;
-			else return a1.Tile.Properties > a2.Tile.Properties ? -1 : 1;
+			else return a1.Tile.Properties > a2.Tile.Properties ? -1 : a1.Tile.Properties < a2.Tile.Properties ? 1 : 0;
 		});
 
 		return candidates[0].Tile;

@@ -550,10 +550,10 @@ public class CombatPanel : MonoBehaviour {
 
             // update color
             Color color = goLabel.color;
-            // Color.a ranges from 0 to 1, so this condition is never true and the floating label
-            // does not fade.
-            if(color.a >= 10) {
-                color.a -= 10;
+            // Color.a ranges from 0 to 1: each step takes 10 of 255 off, so the floating label
+            // fades as it grows.
+            if(color.a >= 10 / 255f) {
+                color.a -= 10 / 255f;
             }
 
             goLabel.color = color;

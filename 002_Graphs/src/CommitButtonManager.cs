@@ -120,7 +120,7 @@ public class CommitButtonManager : MonoBehaviour {
 	public void Commit() {
 		// Repeats the per-frame enable check, because Commit can be invoked before Update has
 		// refreshed the button state.
-		if(!button.isEnabled) {
+		if(!ButtonIsEnabled()) {
 			return;
 		}
 	

@@ -64,9 +64,11 @@ public class CurrentGamesTable : MultiplayerTable
             GamePlayer player = game.players.FirstOrDefault(obj => obj.Name == Multiplayer.Instance.LoggedUser);
             if (player != null)
                 gameRow.transform.FindChild("My Side").GetComponent<UILabel>().text = player.Side == 1 ? "Axis" : "Allies";
-            // The opponent is the first player whose name differs from the logged user.
+            // The opponent is the first player whose name differs from the logged user; with none,
+            // Opponent keeps the prefab's text.
             GamePlayer opponent = game.players.FirstOrDefault(obj => obj.Name != Multiplayer.Instance.LoggedUser);
-            gameRow.transform.FindChild("Opponent").GetComponent<UILabel>().text = opponent.Name;
+            if (opponent != null)
+                gameRow.transform.FindChild("Opponent").GetComponent<UILabel>().text = opponent.Name;
             gameRow.transform.FindChild("Tournament").gameObject.SetActive(game.CreatedBy == PBEMGameCreatedBy.Tournament);
             // Time Left counts down only for unfinished tournament games; finished ones show "-"
             // for time and turn.

@@ -9,7 +9,7 @@ public class DoubleDamage : Modifier<Unit>
             Debug.Log("Doubling!");
             return attribute * 2f;
         }
-        // Any attribute other than "range" returns 0 instead of the value passed in.
-        return 0f;
+        // Any attribute other than "range" keeps the value passed in.
+        return attribute;
     }
 }

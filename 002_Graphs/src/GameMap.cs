@@ -442,12 +442,9 @@ public class GameMap : MonoBehaviour
     float distance = float.PositiveInfinity;
     for(int i = 0 ; i < Tiles.Length; i ++)
     {
-      // A tile's own entry in the table is infinity, so its own index is skipped. Distance is set
-      // to 0 here, but later enemy tiles can only lower it further with Min, so any tile with an
-      // index after id1 still yields at least 0.
+      // A tile's own entry in the table is infinity, so its own index is skipped.
       if (id1 == i )
       {
-        distance = 0;
         continue;
       }
       Tile tile2 = Tiles[i];

@@ -9,7 +9,7 @@ public class IncreaseHit : Modifier<CombatUnit>
             Debug.Log("Adding Hit Chance");
             return attribute + 1;
         }
-        // Any attribute other than "hitChance" returns 0 instead of the value passed in.
-        return 0;
+        // Any attribute other than "hitChance" keeps the value passed in.
+        return attribute;
     }
 }

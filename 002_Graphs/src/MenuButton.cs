@@ -11,6 +11,8 @@ public class MenuButton : UIButton {
 	TMPro.TextMeshPro label;
 	private float delay = 0.25f;
 	private bool onClickEnabled = true;
+	// The normal sprite while a delayed click shows the pressed one.
+	private string aux;
 
 	void Awake() {
 
@@ -93,7 +95,7 @@ public class MenuButton : UIButton {
 		onClickEnabled = false;	
 
 		// This string is used to save the original sprite so it can be restored later.
-		string aux =  normalSprite; 
+		aux =  normalSprite; 
 		// While the delay is running, the normal sprite is replaced by the pressedSprite.
 		// This create a visual feedback and avoid that the player click multiple time causing a bug.
 		if(delay > 0) {
@@ -125,6 +127,19 @@ public class MenuButton : UIButton {
 
 		// The sprite is restored to his normal value as soon as the delay
 		// period is exhausted.
+		normalSprite = aux;
+		if(label) {
+			label.faceColor = Color.white;
+		}
+	}
+
+	// Deactivation stops a delayed click: the click is dropped, and the button takes clicks again
+	// with its normal sprite and white label.
+	void OnDisable() {
+		if(onClickEnabled) {
+			return;
+		}
+		onClickEnabled = true;
 		normalSprite = aux;
 		if(label) {
 			label.faceColor = Color.white;

@@ -54,7 +54,11 @@ public class Multiplayer : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		instance = null;
+		// A rejected duplicate leaves the live instance in place.
+		if (instance == this)
+		{
+			instance = null;
+		}
 	}
 	
 	public string Serial

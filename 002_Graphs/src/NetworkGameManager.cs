@@ -96,7 +96,10 @@ public class NetworkGameManager : MonoBehaviour
         _pbemWrapper.UploadGame(gameFile, false, opponentPlayer.Name, opponentPlayer.Side, PostUploadGame);
 
         MultiplayerFeedback mpFeedback = FindObjectOfType<MultiplayerFeedback>();
-        mpFeedback.RequestSent("upload");
+        if (mpFeedback)
+        {
+            mpFeedback.RequestSent("upload");
+        }
     }
 
     private void PostUploadGame(int errorCode)

@@ -115,7 +115,9 @@ public class PlayComputerOpponent : MonoBehaviour
 	/// </summary>
 	public void ResetTeams()
 	{
-		// start with a human vs ai game
+		// start with a human vs ai game, the human on the Axis side
+		_teamState = true;
+		_teamToggle.normalSprite = "IF_Pref_switch_3";
 		_alliedOpponentsScrollView.gameObject.SetActive(false);
 		_axisOpponentsScrollView.gameObject.SetActive(true);
 	}

@@ -85,7 +85,6 @@ public class ReinforceBriefing : MonoBehaviour
             // Re-spaces every unit already under this tile, so several reinforcements on one tile
             // spread out instead of stacking.
             PositionChildren(prevTileUnit);
-            ToUI(unitGo);
 
             objects.Add(unitGo);
 
@@ -116,6 +115,8 @@ public class ReinforceBriefing : MonoBehaviour
                 // draws no arrow there.
                 objects.Add(GetDisplacedSprite(unitGo.transform, tile));
             }
+            // After the marks and the arrow, so they render on the UI layer with the unit.
+            ToUI(unitGo);
         }
     }
 
@@ -137,13 +138,13 @@ public class ReinforceBriefing : MonoBehaviour
         {
             float distance = unit.position.x - prevTileUnit.position.x;
 
-            // Gaps up to 0.2 use the short arrow, up to 0.4 the medium one, beyond that the long
-            // one.
-            if (distance <= 0.2f)
+            // Gaps up to 0.2 either way use the short arrow, up to 0.4 the medium one, beyond that
+            // the long one.
+            if (Mathf.Abs(distance) <= 0.2f)
             {
                 side = "Short" + side;
             }
-            else if (distance <= 0.4f)
+            else if (Mathf.Abs(distance) <= 0.4f)
             {
                 side = "Medium" + side;
             }
@@ -172,11 +173,11 @@ public class ReinforceBriefing : MonoBehaviour
         {
             float distance = unit.position.y - prevTileUnit.position.y;
 
-            if (distance <= 0.2f)
+            if (Mathf.Abs(distance) <= 0.2f)
             {
                 side = "Short" + side;
             }
-            else if (distance <= 0.4f)
+            else if (Mathf.Abs(distance) <= 0.4f)
             {
                 side = "Medium" + side;
             }
@@ -246,8 +247,8 @@ public class ReinforceBriefing : MonoBehaviour
 
     private void ToUI(GameObject obj)
     {
-        // Includes inactive children so delay and arrow sprites added later under the unit still
-        // render on the UI layer.
+        // Includes inactive children, so delay and arrow sprites under the unit render on the UI
+        // layer too.
         foreach (Transform child in obj.transform.GetComponentsInChildren<Transform>(true))
         {
             child.gameObject.layer = LayerMask.NameToLayer("UI");

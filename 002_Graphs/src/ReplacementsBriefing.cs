@@ -46,6 +46,10 @@ public class ReplacementsBriefing : MonoBehaviour
             {
                 _noReplacements.SetActive(true);
             }
+            else
+            {
+                _noReplacements.SetActive(false);
+            }
         }
 
         if (Players.Instance.CurrentPlayer.Team == Team.Axis)

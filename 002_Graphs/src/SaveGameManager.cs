@@ -65,16 +65,24 @@ public class SaveGameManager : MonoBehaviour {
         if (File.Exists(COFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(COFilePath, FileMode.Open);
-            _coSavedGames = (List<SaveGame>)bf.Deserialize(file);
-            file.Close();
+            // Closed even when the file can't be read, so a later save can still write it.
+            try {
+                _coSavedGames = (List<SaveGame>)bf.Deserialize(file);
+            } finally {
+                file.Close();
+            }
         }
 
         _ftfSavedGames = new List<SaveGame>();
         if (File.Exists(FTFFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(FTFFilePath, FileMode.Open);
-            _ftfSavedGames = (List<SaveGame>)bf.Deserialize(file);
-            file.Close();
+            // Closed even when the file can't be read, so a later save can still write it.
+            try {
+                _ftfSavedGames = (List<SaveGame>)bf.Deserialize(file);
+            } finally {
+                file.Close();
+            }
         }
     }
 

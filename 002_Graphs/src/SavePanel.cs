@@ -177,8 +177,13 @@ public class SavePanel : MonoBehaviour
 		}
 		else
 		{
-			// Assumes a slot is selected; a slot is treated as filled when its label differs from
-			// the localised empty-slot text.
+			// With no slot selected nothing is saved; a slot is treated as filled when its label
+			// differs from the localised empty-slot text.
+			if(string.IsNullOrEmpty(_slotName))
+			{
+				SlotNameInvalid();
+				return;
+			}
 			Transform slot = transform.FindChild(_slotName);
 			TMPro.TextMeshPro tmp = slot.FindChild("Label").GetComponent<TMPro.TextMeshPro>();
 			if(tmp.text != LanguageManager.Instance.GetTextForId("Empty Save Slot."))

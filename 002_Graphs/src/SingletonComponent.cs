@@ -49,9 +49,10 @@ public class SingletonComponent<T> : MonoBehaviour where T : MonoBehaviour
         {
             _instance = gameObject.GetComponent<T>();
         }
-        else 
+        else if (_instance != gameObject.GetComponent<T>())
         {
             // Destroys the whole duplicate game object, including any other components on it.
+            // An instance that the getter already stored is kept.
             Destroy(gameObject);
         }
     }

@@ -8,6 +8,8 @@ using UnityEngine;
 public class StateStack : SingletonComponent<StateStack>
 {
 	private GameState _currentState;
+	// The state last pushed: it becomes current once it has entered.
+	private GameState _nextState;
 
 	public void Awake ()
 	{
@@ -37,14 +39,20 @@ public class StateStack : SingletonComponent<StateStack>
 
 	private IEnumerator ChangeState (GameState newGameState)
 	{
-		GameState oldGameState = _currentState;
+		// The state left is the one last pushed, even while it is still entering.
+		GameState oldGameState = _nextState ?? _currentState;
+		_nextState = newGameState;
 		// A blank state takes over during the transition, so clicks are ignored until the new
 		// state has finished entering.
 		PopState();
 		// The old state's exit runs to completion before the new state's enter starts.
 		yield return StartCoroutine(oldGameState.ExitState());
 		yield return StartCoroutine(newGameState.EnterState());
-		_currentState = newGameState;
+		// A state pushed meanwhile becomes current when it has entered, not this one.
+		if (_nextState == newGameState)
+		{
+			_currentState = newGameState;
+		}
 	}
 
 	private void PopState()

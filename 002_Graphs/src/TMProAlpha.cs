@@ -39,6 +39,7 @@ public class TMProAlpha : MonoBehaviour
 		if (duration == 0) {
 			text.color = new Color (text.color.r, text.color.g, text.color.b, alpha);
 			isPlaying = false;
+			Destroy(this);
 
 		} else {
 

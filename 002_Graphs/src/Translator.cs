@@ -16,6 +16,7 @@ public class Translator : MonoBehaviour
     // Container for NGUI label object
     private TMPro.TextMeshProFont _tmProInitialFont;
     private UIFont _uiLabelInitialFont;
+    private int _uiLabelInitialFontSize;
 
     private UILabel _uiLabel;
     private TMPro.TextMeshPro _tmProLabel;
@@ -23,6 +24,7 @@ public class Translator : MonoBehaviour
     [SerializeField, Inspect] private bool _translate = true;
 
 	private bool changed = true;
+	private bool _containerGrown;
 	private string lastLanguage = "English";
 	/// <summary>
 	/// Switching between these groups scales font size: 80% entering Japanese, back by 100/80
@@ -45,6 +47,7 @@ public class Translator : MonoBehaviour
         else if( _uiLabel ) 
 		{
 			_uiLabelInitialFont = _uiLabel.bitmapFont;
+			_uiLabelInitialFontSize = _uiLabel.fontSize;
 		}
     }
 
@@ -91,8 +94,7 @@ public class Translator : MonoBehaviour
 			
 				if( !changed )
 				{
-					// Integer maths truncates, so repeated round trips can shrink NGUI sizes, such
-					// as 25 to 20 to 25 but 13 to 10 to 12.
+					// Integer maths truncates, so leaving Japanese restores the size kept in Awake.
 					_uiLabel.fontSize = ( _uiLabel.fontSize * 80 ) / 100;	
 				}
 
@@ -116,17 +118,14 @@ public class Translator : MonoBehaviour
 
                 if (!changed)
                 {
-                    _uiLabel.fontSize = (_uiLabel.fontSize * 100) / 80;
+                    _uiLabel.fontSize = _uiLabelInitialFontSize;
                 }
             }
 
 		}
 
-		// Resets so the next call scales only if it crosses groups again.
-		changed = true;
-		
-		// Tutorial panel labels and labels beside a Container shrink another 10% in Japanese on
-		// every call, and grow 1.5 times on iPhone.
+		// Tutorial panel labels and labels beside a Container shrink another 10% on entering
+		// Japanese and grow back on leaving it, and grow 1.5 times once on iPhone.
 		if (transform.name == "Label") {
 			Transform parent = transform.parent;
 			
@@ -135,32 +134,37 @@ public class Translator : MonoBehaviour
 				Transform backTransform = transform.parent;
 				if( backTransform!= null && backTransform.name == "Tutorial Panel")
 				{
-					if ( UserPrefs.GetString("Language", string.Empty) == "Japanese" ) {
-						_tmProLabel.fontSize = (_tmProLabel.fontSize * 90f) / 100f;
+					if ( _tmProLabel && !changed ) {
+						_tmProLabel.fontSize = UserPrefs.GetString("Language", string.Empty) == "Japanese" ? (_tmProLabel.fontSize * 90f) / 100f : (_tmProLabel.fontSize * 100f) / 90f;
 					}
 
 					TMPro.TextContainer container = GetComponent<TMPro.TextContainer>();
-					if (container != null && PlatformHelper.Iphone)
+					if (container != null && PlatformHelper.Iphone && !_containerGrown)
 					{
 						container.size = new Vector2( container.size.x * 1.5f, container.size.y * 1.5f );
+						_containerGrown = true;
 					}
 				}
 				else if (parent.FindChild("Container") != null)
 				{
-					if ( UserPrefs.GetString("Language", string.Empty) == "Japanese" )
+					if ( _tmProLabel && !changed )
 					{
-						_tmProLabel.fontSize = (_tmProLabel.fontSize * 90f) / 100f;
+						_tmProLabel.fontSize = UserPrefs.GetString("Language", string.Empty) == "Japanese" ? (_tmProLabel.fontSize * 90f) / 100f : (_tmProLabel.fontSize * 100f) / 90f;
 					}
 
 					TMPro.TextContainer container = GetComponent<TMPro.TextContainer>();
-					if (container != null && PlatformHelper.Iphone)
+					if (container != null && PlatformHelper.Iphone && !_containerGrown)
 					{
 						container.size = new Vector2( container.size.x * 1.5f, container.size.y * 1.5f );
+						_containerGrown = true;
 					}
 				}
 			}
 
 		}
+
+		// Resets so the next call scales only if it crosses groups again.
+		changed = true;
 
         // Fonts still switch when translation is off; only the text stays.
         if (!_translate) return;

@@ -28,8 +28,8 @@ public class TweenTextAlpha : MonoBehaviour
 
 	public static bool IsPlaying(GameObject target)
 	{
-		// True while any fader is still attached to the target object itself, not its children.
-		return target.GetComponent<TMProAlpha> () != null;
+		// True while any fader is still attached to the target object or its children.
+		return target.GetComponentInChildren<TMProAlpha> () != null;
 	}
 
 }

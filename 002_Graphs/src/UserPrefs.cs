@@ -109,7 +109,8 @@ public class UserPrefs {
 		// Read the file
 		StreamReader sr = new StreamReader(fs);
 		string fileContents = sr.ReadToEnd();
-		_prefs = JSON.JsonDecode(fileContents) as Hashtable;
+		// A file cut short or not holding an object gives empty prefs too.
+		_prefs = JSON.JsonDecode(fileContents) as Hashtable ?? new Hashtable();
 		sr.Close();
 		fs.Close();
 	}

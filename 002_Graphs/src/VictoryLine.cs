@@ -76,7 +76,7 @@ public class VictoryLine : MonoBehaviour
 
         // The limit markers sit at the filled ends of the bars, and the numbers below follow them.
         leftLimit.transform.localPosition = new Vector3(leftLine.transform.localPosition.x + leftLine.GetComponent<UISprite>().width * leftLine.fillAmount, leftLimit.transform.localPosition.y, leftLimit.transform.localPosition.z);
-        rightLimit.transform.localPosition = new Vector3(rightLine.transform.localPosition.x - rightLine.GetComponent<UISprite>().width * rightLine.fillAmount, rightLine.transform.localPosition.y, rightLine.transform.localPosition.z);
+        rightLimit.transform.localPosition = new Vector3(rightLine.transform.localPosition.x - rightLine.GetComponent<UISprite>().width * rightLine.fillAmount, rightLimit.transform.localPosition.y, rightLimit.transform.localPosition.z);
 
         leftNumber.transform.localPosition = new Vector3(leftLimit.transform.localPosition.x, leftNumber.transform.localPosition.y, leftNumber.transform.localPosition.z);
         rightNumber.transform.localPosition = new Vector3(rightLimit.transform.localPosition.x, rightNumber.transform.localPosition.y, rightNumber.transform.localPosition.z);

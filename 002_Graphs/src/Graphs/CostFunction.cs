@@ -61,6 +61,11 @@ namespace Graphs
                 _unit = AIManager.Instance.SelectedTestUnit;
             }
 
+            if (_unit == null)
+            {
+                return float.PositiveInfinity;
+            }
+
             Tile sourceTile = GameMap.Instance.NodeToTile(source);
             Tile destinationTile = GameMap.Instance.NodeToTile(destination);
 
