@@ -83,17 +83,17 @@ public partial class ChatPanel
 
 	private void AddMessage(string message)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this._messageLabel);
+		GameObject labelObject = (GameObject)UnityEngine.Object.Instantiate(this._messageLabel);
 		// Parented under the scroll view, then its scale is reset to 1.
-		gameObject.transform.parent = this._scrollView;
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject.transform.localPosition = this.position;
-		UILabel component = gameObject.GetComponent<UILabel>();
-		component.text = message;
-		this._messages.Add(component);
-		gameObject.SetActive(true);
+		labelObject.transform.parent = this._scrollView;
+		labelObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		labelObject.transform.localPosition = this.position;
+		UILabel label = labelObject.GetComponent<UILabel>();
+		label.text = message;
+		this._messages.Add(label);
+		labelObject.SetActive(true);
 		// Measured after the text is set, so a label that wraps pushes later lines further down.
-		this.position.y = this.position.y - (float)component.height;
+		this.position.y = this.position.y - (float)label.height;
 	}
 
 	private void Update()

@@ -122,7 +122,7 @@ public class CurrentGamesTable : MultiplayerTable
     /// </summary>
     private string ToShortTime(int time)
     {
-        string hourText = string.Empty;
+        string timeText = string.Empty;
         int hours = 0, mins = 0, secs = 0;
 
         hours = (int)(time/3600);
@@ -131,13 +131,13 @@ public class CurrentGamesTable : MultiplayerTable
         time %= 60;
         secs = time;
 
-        if (hours < 10) hourText += "0";
-        hourText += hours.ToString() + ":";
-        if (mins < 10) hourText += "0";
-        hourText += mins.ToString() + ":";
-        if (secs < 10) hourText += "0";
-        hourText += secs.ToString();
-        return hourText;
+        if (hours < 10) timeText += "0";
+        timeText += hours.ToString() + ":";
+        if (mins < 10) timeText += "0";
+        timeText += mins.ToString() + ":";
+        if (secs < 10) timeText += "0";
+        timeText += secs.ToString();
+        return timeText;
     }
         
  	/// <summary>
@@ -170,7 +170,7 @@ public class CurrentGamesTable : MultiplayerTable
 	/// Turns off the previous row's highlight if that row still exists, then stores the ID parsed
 	/// from the clicked row's name and highlights it.
 	/// </summary>
-	public void HighlightGame(GameObject game)
+	public void HighlightGame(GameObject gameRow)
 	{
 		GameObject old = GetGameRow (currentGameID);
 		if (old != null) 
@@ -178,7 +178,7 @@ public class CurrentGamesTable : MultiplayerTable
 			old.transform.FindChild("Highlight Sprite").GetComponent<UISprite>().enabled = false;
 		}
 		
-		currentGameID = int.Parse (game.name.Substring ("GameRow".Length));
+		currentGameID = int.Parse (gameRow.name.Substring ("GameRow".Length));
 		old = GetGameRow (currentGameID);
 
 		old.transform.FindChild("Highlight Sprite").GetComponent<UISprite>().enabled =true;

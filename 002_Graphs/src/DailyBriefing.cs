@@ -162,10 +162,10 @@ public class DailyBriefing : MonoBehaviour
             }
         }
 
-        foreach (var component in _contents)
+        foreach (var content in _contents)
         {
-            if (component.name == name)
-                return component;
+            if (content.name == name)
+                return content;
         }
 
         return null;

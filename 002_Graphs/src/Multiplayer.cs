@@ -428,8 +428,8 @@ public class Multiplayer : MonoBehaviour
 		if (game.CreatedBy != PBEMGameCreatedBy.Tournament)
 			return false;
 
-		var hasPlayerWithZeroSecondsLeft = game.players.FirstOrDefault(obj => obj.TournamentTimeLeft == 0);
-		return !(hasPlayerWithZeroSecondsLeft == null);
+		var playerWithZeroSecondsLeft = game.players.FirstOrDefault(obj => obj.TournamentTimeLeft == 0);
+		return !(playerWithZeroSecondsLeft == null);
 	}
 
 	private string GetWinnerByTimeout(PBEMGame game)
@@ -446,8 +446,8 @@ public class Multiplayer : MonoBehaviour
 		if (gameFile.CreatedBy != PBEMGameCreatedBy.Tournament)
 			return false;
 
-		var hasPlayerWithZeroSecondsLeft = gameFile.players.FirstOrDefault(obj => obj.TournamentTimeLeft == 0);
-		return !(hasPlayerWithZeroSecondsLeft == null);
+		var playerWithZeroSecondsLeft = gameFile.players.FirstOrDefault(obj => obj.TournamentTimeLeft == 0);
+		return !(playerWithZeroSecondsLeft == null);
 	}
 
 	private string GetWinnerByTimeout(PBEMGameFile gameFile)

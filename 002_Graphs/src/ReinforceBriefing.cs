@@ -38,12 +38,12 @@ public class ReinforceBriefing : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        UnitDisplacement au = FindObjectOfType<UnitDisplacement>();
+        UnitDisplacement unitDisplacement = FindObjectOfType<UnitDisplacement>();
 
 
         // Without a UnitDisplacement in the scene nothing is cleared or drawn, so earlier objects
         // stay on screen.
-        if (au == null)
+        if (unitDisplacement == null)
             return;
 
         if (objects == null)
@@ -66,7 +66,7 @@ public class ReinforceBriefing : MonoBehaviour
             t.gameObject.SetActive(false);
         }
 
-        foreach (UnitDisplacement.Reinforce unit in au.briefingReinforcements)
+        foreach (UnitDisplacement.Reinforce unit in unitDisplacement.briefingReinforcements)
         {
             GameObject unitGo = (GameObject)Instantiate(Resources.Load("Units/" + unit.unitName));
             // Both tiles must exist in _tiles by name; FirstOrDefault returns null otherwise and
@@ -126,7 +126,7 @@ public class ReinforceBriefing : MonoBehaviour
     /// </summary>
     private GameObject GetDisplacedSprite(Transform unit, Transform tile)
     {
-        Transform prevTileUnit = tile.FindChild("Unit");
+        Transform tileUnit = tile.FindChild("Unit");
 
         string side = GetSide(tile);
 
@@ -136,7 +136,7 @@ public class ReinforceBriefing : MonoBehaviour
         // arrow and return null.
         if (side == "Top" || side == "Bottom")
         {
-            float distance = unit.position.x - prevTileUnit.position.x;
+            float distance = unit.position.x - tileUnit.position.x;
 
             // Gaps up to 0.2 either way use the short arrow, up to 0.4 the medium one, beyond that
             // the long one.
@@ -171,7 +171,7 @@ public class ReinforceBriefing : MonoBehaviour
         }
         else if (side == "Right")
         {
-            float distance = unit.position.y - prevTileUnit.position.y;
+            float distance = unit.position.y - tileUnit.position.y;
 
             if (Mathf.Abs(distance) <= 0.2f)
             {

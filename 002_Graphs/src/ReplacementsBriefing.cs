@@ -71,7 +71,7 @@ public class ReplacementsBriefing : MonoBehaviour
             // numbers of that month.
             _dates[i].text = day.ToString() + " " + LanguageManager.Instance.GetTextForId("Dec");
 
-            int comEntries = 0, infEntries = 0;
+            int armourEntries = 0, infEntries = 0;
 
             var replacements = Timeline.Instance.GetReplacements(Team.Allied, day);
             if (replacements != null)
@@ -81,32 +81,32 @@ public class ReplacementsBriefing : MonoBehaviour
                     // Only Armour and Inf entries are counted; Armour goes into the armor column and
                     // other types are ignored.
                     if (entry == UnitType.Armour)
-                        comEntries++;
+                        armourEntries++;
                     else if (entry == UnitType.Inf)
                         infEntries++;
                 }
             }
 
-            _dates[i].transform.FindChild("AlliedArmor").GetComponent<TextMeshPro>().text = comEntries.ToString();
+            _dates[i].transform.FindChild("AlliedArmor").GetComponent<TextMeshPro>().text = armourEntries.ToString();
             _dates[i].transform.FindChild("AlliedInf").GetComponent<TextMeshPro>().text = infEntries.ToString();
 
 
             // Counters are reset before the Axis pass so Allied totals do not carry over.
-            comEntries = infEntries = 0;
+            armourEntries = infEntries = 0;
             replacements = Timeline.Instance.GetReplacements(Team.Axis, day);
             if (replacements != null)
             {
                 foreach (var entry in replacements)
                 {
                     if (entry == UnitType.Armour)
-                        comEntries++;
+                        armourEntries++;
                     else if (entry == UnitType.Inf)
                         infEntries++;
                 }
             }
 
 
-            _dates[i].transform.FindChild("AxisArmor").GetComponent<TextMeshPro>().text = comEntries.ToString();
+            _dates[i].transform.FindChild("AxisArmor").GetComponent<TextMeshPro>().text = armourEntries.ToString();
             _dates[i].transform.FindChild("AxisInf").GetComponent<TextMeshPro>().text = infEntries.ToString();
 
         }

@@ -16,27 +16,27 @@ public class SupplyBriefing : MonoBehaviour
 
         // Each label is matched by its GameObject name; labels with any other name are left
         // unchanged.
-        foreach (TextMeshPro labels in _supplyLabels)
+        foreach (TextMeshPro label in _supplyLabels)
         {
-            switch (labels.name)
+            switch (label.name)
             {
                 case "Out of Supply Axis":
-                    labels.text = GameMap.Instance.OutOfSuppliesCount(Team.Axis).ToString();
+                    label.text = GameMap.Instance.OutOfSuppliesCount(Team.Axis).ToString();
                     break;
                 case "Out of Supply Allied":
-                    labels.text = GameMap.Instance.OutOfSuppliesCount(Team.Allied).ToString();
+                    label.text = GameMap.Instance.OutOfSuppliesCount(Team.Allied).ToString();
                     break;
                 case "Isolated Axis":
-                    labels.text = GameMap.Instance.IsolatedCount(Team.Axis).ToString();
+                    label.text = GameMap.Instance.IsolatedCount(Team.Axis).ToString();
                     break;
                 case "Isolated Allied":
-                    labels.text = GameMap.Instance.IsolatedCount(Team.Allied).ToString();
+                    label.text = GameMap.Instance.IsolatedCount(Team.Allied).ToString();
                     break;
                 case "Lost Strength Axis":
-                    labels.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Axis).ToString();
+                    label.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Axis).ToString();
                     break;
                 case "Lost Strength Allied":
-                    labels.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Allied).ToString();
+                    label.text = GameMap.Instance.IsolatedStrengthLostCount(Team.Allied).ToString();
                     break;
             }
         }

@@ -74,7 +74,7 @@ public class TimelineDescription : ScriptableObject
 	public int GetTimePassage(int dayIndex)
 	{
 		// Temporary fix until the timelines are migrated to include all of the days on the hour chart
-		dayIndex = IndexToDay(dayIndex);
+		dayIndex = DayToIndex(dayIndex);
 
 		// Get random number
 		int random = MyRandom.Range(0, 100);
@@ -112,7 +112,7 @@ public class TimelineDescription : ScriptableObject
 	public bool Commando(int dayIndex)
 	{
 		// Temporary fix until the timelines are migrated to include all of the days on the hour chart
-		dayIndex = IndexToDay(dayIndex);
+		dayIndex = DayToIndex(dayIndex);
 
 		// Compares a roll of 0 to 99 with a percentage, so a chance of 100 always succeeds and 0
 		// never does.
@@ -127,7 +127,7 @@ public class TimelineDescription : ScriptableObject
 	public bool HasSupplyCheck(int day, Team team)
 	{
 		// Temporary fix until the timelines are migrated to include all of the days on the hour chart
-		day = IndexToDay(day);
+		day = DayToIndex(day);
 
 		if (team == Team.Allied)
 		{
@@ -139,22 +139,22 @@ public class TimelineDescription : ScriptableObject
 
 	public bool HasClearWeather(int day) 
 	{
-		return days[IndexToDay(day)].clearWeather;
+		return days[DayToIndex(day)].clearWeather;
 	}
 	
 	public int GetAxisFuelShortage(int day)
 	{
-		return days[IndexToDay(day)].axisFuelShortage;
+		return days[DayToIndex(day)].axisFuelShortage;
 	}
 
 	/// <summary>
 	/// Turns a day number into an array index; a day with no entry falls back to the first entry.
 	/// </summary>
-	private int IndexToDay(int index)
+	private int DayToIndex(int day)
 	{
 		for (int i = 0; i < days.Length; i++)
 		{
-			if (index == days[i].day)
+			if (day == days[i].day)
 			{
 				return i;
 			}
