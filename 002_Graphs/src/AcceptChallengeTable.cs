@@ -51,10 +51,9 @@ public class AcceptChallengeTable : MultiplayerTable  {
                 challengeRow.transform.localPosition = new Vector3(-23, 82 - i * 60, 0);
             i++;
 
-			UnityEngine.GameObject row = challengeRow;
             EventDelegate.Set(button.onClick, delegate
             {
-				this.HighlightChallenge(row);
+				this.HighlightChallenge(challengeRow);
             });
             _rows.Add(challengeRow);
         }

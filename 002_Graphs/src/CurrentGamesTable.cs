@@ -100,10 +100,9 @@ public class CurrentGamesTable : MultiplayerTable
                 gameRow.transform.localPosition = new Vector3(30, 141 - i * 60, 0);
 			
 			// Each click handler highlights the row it was built for.
-			UnityEngine.GameObject row = gameRow;
             EventDelegate.Set(button.onClick, delegate
             {
-				this.HighlightGame(row);
+				this.HighlightGame(gameRow);
             });
 
             // Recomputes the scroll view's bounds so it can scroll over the rows added so far.
@@ -125,9 +124,9 @@ public class CurrentGamesTable : MultiplayerTable
         string timeText = string.Empty;
         int hours = 0, mins = 0, secs = 0;
 
-        hours = (int)(time/3600);
+        hours = time/3600;
         time %= 3600;
-        mins = (int)(time/60);
+        mins = time/60;
         time %= 60;
         secs = time;
 

@@ -59,10 +59,9 @@ public class IssueChallengeTable : MultiplayerTable  {
             i++;
 
 
-			UnityEngine.GameObject row = challengeRow;
             EventDelegate.Set(button.onClick, delegate
             {
-				this.HighlightChallenge(row);
+				this.HighlightChallenge(challengeRow);
             });
             _rows.Add(challengeRow);
         }
