@@ -15,7 +15,7 @@ public class HistoryBriefing : MonoBehaviour
         if (PlayerPrefs.GetString("GameMode") != "Tutorial")
             _htmlViewer.GameShowHistory(Timeline.Instance.CurrentDay);
         else
-            _htmlViewer.GameShowHistory(17);
+            _htmlViewer.GameShowHistory(TutorialTimeline.TutorialDay);
     }
 
     /// <summary>

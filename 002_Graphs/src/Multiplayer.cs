@@ -467,7 +467,7 @@ public class Multiplayer : MonoBehaviour
 			return;
 		}
 		
-		if ( gameFile.ErrorCode != 0 )
+		if ( gameFile.ErrorCode != PBEM.ERR_OK )
 		{
 			_mpFeedback.Response( gameFile.ErrorCode );
 			return;

@@ -105,7 +105,7 @@ public class NetworkGameManager : MonoBehaviour
     private void PostUploadGame(int errorCode)
     {
         // A result of 0 is treated like -6, so both go back to the menu and show the -6 message.
-        if (errorCode == 0)
+        if (errorCode == PBEM.ERR_OK)
         {
             errorCode = -6;
         }
