@@ -100,10 +100,9 @@ public class CurrentGamesTable : MultiplayerTable
                 gameRow.transform.localPosition = new Vector3(30, 141 - i * 60, 0);
 			
 			// Each click handler highlights the row it was built for.
-			UnityEngine.GameObject row = gameRow;
             EventDelegate.Set(button.onClick, delegate
             {
-				this.HighlightGame(row);
+				this.HighlightGame(gameRow);
             });
 
             // Recomputes the scroll view's bounds so it can scroll over the rows added so far.
@@ -122,22 +121,22 @@ public class CurrentGamesTable : MultiplayerTable
     /// </summary>
     private string ToShortTime(int time)
     {
-        string hourText = string.Empty;
+        string timeText = string.Empty;
         int hours = 0, mins = 0, secs = 0;
 
-        hours = (int)(time/3600);
+        hours = time/3600;
         time %= 3600;
-        mins = (int)(time/60);
+        mins = time/60;
         time %= 60;
         secs = time;
 
-        if (hours < 10) hourText += "0";
-        hourText += hours.ToString() + ":";
-        if (mins < 10) hourText += "0";
-        hourText += mins.ToString() + ":";
-        if (secs < 10) hourText += "0";
-        hourText += secs.ToString();
-        return hourText;
+        if (hours < 10) timeText += "0";
+        timeText += hours.ToString() + ":";
+        if (mins < 10) timeText += "0";
+        timeText += mins.ToString() + ":";
+        if (secs < 10) timeText += "0";
+        timeText += secs.ToString();
+        return timeText;
     }
         
  	/// <summary>
@@ -170,7 +169,7 @@ public class CurrentGamesTable : MultiplayerTable
 	/// Turns off the previous row's highlight if that row still exists, then stores the ID parsed
 	/// from the clicked row's name and highlights it.
 	/// </summary>
-	public void HighlightGame(GameObject game)
+	public void HighlightGame(GameObject gameRow)
 	{
 		GameObject old = GetGameRow (currentGameID);
 		if (old != null) 
@@ -178,7 +177,7 @@ public class CurrentGamesTable : MultiplayerTable
 			old.transform.FindChild("Highlight Sprite").GetComponent<UISprite>().enabled = false;
 		}
 		
-		currentGameID = int.Parse (game.name.Substring ("GameRow".Length));
+		currentGameID = int.Parse (gameRow.name.Substring ("GameRow".Length));
 		old = GetGameRow (currentGameID);
 
 		old.transform.FindChild("Highlight Sprite").GetComponent<UISprite>().enabled =true;
