@@ -1314,19 +1314,19 @@ public class GameManager : StateMachineBase
 			return;
 		}
 		
-		Tile utile = ScanFor<Tile>(mousePosition, 1 << 8);
-		if (utile != null)
+		Tile targetTile = ScanFor<Tile>(mousePosition, 1 << 8);
+		if (targetTile != null)
 		{
 			// Clicking the selected unit's own tile is ignored without a popup.
-			if (utile == GameMap.Instance.Selected.Tile)
+			if (targetTile == GameMap.Instance.Selected.Tile)
 			{
 				return;
 			}
-			else if (utile != GameMap.Instance.ActivatedTile && utile.Action != utile.DoNothing)
+			else if (targetTile != GameMap.Instance.ActivatedTile && targetTile.Action != targetTile.DoNothing)
 			{
 				_movedUnitThisTurn = true;
 				SetState(GameState.UnitAction);
-				utile.DoAction(FinishedAction);
+				targetTile.DoAction(FinishedAction);
                 return;
 			}
 		}

@@ -4,6 +4,6 @@ using UnityEngine;
 /// A rule for what happens when one interactable acts on another.
 /// </summary>
 public abstract class Interaction {
-    public abstract bool IsInteractionAppliable(IInteractable doer, IInteractable receiver);
+    public abstract bool IsInteractionApplicable(IInteractable doer, IInteractable receiver);
     public abstract void ProcessInteraction(IInteractable doer, IInteractable receiver);
 }

@@ -26,7 +26,7 @@ public class InteractionManager : Singleton<InteractionManager>
 
         foreach (Interaction interaction in this.interactions)
         {
-            if (!interaction.IsInteractionAppliable(doer, receiver))
+            if (!interaction.IsInteractionApplicable(doer, receiver))
                 continue;
 
             Debug.Log(interaction.GetType() + " was chosen");

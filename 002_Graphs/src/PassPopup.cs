@@ -48,13 +48,13 @@ public partial class PassPopup
 		else
 		{
 			// The alpha runs from 0 to 1 and fades in steps of _decaySpeed 255ths.
-			byte b = 0;
+			byte alphaByte = 0;
 			if (this._text.color.a * 255f > (byte)this._decaySpeed)
 			{
-				b = (byte)(this._text.color.a * 255f - this._decaySpeed);
+				alphaByte = (byte)(this._text.color.a * 255f - this._decaySpeed);
 			}
-			// The alpha never goes below 0, because b stays 0 when the decrement would overshoot.
-			this._text.color = new Color(this._text.color.r, this._text.color.g, this._text.color.b, (float)b / 255f);
+			// The alpha never goes below 0, because alphaByte stays 0 when the decrement would overshoot.
+			this._text.color = new Color(this._text.color.r, this._text.color.g, this._text.color.b, (float)alphaByte / 255f);
 		}
 	}
 }
