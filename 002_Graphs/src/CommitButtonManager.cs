@@ -88,7 +88,6 @@ public class CommitButtonManager : MonoBehaviour {
 
 	void Update() {
 		string sprite, team;
-		bool isEnabled = true;
 		if(Players.Instance.CurrentPlayer.Team == Team.Allied) {
 			sprite = "Panel_Commit_Allies";
 			team = "ALLIES";

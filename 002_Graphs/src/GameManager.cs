@@ -1480,9 +1480,7 @@ public class GameManager : StateMachineBase
 		}
 
 		GameObject colliderObject = hit.collider.gameObject;
-		T item = colliderObject.GetComponent<T>();
-
-		return item;
+		return colliderObject.GetComponent<T>();
 	}
 
 	private void SetState(GameState state)

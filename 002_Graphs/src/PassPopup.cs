@@ -54,7 +54,7 @@ public partial class PassPopup
 				alphaByte = (byte)(this._text.color.a * 255f - this._decaySpeed);
 			}
 			// The alpha never goes below 0, because alphaByte stays 0 when the decrement would overshoot.
-			this._text.color = new Color(this._text.color.r, this._text.color.g, this._text.color.b, (float)alphaByte / 255f);
+			this._text.color = new Color(this._text.color.r, this._text.color.g, this._text.color.b, alphaByte / 255f);
 		}
 	}
 }
