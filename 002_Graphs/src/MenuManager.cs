@@ -95,7 +95,7 @@ public class MenuManager : MonoBehaviour
 
     public void Undo()
     {
-        if ((bool)_undoButton)
+        if (_undoButton)
         {
             _undoButton.Undo();
         }
@@ -335,7 +335,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if (mode == "Online")
 		{
-			Team player = (Team) ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
+			Team player = ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
             if (player == team)
             {
                 SoundManager.Instance.PlayEndGame(SoundManager.SoundType.GameWon);
@@ -362,7 +362,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if (mode == "Online")
 		{
-			Team player = (Team) ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
+			Team player = ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
 			victoryString = player.ToString();
 			if (draw)
 			{
@@ -509,7 +509,7 @@ public class MenuManager : MonoBehaviour
 
 	public void ShowReplacements(bool show)
 	{
-        if ((bool)_replacementsInterface)
+        if (_replacementsInterface)
         {
 		    _replacementsInterface.Show(show);
         }
@@ -517,7 +517,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void RefreshReplacements(System.Collections.Generic.List<Unit> units, System.Collections.Generic.List<UnitType> replacements)
 	{
-        if ((bool)_replacementsInterface)
+        if (_replacementsInterface)
         {
 		    _replacementsInterface.Refresh(units, replacements);
         }

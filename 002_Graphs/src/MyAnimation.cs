@@ -67,7 +67,7 @@ public class MyAnimation : MonoBehaviour {
 		_imageIndex = 0;
 		// Duration is split over the gaps between frames: 5 sprites over 2 s gives 0.5 s per step,
 		// so the last frame appears at the 2 s mark.
-		_timeBetweenFrames = _duration / (float)(_atlas.spriteList.Count - 1);
+		_timeBetweenFrames = _duration / (_atlas.spriteList.Count - 1);
 		_currentFrameTime = 0;
 		
 		_isPlaying = true;

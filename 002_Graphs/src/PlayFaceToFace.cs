@@ -53,7 +53,7 @@ public class PlayFaceToFace : MonoBehaviour
 	{
 		foreach(UISprite sprite in _scenarioSprites)
 		{
-			if((bool)sprite.enabled)
+			if(sprite.enabled)
 				return sprite.name;
 		}
 
