@@ -12,7 +12,7 @@ public class MenuButton : UIButton {
 	private float delay = 0.25f;
 	private bool onClickEnabled = true;
 	// The normal sprite while a delayed click shows the pressed one.
-	private string aux;
+	private string originalSprite;
 
 	void Awake() {
 
@@ -95,7 +95,7 @@ public class MenuButton : UIButton {
 		onClickEnabled = false;	
 
 		// This string is used to save the original sprite so it can be restored later.
-		aux =  normalSprite; 
+		originalSprite =  normalSprite; 
 		// While the delay is running, the normal sprite is replaced by the pressedSprite.
 		// This create a visual feedback and avoid that the player click multiple time causing a bug.
 		if(delay > 0) {
@@ -127,7 +127,7 @@ public class MenuButton : UIButton {
 
 		// The sprite is restored to his normal value as soon as the delay
 		// period is exhausted.
-		normalSprite = aux;
+		normalSprite = originalSprite;
 		if(label) {
 			label.faceColor = Color.white;
 		}
@@ -140,7 +140,7 @@ public class MenuButton : UIButton {
 			return;
 		}
 		onClickEnabled = true;
-		normalSprite = aux;
+		normalSprite = originalSprite;
 		if(label) {
 			label.faceColor = Color.white;
 		}

@@ -45,12 +45,12 @@ public class MenuPanelIphone : MonoBehaviour
 
     void ShowTimePassed()
     {
-        TurnIndicator ref_turnIndicator = FindObjectOfType<TurnIndicator>();
+        TurnIndicator turnIndicator = FindObjectOfType<TurnIndicator>();
         // Without a TurnIndicator in the scene, the old time bars are left unchanged.
-        if (ref_turnIndicator == null) {
+        if (turnIndicator == null) {
             return;
         }
-        List<Pair<Team, float>> turns = ref_turnIndicator.Turns;
+        List<Pair<Team, float>> turns = turnIndicator.Turns;
 
         _timePassedIndicator.ShowTime(turns);
     }

@@ -91,10 +91,10 @@ public class SavePanel : MonoBehaviour
         // Deselect every slot
         SlotChosen(null);
 
-		foreach(UIButton _slot in _slots)
+		foreach(UIButton slotButton in _slots)
 		{
-			_slot.normalSprite = PlatformHelper.Iphone ? "scenario_paper_" : "IF_NG_GameBox_Blank";
-			_slot.transform.FindChild("Label").GetComponent<TMPro.TextMeshPro>().text = LanguageManager.Instance.GetTextForId("Empty Save Slot.");
+			slotButton.normalSprite = PlatformHelper.Iphone ? "scenario_paper_" : "IF_NG_GameBox_Blank";
+			slotButton.transform.FindChild("Label").GetComponent<TMPro.TextMeshPro>().text = LanguageManager.Instance.GetTextForId("Empty Save Slot.");
 		}
 		
 		// Reload all slots

@@ -94,7 +94,7 @@ public class TutorialCombatManager : MonoBehaviour
             GameMap.Instance.NameToTile(combat.retreatTile));
         
         List<CombatUnit> units = helper.GetCombatUnits();
-        List<string> tileModifers = helper.GetTileModifiers();
+        List<string> tileModifiers = helper.GetTileModifiers();
         Tile retreatTile = helper.GetRetreatTile();
         int result = helper.GetCombatResult(Team.Axis);
 
@@ -103,7 +103,7 @@ public class TutorialCombatManager : MonoBehaviour
         // when that step is reached.
         combatPanel.CloseButtonEnabled(false);
         combatPanel.CombatPlay(_callback, _tiles,
-            units, tileModifers,
+            units, tileModifiers,
             retreatTile, result);
     }
 

@@ -36,11 +36,11 @@ public class TutorialTail : MonoBehaviour
     {
         // The starting vertices are placeholders; LateUpdate replaces them every frame.
         _tailMesh = new Mesh();
-        var vertics = new Vector3[3];
-        vertics[0] = new Vector3(-100, 0, -200);
-        vertics[1] = new Vector3(100, 0, -200);
-        vertics[2] = new Vector3(200, 500, -200);
-        _tailMesh.vertices = vertics;
+        var vertices = new Vector3[3];
+        vertices[0] = new Vector3(-100, 0, -200);
+        vertices[1] = new Vector3(100, 0, -200);
+        vertices[2] = new Vector3(200, 500, -200);
+        _tailMesh.vertices = vertices;
         _tailMesh.uv = new Vector2[3];
         _tailMesh.uv[0] = new Vector2(0, 0);
         _tailMesh.uv[1] = new Vector2(0, 0);
