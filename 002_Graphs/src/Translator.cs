@@ -23,15 +23,15 @@ public class Translator : MonoBehaviour
 
     [SerializeField, Inspect] private bool _translate = true;
 
-	private bool changed = true;
+	private bool sameGroup = true;
 	private bool _containerGrown;
 	private string lastLanguage = "English";
 	/// <summary>
 	/// Switching between these groups scales font size: 80% entering Japanese, back by 100/80
 	/// leaving it.
 	/// </summary>
-	private string[] side0 = new string[] { "English", "Spanish" };
-	private string[] side1 = new string[] { "Japanese" };
+	private string[] initialFontLanguages = new string[] { "English", "Spanish" };
+	private string[] japaneseFontLanguages = new string[] { "Japanese" };
 	
 
     // Initial load - get the NGUI label
@@ -67,10 +67,10 @@ public class Translator : MonoBehaviour
     public void LanguageChanged()
     {
         // Marks a switch across groups; English to Spanish keeps the size.
-        if ((side0.Contains(lastLanguage) && side1.Contains(UserPrefs.GetString("Language", string.Empty)))
-			|| (side1.Contains(lastLanguage) && side0.Contains(UserPrefs.GetString("Language", string.Empty))))
+        if ((initialFontLanguages.Contains(lastLanguage) && japaneseFontLanguages.Contains(UserPrefs.GetString("Language", string.Empty)))
+			|| (japaneseFontLanguages.Contains(lastLanguage) && initialFontLanguages.Contains(UserPrefs.GetString("Language", string.Empty))))
 		{
-			changed = false;
+			sameGroup = false;
 		}
 		
 		lastLanguage = UserPrefs.GetString("Language", string.Empty);
@@ -81,7 +81,7 @@ public class Translator : MonoBehaviour
 			{
 				_tmProLabel.font = LanguageManager.Instance.TMProJapanese;
 
-				if (!changed) 
+				if (!sameGroup) 
 				{
 					_tmProLabel.fontSize = (_tmProLabel.fontSize * 80f) / 100f;
 				}
@@ -92,7 +92,7 @@ public class Translator : MonoBehaviour
 			{
 				_uiLabel.bitmapFont = LanguageManager.Instance.UIFontJapanese;
 			
-				if( !changed )
+				if( !sameGroup )
 				{
 					// Integer maths truncates, so leaving Japanese restores the size kept in Awake.
 					_uiLabel.fontSize = ( _uiLabel.fontSize * 80 ) / 100;	
@@ -107,7 +107,7 @@ public class Translator : MonoBehaviour
             {
                 _tmProLabel.font = _tmProInitialFont;
 
-                if (!changed)
+                if (!sameGroup)
                 {
                     _tmProLabel.fontSize = (_tmProLabel.fontSize * 100f) / 80f;
                 }
@@ -116,7 +116,7 @@ public class Translator : MonoBehaviour
             {
                 _uiLabel.bitmapFont = _uiLabelInitialFont;
 
-                if (!changed)
+                if (!sameGroup)
                 {
                     _uiLabel.fontSize = _uiLabelInitialFontSize;
                 }
@@ -134,7 +134,7 @@ public class Translator : MonoBehaviour
 				Transform backTransform = transform.parent;
 				if( backTransform!= null && backTransform.name == "Tutorial Panel")
 				{
-					if ( _tmProLabel && !changed ) {
+					if ( _tmProLabel && !sameGroup ) {
 						_tmProLabel.fontSize = UserPrefs.GetString("Language", string.Empty) == "Japanese" ? (_tmProLabel.fontSize * 90f) / 100f : (_tmProLabel.fontSize * 100f) / 90f;
 					}
 
@@ -147,7 +147,7 @@ public class Translator : MonoBehaviour
 				}
 				else if (parent.FindChild("Container") != null)
 				{
-					if ( _tmProLabel && !changed )
+					if ( _tmProLabel && !sameGroup )
 					{
 						_tmProLabel.fontSize = UserPrefs.GetString("Language", string.Empty) == "Japanese" ? (_tmProLabel.fontSize * 90f) / 100f : (_tmProLabel.fontSize * 100f) / 90f;
 					}
@@ -164,7 +164,7 @@ public class Translator : MonoBehaviour
 		}
 
 		// Resets so the next call scales only if it crosses groups again.
-		changed = true;
+		sameGroup = true;
 
         // Fonts still switch when translation is off; only the text stays.
         if (!_translate) return;
