@@ -126,8 +126,8 @@ public class CombatHelper
 	/// </summary>
 	public double[] HitsTakenProb(Team team)
 	{
-		Team actualTeam = team == Team.Allied ? Team.Axis : Team.Allied;
-		double[] bullets = GetTeam(actualTeam).GetBullets().ToArray();
+		Team foeTeam = team == Team.Allied ? Team.Axis : Team.Allied;
+		double[] bullets = GetTeam(foeTeam).GetBullets().ToArray();
 
 		int absorbedHits = team == Players.Instance.Defender ? tile.HitsAbsorbed : 0;
 		// When absorption covers every possible hit, the only outcome is zero hits.
@@ -173,9 +173,9 @@ public class CombatHelper
 	/// </summary>
 	public double AverageHitsTaken(Team team)
 	{
-		Team actualTeam = team == Team.Allied ? Team.Axis : Team.Allied;
+		Team foeTeam = team == Team.Allied ? Team.Axis : Team.Allied;
 		double result = 0;
-		var bullets = GetTeam(actualTeam).GetBullets();
+		var bullets = GetTeam(foeTeam).GetBullets();
 		foreach (var bullet in bullets)					
 		{
 			result += bullet;

@@ -49,10 +49,10 @@ public class CombatManager : MonoBehaviour
 
 		var combatUnits = helper.GetCombatUnits();
 		var modifiers = helper.GetTileModifiers();
-		var repairTile = helper.GetRetreatTile();
+		var retreatTile = helper.GetRetreatTile();
 		int combatResult = helper.GetCombatResult(Players.Instance.CurrentPlayer.Team);
 
 		combatPanel.CombatTile = tile;
-		combatPanel.CombatPlay(_callback, _tiles, combatUnits, modifiers, repairTile, combatResult);
+		combatPanel.CombatPlay(_callback, _tiles, combatUnits, modifiers, retreatTile, combatResult);
 	}
 }

@@ -77,7 +77,7 @@ public class CombatPanel : MonoBehaviour {
     // store coroutines
     private Coroutine animationCoroutine;
 
-    private int absorbtionSprites;
+    private int absorptionSprites;
     private Tile retreatTile;
     private Tile _combatTile;
 
@@ -202,7 +202,7 @@ public class CombatPanel : MonoBehaviour {
         }
         // This is the number of cover icons shown, and it is also the number of attacker hits that
         // terrain soaks during the animation.
-        absorbtionSprites = index;
+        absorptionSprites = index;
 
         // disable all effects icons
         for(int i = 0; i < 3; i++) {
@@ -392,7 +392,7 @@ public class CombatPanel : MonoBehaviour {
             yield return new WaitForSeconds(0.05f);
 
             // Check if the attack produce a hit
-            if(attacker.Team == Players.Instance.Attacker && attacker.HitsScored > 0 && absorbtionSprites > 0) {
+            if(attacker.Team == Players.Instance.Attacker && attacker.HitsScored > 0 && absorptionSprites > 0) {
 
                 if(attacker.Type == UnitType.Armour) {
                     SoundManager.Instance.PlayCombatEffect(SoundManager.SoundType.FireUnitArmor);
@@ -403,7 +403,7 @@ public class CombatPanel : MonoBehaviour {
                 }
 
                 // if absorbtion is enabled, takes the sprites for decreasing hits
-                absorbtionSprites--;
+                absorptionSprites--;
                 attacker.HitsScored--;
                 GameObject holeEffect = (GameObject)Instantiate(holesFx[UnityEngine.Random.Range(0, holesFx.Length)]);
                 animationSprites.Add(holeEffect.GetComponent<UISprite>());
@@ -413,12 +413,12 @@ public class CombatPanel : MonoBehaviour {
 
                 // check if is allied or axis terrain for set the hit effect
                 if(Players.Instance.Defender == Team.Allied) {
-                    holeEffect.transform.parent = alliesTerrain.transform.FindChild(absorbtionSprites.ToString());
+                    holeEffect.transform.parent = alliesTerrain.transform.FindChild(absorptionSprites.ToString());
                     holeEffect.transform.localPosition = (new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), 0f));
                     holeEffect.GetComponent<UISprite>().depth = 5;
                     holeEffect.transform.FindChild("top").GetComponent<UISprite>().depth = 6;
                 } else {
-                    holeEffect.transform.parent = axisTerrain.transform.FindChild(absorbtionSprites.ToString());
+                    holeEffect.transform.parent = axisTerrain.transform.FindChild(absorptionSprites.ToString());
                     holeEffect.transform.localPosition = (new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), 0f));
                     holeEffect.GetComponent<UISprite>().depth = 5;
                     holeEffect.transform.FindChild("top").GetComponent<UISprite>().depth = 6;

@@ -225,7 +225,7 @@ public class CombatPreview : MonoBehaviour
         // Only one detail panel is open at a time; the previous one is collapsed first.
         if (shownDetailsIndex != -1)
         {
-            HideDetailss(shownDetailsIndex);
+            HideDetailsAt(shownDetailsIndex);
         }
         shownDetailsIndex = index;
         // Loops over all panels, not just active ones, so the slot-2 move below happens even if
@@ -287,10 +287,10 @@ public class CombatPreview : MonoBehaviour
     public void HideDetails(string buttonName)
     {
         int index = int.Parse(buttonName[13].ToString());
-        HideDetailss(index);
+        HideDetailsAt(index);
     }
 
-    void HideDetailss(int index)
+    void HideDetailsAt(int index)
     {
         shownDetailsIndex = -1;
         HideLegend();

@@ -315,11 +315,11 @@ public class CombatTeam
 	public bool IsHalfInfantryElite()
 	{
 		int eliteCount = 0;
-		int countCount = 0;
+		int totalStrength = 0;
 		
 		foreach (var unit in units)
 		{
-			countCount += unit.Strength;
+			totalStrength += unit.Strength;
 
 			if (unit.IsElite)
 			{
@@ -327,7 +327,7 @@ public class CombatTeam
 			}
 		}
 
-		return eliteCount*2 >= countCount;
+		return eliteCount*2 >= totalStrength;
 	}
 
 	public bool HadUnitAboveStrength(int value)
@@ -357,19 +357,19 @@ public class CombatTeam
 	/// </summary>
 	public bool AddEliteHitChance(UnitType type, int value)
 	{
-		List<CombatUnit> units = new List<CombatUnit>();
+		List<CombatUnit> eliteUnits = new List<CombatUnit>();
 		
 		foreach (var unit in this.units)
 		{
 			if (unit.IsElite && unit.Type == type)
 			{
-				units.Add(unit);
+				eliteUnits.Add(unit);
 			}
 		}
 
-		if (units.Count > 0)
+		if (eliteUnits.Count > 0)
 		{
-			foreach (var combat in units)
+			foreach (var combat in eliteUnits)
 			{
 				combat.HitChance += value;
 			}
