@@ -94,15 +94,15 @@ public class AIBrain {
 			move = RaceToTheMeuse();
 		} else {
 			if (AITeam == Team.Allied) {
-				var au = new List<Unit>(GameMap.Instance.Units(this.AITeam));
-				if (au == null || au.Count <= 0)
+				var alliedUnits = new List<Unit>(GameMap.Instance.Units(this.AITeam));
+				if (alliedUnits == null || alliedUnits.Count <= 0)
 					return move;
 				// Strongest first; the sort is not stable, so units of equal strength keep no set order.
-				au.Sort((a, b) => b.TotalStrength.CompareTo(a.TotalStrength));
+				alliedUnits.Sort((a, b) => b.TotalStrength.CompareTo(a.TotalStrength));
 
-				string[] selected = new string[au.Count];
-				for (int i = 0; i < au.Count; i++) {
-					selected[i] = au[i].name;
+				string[] selected = new string[alliedUnits.Count];
+				for (int i = 0; i < alliedUnits.Count; i++) {
+					selected[i] = alliedUnits[i].name;
 				}
 				
 				move = RaceToTheMeuseAllies(selected);
@@ -140,7 +140,7 @@ public class AIBrain {
 		var ouffetInfo = TileToAITile(ouffet);
 		var werbomontInfo = TileToAITile(werbomont);
 		var stoumontInfo = TileToAITile(stoumont);
-		var hervteInfo = TileToAITile(herve);
+		var herveInfo = TileToAITile(herve);
 		var verviersInfo = TileToAITile(verviers);
 		var gm = GameMap.Instance;
 
@@ -231,11 +231,11 @@ public class AIBrain {
 			return GetMove(tvg26, longvilly);
 
 		var sp1 = GameMap.Instance.NameToUnit("1 SS Panzer Division");
-		var stadkyll = GameMap.Instance.NameToTile("Stadtkyll");
+		var stadtkyll = GameMap.Instance.NameToTile("Stadtkyll");
 		var malmedy = GameMap.Instance.NameToTile("Malmedy");
 		var spa = GameMap.Instance.NameToTile("Spa");
 		var sp1unit = sp1;
-		if (sp1 != null && sp1unit.Tile == stadkyll && CanMoveUnit(sp1unit) && gmCO.UnitCanReach(sp1unit, malmedy, "Move"))
+		if (sp1 != null && sp1unit.Tile == stadtkyll && CanMoveUnit(sp1unit) && gmCO.UnitCanReach(sp1unit, malmedy, "Move"))
 			return GetMove(sp1unit, malmedy);
 		if (sp1 != null && sp1unit.Tile == malmedy && CanMoveUnit(sp1unit)) {
 			// 80% chance to move to Spa.
@@ -287,10 +287,10 @@ public class AIBrain {
 		}
 		
 		// Get cross Meuse and others.
-		var movePair = new Pair<Unit, float>();
+		var moveExit = new Pair<Unit, float>();
 		var moveCrossMeuse = new Pair<Unit, float>();
 		var moveAdjacentToMeuse = new Pair<Unit, float>();
-		var moveExit = new Pair<Unit, float>();
+		var moveBastogne = new Pair<Unit, float>();
 
 		var bastogne = gmCO.NameToTile("Bastogne");
 		var units = bastogne.Units(AITeam);
@@ -316,9 +316,9 @@ public class AIBrain {
 			if (getExit != null) {
 				// Exit moves come first: the strongest unit that can reach any exit tile is chosen
 				// ahead of every Meuse move.
-				if (movePair.second < unit.TotalStrength) {
-					movePair.second = unit.TotalStrength;
-					movePair.first = unit;
+				if (moveExit.second < unit.TotalStrength) {
+					moveExit.second = unit.TotalStrength;
+					moveExit.first = unit;
 				}
 			}
 
@@ -326,9 +326,9 @@ public class AIBrain {
 				// Candidates are ranked by their own strength plus half of what is usable on their
 				// tile. The division is by the int 2, so if UsableStrength is an int the result is
 				// truncated, e.g. 4 + 5/2 = 6.
-				if (moveExit.second < (unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2))) {
-					moveExit.second = unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2);
-					moveExit.first = unit;
+				if (moveBastogne.second < (unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2))) {
+					moveBastogne.second = unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2);
+					moveBastogne.first = unit;
 				}
 			}
 
@@ -349,12 +349,12 @@ public class AIBrain {
 			}
 		}
 
-		if (movePair.first != null) {
-			var reachable = GameMap.Instance.GetReachableTiles(movePair.first, "Move");
+		if (moveExit.first != null) {
+			var reachable = GameMap.Instance.GetReachableTiles(moveExit.first, "Move");
 			var exit = reachable.FirstOrDefault(obj => obj.IsExitTile);
 
-			if (CanMoveUnit(movePair.first))
-				return GetMove(movePair.first, exit);
+			if (CanMoveUnit(moveExit.first))
+				return GetMove(moveExit.first, exit);
 		} else if (!specialCaseCrossMeuse && moveCrossMeuse.first != null) {
 			var reachable = GameMap.Instance.GetReachableTiles(moveCrossMeuse.first, "Move");
 			var cm = reachable.FirstOrDefault(obj => obj.CrossMeuse);
@@ -372,8 +372,8 @@ public class AIBrain {
 			if (CanMoveUnit(moveAdjacentToMeuse.first))
 				return GetMove(moveAdjacentToMeuse.first, am);
 		} else if (bastogne.Units(AITeam).Count < 2 || bastogne.TeamStrength(AITeam) < 5 || bastogne.Team != AITeam) {
-			if (moveExit.first != null && CanMoveUnit(moveExit.first))
-				return GetMove(moveExit.first, bastogne);
+			if (moveBastogne.first != null && CanMoveUnit(moveBastogne.first))
+				return GetMove(moveBastogne.first, bastogne);
 		}
 
 		return move;
@@ -463,17 +463,17 @@ public class AIBrain {
 		// Go after Werbomont or Stoumont.
 		string[] orderStrengthArray = { "Werbomont", "Stoumont", "Verviers" };
 		for (int i = 0; i < orderStrengthArray.Length; i++) {
-			var tileStr = gm.NameToTile(orderStrengthArray[i]);
-			var tileInfoStr = TileToAITile(tileStr);
-			if (tileStr.HasUnits(PlayerTeam) && gm.TracesSupplies(tileStr, PlayerTeam)) {
+			var targetTile = gm.NameToTile(orderStrengthArray[i]);
+			var targetInfo = TileToAITile(targetTile);
+			if (targetTile.HasUnits(PlayerTeam) && gm.TracesSupplies(targetTile, PlayerTeam)) {
 				foreach (var unit in order) {
 					// Try moving directly to units.
 					if (!CanMoveUnit(unit))
 						continue;
 
 					// Tries to move directly to the tile without combat and only if chance of success is equal or higher than 90%.
-					if (gm.UnitCanReach(unit, tileStr, "Move") && tileInfoStr.CombatSuccess(unit) >= 0.9f) {
-						move = GetMove(unit, tileStr);
+					if (gm.UnitCanReach(unit, targetTile, "Move") && targetInfo.CombatSuccess(unit) >= 0.9f) {
+						move = GetMove(unit, targetTile);
 						// Setting i past the end, together with the break, leaves both loops at
 						// the first match.
 						i = orderStrengthArray.Length;
@@ -481,7 +481,7 @@ public class AIBrain {
 					}
 
 					// Tries to trace supply cut passing by the target supply tile.
-					Tile getTile = CanCutSupply(unit, tileStr);
+					Tile getTile = CanCutSupply(unit, targetTile);
 					if (getTile != null) {
 						move = GetMove(unit, getTile);
 						i = orderStrengthArray.Length;
@@ -557,9 +557,9 @@ public class AIBrain {
 		// the combat result there is 1 or lower.
 		if (lullangeTile.IsContested() && lullangeInfo.combatResult <= 1f) {
 			var usableLul = lullangeTile.UsableUnits(AITeam);
-			Unit[] us = new List<Unit>(usableLul).ToArray();
-			if (CanMoveUnits(us) && gm.UnitsCanReach(us, bastogneTile)) {
-				return GetMove(us, bastogneTile);
+			Unit[] lullangeUnits = new List<Unit>(usableLul).ToArray();
+			if (CanMoveUnits(lullangeUnits) && gm.UnitsCanReach(lullangeUnits, bastogneTile)) {
+				return GetMove(lullangeUnits, bastogneTile);
 			}
 		}
 

@@ -119,8 +119,8 @@ public class AIManager : MonoBehaviour {
     /// <summary>
     /// Works on a copy of the list, so the caller's list can change while the commands play.
     /// </summary>
-    public IEnumerator Breakthrough(List<Unit> unitss) {
-        List<Unit> units = new List<Unit>(unitss);
+    public IEnumerator Breakthrough(List<Unit> breakthroughUnits) {
+        List<Unit> units = new List<Unit>(breakthroughUnits);
 
         foreach(Unit unit in units) {
             Tile destination = _aiBrain.DecideBreakthrough(unit);
