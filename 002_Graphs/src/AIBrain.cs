@@ -234,47 +234,45 @@ public class AIBrain {
 		var stadtkyll = GameMap.Instance.NameToTile("Stadtkyll");
 		var malmedy = GameMap.Instance.NameToTile("Malmedy");
 		var spa = GameMap.Instance.NameToTile("Spa");
-		var sp1unit = sp1;
-		if (sp1 != null && sp1unit.Tile == stadtkyll && CanMoveUnit(sp1unit) && gmCO.UnitCanReach(sp1unit, malmedy, "Move"))
-			return GetMove(sp1unit, malmedy);
-		if (sp1 != null && sp1unit.Tile == malmedy && CanMoveUnit(sp1unit)) {
+		if (sp1 != null && sp1.Tile == stadtkyll && CanMoveUnit(sp1) && gmCO.UnitCanReach(sp1, malmedy, "Move"))
+			return GetMove(sp1, malmedy);
+		if (sp1 != null && sp1.Tile == malmedy && CanMoveUnit(sp1)) {
 			// 80% chance to move to Spa.
 			var possiblePaths = new string[] { "Verviers", "Werbomont", "Trois Ponts", "Eupen" };
 			// Range(0, 5) gives 0 to 4, so a result below 4 has an 80% chance. If that fails, or
 			// Spa is out of reach, the first reachable tile in the list is used.
-			if (UnityEngine.Random.Range(0, 5) < 4 && gm.UnitCanReach(sp1unit, spa, "Move")) {
-				return GetMove(sp1unit, spa);
+			if (UnityEngine.Random.Range(0, 5) < 4 && gm.UnitCanReach(sp1, spa, "Move")) {
+				return GetMove(sp1, spa);
 			} else {
 				foreach (var possiblePath in possiblePaths) {
 					var path = GameMap.Instance.NameToTile(possiblePath);
 
-					if (gm.UnitCanReach(sp1unit, path, "Move"))
-						return GetMove(sp1unit, path);
+					if (gm.UnitCanReach(sp1, path, "Move"))
+						return GetMove(sp1, path);
 				}
 			}
 		}
 
 		if (sp1 != null && (sp1.Tile == spa || sp1.Tile == werbomont)) {
 			var pz = gmCO.NameToUnit("116 Panzer Division");
-			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && pz.Tile != sp1unit.Tile && gmCO.UnitCanReach(pz, sp1unit.Tile, "Move")) {
-				return GetMove(pz, sp1unit.Tile);
+			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && pz.Tile != sp1.Tile && gmCO.UnitCanReach(pz, sp1.Tile, "Move")) {
+				return GetMove(pz, sp1.Tile);
 			}
 
 			var manhay = gmCO.NameToTile("Manhay");
-			if (sp1unit.Tile == werbomont && pz != null && CanMoveUnit(pz) && gmCO.UnitCanReach(pz, manhay, "Move")) {
+			if (sp1.Tile == werbomont && pz != null && CanMoveUnit(pz) && gmCO.UnitCanReach(pz, manhay, "Move")) {
 				return GetMove(pz, manhay);
 			}
 		}
 
-		if (sp1 != null && sp1unit.Tile == spa) {
-			var malmedyU = malmedy.Units(AITeam);
-			foreach (var unit in malmedyU) {
+		if (sp1 != null && sp1.Tile == spa) {
+			foreach (var unit in malmedy.Units(AITeam)) {
 				_restrictions.Add(unit);
 			}
 		}
 
 		// Restore 3 FJ to Losheim and 12 VG to Malmedy.
-		if (sp1 != null && sp1unit.Tile == malmedy) {
+		if (sp1 != null && sp1.Tile == malmedy) {
 			var fj3 = gmCO.NameToUnit("3 FJ Division");
 			var vg12 = gmCO.NameToUnit("12 VG Division");
 			var losheim = gmCO.NameToTile("Losheim");
@@ -540,8 +538,7 @@ public class AIBrain {
 			// Units are kept in a contested Bastogne when the AI holds it, or when the chance of
 			// winning there is 1.5 or lower.
 			if (bastogneTile.Team == AITeam || bastogneInfo.CombatSuccess() <= 1.5f) {
-				var bastos = (bastogneTile.Units(AITeam));
-				foreach (var unit in bastos) {
+				foreach (var unit in bastogneTile.Units(AITeam)) {
 					_restrictions.Add(unit);
 				}
 			}
@@ -556,8 +553,7 @@ public class AIBrain {
 		// Usable Allied units at a contested Lullange pull back to Bastogne, all together, when
 		// the combat result there is 1 or lower.
 		if (lullangeTile.IsContested() && lullangeInfo.combatResult <= 1f) {
-			var usableLul = lullangeTile.UsableUnits(AITeam);
-			Unit[] lullangeUnits = new List<Unit>(usableLul).ToArray();
+			Unit[] lullangeUnits = new List<Unit>(lullangeTile.UsableUnits(AITeam)).ToArray();
 			if (CanMoveUnits(lullangeUnits) && gm.UnitsCanReach(lullangeUnits, bastogneTile)) {
 				return GetMove(lullangeUnits, bastogneTile);
 			}

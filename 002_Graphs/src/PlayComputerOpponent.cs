@@ -99,7 +99,7 @@ public class PlayComputerOpponent : MonoBehaviour
 	{
 		foreach(UISprite sprite in _scenarioSprites)
 		{
-			if((bool)sprite.enabled)
+			if(sprite.enabled)
 				return sprite.name;
 		}
 
