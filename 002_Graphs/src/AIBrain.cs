@@ -214,17 +214,17 @@ public class AIBrain {
 		}
 
 		var gmCO = GameMap.Instance;
-		var sd5 = gmCO.NameToUnit("5 FJ Division");
+		var fj5 = gmCO.NameToUnit("5 FJ Division");
 		var dasburg = gmCO.NameToTile("Dasburg");
 		var clervaux = gmCO.NameToTile("Clervaux");
 		var lullange = gmCO.NameToTile("Lullange");
 		var longvilly = gmCO.NameToTile("Longvilly");
 
-		if (sd5 != null && sd5.Tile == dasburg && CanMoveUnit(sd5) && gmCO.UnitCanReach(sd5, clervaux, "Move"))
-			return GetMove(sd5, clervaux);
+		if (fj5 != null && fj5.Tile == dasburg && CanMoveUnit(fj5) && gmCO.UnitCanReach(fj5, clervaux, "Move"))
+			return GetMove(fj5, clervaux);
 
-		if (sd5 != null && sd5.Tile == clervaux && CanMoveUnit(sd5) && gmCO.UnitCanReach(sd5, lullange, "Move"))
-			return GetMove(sd5, lullange);
+		if (fj5 != null && fj5.Tile == clervaux && CanMoveUnit(fj5) && gmCO.UnitCanReach(fj5, lullange, "Move"))
+			return GetMove(fj5, lullange);
 
 		var tvg26 = GameMap.Instance.NameToUnit("26 VG Division");
 		if (tvg26 != null && tvg26.Tile == clervaux && CanMoveUnit(tvg26) && gmCO.UnitCanReach(tvg26, longvilly, "Move"))

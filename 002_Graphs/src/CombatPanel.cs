@@ -220,7 +220,7 @@ public class CombatPanel : MonoBehaviour {
         }
 
         // show the units, according to type and get values
-        int allieCounter = 0;
+        int alliedCounter = 0;
         int axisCounter = 0;
         foreach(CombatUnit u in combatUnits) {
 
@@ -233,16 +233,16 @@ public class CombatPanel : MonoBehaviour {
 
             if(u.Team == Team.Allied) {
 
-                alliesUnits[allieCounter].gameObject.SetActive(true);
+                alliesUnits[alliedCounter].gameObject.SetActive(true);
 
-                unit.transform.parent = alliesUnits[allieCounter].transform;
+                unit.transform.parent = alliesUnits[alliedCounter].transform;
                 unit.transform.localPosition = Vector3.zero;
                 unit.transform.localScale = new Vector3(1f, 1.0f, 1f);
 
                 // Slot indices are per team, and at most 3 units per side fit in the slots.
-                u.index = allieCounter;
+                u.index = alliedCounter;
 
-                allieCounter++;
+                alliedCounter++;
             } else {
 
                 axisUnits[axisCounter].gameObject.SetActive(true);
