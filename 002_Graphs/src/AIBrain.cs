@@ -94,15 +94,15 @@ public class AIBrain {
 			move = RaceToTheMeuse();
 		} else {
 			if (AITeam == Team.Allied) {
-				var au = new List<Unit>(GameMap.Instance.Units(this.AITeam));
-				if (au == null || au.Count <= 0)
+				var alliedUnits = new List<Unit>(GameMap.Instance.Units(this.AITeam));
+				if (alliedUnits == null || alliedUnits.Count <= 0)
 					return move;
 				// Strongest first; the sort is not stable, so units of equal strength keep no set order.
-				au.Sort((a, b) => b.TotalStrength.CompareTo(a.TotalStrength));
+				alliedUnits.Sort((a, b) => b.TotalStrength.CompareTo(a.TotalStrength));
 
-				string[] selected = new string[au.Count];
-				for (int i = 0; i < au.Count; i++) {
-					selected[i] = au[i].name;
+				string[] selected = new string[alliedUnits.Count];
+				for (int i = 0; i < alliedUnits.Count; i++) {
+					selected[i] = alliedUnits[i].name;
 				}
 				
 				move = RaceToTheMeuseAllies(selected);
@@ -140,7 +140,7 @@ public class AIBrain {
 		var ouffetInfo = TileToAITile(ouffet);
 		var werbomontInfo = TileToAITile(werbomont);
 		var stoumontInfo = TileToAITile(stoumont);
-		var hervteInfo = TileToAITile(herve);
+		var herveInfo = TileToAITile(herve);
 		var verviersInfo = TileToAITile(verviers);
 		var gm = GameMap.Instance;
 
@@ -214,67 +214,65 @@ public class AIBrain {
 		}
 
 		var gmCO = GameMap.Instance;
-		var sd5 = gmCO.NameToUnit("5 FJ Division");
+		var fj5 = gmCO.NameToUnit("5 FJ Division");
 		var dasburg = gmCO.NameToTile("Dasburg");
 		var clervaux = gmCO.NameToTile("Clervaux");
 		var lullange = gmCO.NameToTile("Lullange");
 		var longvilly = gmCO.NameToTile("Longvilly");
 
-		if (sd5 != null && sd5.Tile == dasburg && CanMoveUnit(sd5) && gmCO.UnitCanReach(sd5, clervaux, "Move"))
-			return GetMove(sd5, clervaux);
+		if (fj5 != null && fj5.Tile == dasburg && CanMoveUnit(fj5) && gmCO.UnitCanReach(fj5, clervaux, "Move"))
+			return GetMove(fj5, clervaux);
 
-		if (sd5 != null && sd5.Tile == clervaux && CanMoveUnit(sd5) && gmCO.UnitCanReach(sd5, lullange, "Move"))
-			return GetMove(sd5, lullange);
+		if (fj5 != null && fj5.Tile == clervaux && CanMoveUnit(fj5) && gmCO.UnitCanReach(fj5, lullange, "Move"))
+			return GetMove(fj5, lullange);
 
 		var tvg26 = GameMap.Instance.NameToUnit("26 VG Division");
 		if (tvg26 != null && tvg26.Tile == clervaux && CanMoveUnit(tvg26) && gmCO.UnitCanReach(tvg26, longvilly, "Move"))
 			return GetMove(tvg26, longvilly);
 
 		var sp1 = GameMap.Instance.NameToUnit("1 SS Panzer Division");
-		var stadkyll = GameMap.Instance.NameToTile("Stadtkyll");
+		var stadtkyll = GameMap.Instance.NameToTile("Stadtkyll");
 		var malmedy = GameMap.Instance.NameToTile("Malmedy");
 		var spa = GameMap.Instance.NameToTile("Spa");
-		var sp1unit = sp1;
-		if (sp1 != null && sp1unit.Tile == stadkyll && CanMoveUnit(sp1unit) && gmCO.UnitCanReach(sp1unit, malmedy, "Move"))
-			return GetMove(sp1unit, malmedy);
-		if (sp1 != null && sp1unit.Tile == malmedy && CanMoveUnit(sp1unit)) {
+		if (sp1 != null && sp1.Tile == stadtkyll && CanMoveUnit(sp1) && gmCO.UnitCanReach(sp1, malmedy, "Move"))
+			return GetMove(sp1, malmedy);
+		if (sp1 != null && sp1.Tile == malmedy && CanMoveUnit(sp1)) {
 			// 80% chance to move to Spa.
 			var possiblePaths = new string[] { "Verviers", "Werbomont", "Trois Ponts", "Eupen" };
 			// Range(0, 5) gives 0 to 4, so a result below 4 has an 80% chance. If that fails, or
 			// Spa is out of reach, the first reachable tile in the list is used.
-			if (UnityEngine.Random.Range(0, 5) < 4 && gm.UnitCanReach(sp1unit, spa, "Move")) {
-				return GetMove(sp1unit, spa);
+			if (UnityEngine.Random.Range(0, 5) < 4 && gm.UnitCanReach(sp1, spa, "Move")) {
+				return GetMove(sp1, spa);
 			} else {
 				foreach (var possiblePath in possiblePaths) {
 					var path = GameMap.Instance.NameToTile(possiblePath);
 
-					if (gm.UnitCanReach(sp1unit, path, "Move"))
-						return GetMove(sp1unit, path);
+					if (gm.UnitCanReach(sp1, path, "Move"))
+						return GetMove(sp1, path);
 				}
 			}
 		}
 
 		if (sp1 != null && (sp1.Tile == spa || sp1.Tile == werbomont)) {
 			var pz = gmCO.NameToUnit("116 Panzer Division");
-			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && pz.Tile != sp1unit.Tile && gmCO.UnitCanReach(pz, sp1unit.Tile, "Move")) {
-				return GetMove(pz, sp1unit.Tile);
+			if (pz != null && CanMoveUnit(pz) && pz.Tile != spa && pz.Tile != sp1.Tile && gmCO.UnitCanReach(pz, sp1.Tile, "Move")) {
+				return GetMove(pz, sp1.Tile);
 			}
 
 			var manhay = gmCO.NameToTile("Manhay");
-			if (sp1unit.Tile == werbomont && pz != null && CanMoveUnit(pz) && gmCO.UnitCanReach(pz, manhay, "Move")) {
+			if (sp1.Tile == werbomont && pz != null && CanMoveUnit(pz) && gmCO.UnitCanReach(pz, manhay, "Move")) {
 				return GetMove(pz, manhay);
 			}
 		}
 
-		if (sp1 != null && sp1unit.Tile == spa) {
-			var malmedyU = malmedy.Units(AITeam);
-			foreach (var unit in malmedyU) {
+		if (sp1 != null && sp1.Tile == spa) {
+			foreach (var unit in malmedy.Units(AITeam)) {
 				_restrictions.Add(unit);
 			}
 		}
 
 		// Restore 3 FJ to Losheim and 12 VG to Malmedy.
-		if (sp1 != null && sp1unit.Tile == malmedy) {
+		if (sp1 != null && sp1.Tile == malmedy) {
 			var fj3 = gmCO.NameToUnit("3 FJ Division");
 			var vg12 = gmCO.NameToUnit("12 VG Division");
 			var losheim = gmCO.NameToTile("Losheim");
@@ -287,10 +285,10 @@ public class AIBrain {
 		}
 		
 		// Get cross Meuse and others.
-		var movePair = new Pair<Unit, float>();
+		var moveExit = new Pair<Unit, float>();
 		var moveCrossMeuse = new Pair<Unit, float>();
 		var moveAdjacentToMeuse = new Pair<Unit, float>();
-		var moveExit = new Pair<Unit, float>();
+		var moveBastogne = new Pair<Unit, float>();
 
 		var bastogne = gmCO.NameToTile("Bastogne");
 		var units = bastogne.Units(AITeam);
@@ -316,9 +314,9 @@ public class AIBrain {
 			if (getExit != null) {
 				// Exit moves come first: the strongest unit that can reach any exit tile is chosen
 				// ahead of every Meuse move.
-				if (movePair.second < unit.TotalStrength) {
-					movePair.second = unit.TotalStrength;
-					movePair.first = unit;
+				if (moveExit.second < unit.TotalStrength) {
+					moveExit.second = unit.TotalStrength;
+					moveExit.first = unit;
 				}
 			}
 
@@ -326,9 +324,9 @@ public class AIBrain {
 				// Candidates are ranked by their own strength plus half of what is usable on their
 				// tile. The division is by the int 2, so if UsableStrength is an int the result is
 				// truncated, e.g. 4 + 5/2 = 6.
-				if (moveExit.second < (unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2))) {
-					moveExit.second = unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2);
-					moveExit.first = unit;
+				if (moveBastogne.second < (unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2))) {
+					moveBastogne.second = unit.TotalStrength + (unit.Tile.UsableStrength(this.AITeam)/2);
+					moveBastogne.first = unit;
 				}
 			}
 
@@ -349,12 +347,12 @@ public class AIBrain {
 			}
 		}
 
-		if (movePair.first != null) {
-			var reachable = GameMap.Instance.GetReachableTiles(movePair.first, "Move");
+		if (moveExit.first != null) {
+			var reachable = GameMap.Instance.GetReachableTiles(moveExit.first, "Move");
 			var exit = reachable.FirstOrDefault(obj => obj.IsExitTile);
 
-			if (CanMoveUnit(movePair.first))
-				return GetMove(movePair.first, exit);
+			if (CanMoveUnit(moveExit.first))
+				return GetMove(moveExit.first, exit);
 		} else if (!specialCaseCrossMeuse && moveCrossMeuse.first != null) {
 			var reachable = GameMap.Instance.GetReachableTiles(moveCrossMeuse.first, "Move");
 			var cm = reachable.FirstOrDefault(obj => obj.CrossMeuse);
@@ -372,8 +370,8 @@ public class AIBrain {
 			if (CanMoveUnit(moveAdjacentToMeuse.first))
 				return GetMove(moveAdjacentToMeuse.first, am);
 		} else if (bastogne.Units(AITeam).Count < 2 || bastogne.TeamStrength(AITeam) < 5 || bastogne.Team != AITeam) {
-			if (moveExit.first != null && CanMoveUnit(moveExit.first))
-				return GetMove(moveExit.first, bastogne);
+			if (moveBastogne.first != null && CanMoveUnit(moveBastogne.first))
+				return GetMove(moveBastogne.first, bastogne);
 		}
 
 		return move;
@@ -463,17 +461,17 @@ public class AIBrain {
 		// Go after Werbomont or Stoumont.
 		string[] orderStrengthArray = { "Werbomont", "Stoumont", "Verviers" };
 		for (int i = 0; i < orderStrengthArray.Length; i++) {
-			var tileStr = gm.NameToTile(orderStrengthArray[i]);
-			var tileInfoStr = TileToAITile(tileStr);
-			if (tileStr.HasUnits(PlayerTeam) && gm.TracesSupplies(tileStr, PlayerTeam)) {
+			var targetTile = gm.NameToTile(orderStrengthArray[i]);
+			var targetInfo = TileToAITile(targetTile);
+			if (targetTile.HasUnits(PlayerTeam) && gm.TracesSupplies(targetTile, PlayerTeam)) {
 				foreach (var unit in order) {
 					// Try moving directly to units.
 					if (!CanMoveUnit(unit))
 						continue;
 
 					// Tries to move directly to the tile without combat and only if chance of success is equal or higher than 90%.
-					if (gm.UnitCanReach(unit, tileStr, "Move") && tileInfoStr.CombatSuccess(unit) >= 0.9f) {
-						move = GetMove(unit, tileStr);
+					if (gm.UnitCanReach(unit, targetTile, "Move") && targetInfo.CombatSuccess(unit) >= 0.9f) {
+						move = GetMove(unit, targetTile);
 						// Setting i past the end, together with the break, leaves both loops at
 						// the first match.
 						i = orderStrengthArray.Length;
@@ -481,7 +479,7 @@ public class AIBrain {
 					}
 
 					// Tries to trace supply cut passing by the target supply tile.
-					Tile getTile = CanCutSupply(unit, tileStr);
+					Tile getTile = CanCutSupply(unit, targetTile);
 					if (getTile != null) {
 						move = GetMove(unit, getTile);
 						i = orderStrengthArray.Length;
@@ -540,8 +538,7 @@ public class AIBrain {
 			// Units are kept in a contested Bastogne when the AI holds it, or when the chance of
 			// winning there is 1.5 or lower.
 			if (bastogneTile.Team == AITeam || bastogneInfo.CombatSuccess() <= 1.5f) {
-				var bastos = (bastogneTile.Units(AITeam));
-				foreach (var unit in bastos) {
+				foreach (var unit in bastogneTile.Units(AITeam)) {
 					_restrictions.Add(unit);
 				}
 			}
@@ -556,10 +553,9 @@ public class AIBrain {
 		// Usable Allied units at a contested Lullange pull back to Bastogne, all together, when
 		// the combat result there is 1 or lower.
 		if (lullangeTile.IsContested() && lullangeInfo.combatResult <= 1f) {
-			var usableLul = lullangeTile.UsableUnits(AITeam);
-			Unit[] us = new List<Unit>(usableLul).ToArray();
-			if (CanMoveUnits(us) && gm.UnitsCanReach(us, bastogneTile)) {
-				return GetMove(us, bastogneTile);
+			Unit[] lullangeUnits = new List<Unit>(lullangeTile.UsableUnits(AITeam)).ToArray();
+			if (CanMoveUnits(lullangeUnits) && gm.UnitsCanReach(lullangeUnits, bastogneTile)) {
+				return GetMove(lullangeUnits, bastogneTile);
 			}
 		}
 
