@@ -98,9 +98,9 @@ namespace Graphs
         public Edge[] edges;
 
         /// <summary>
-        /// adjancyList[i] holds the outgoing edges of node i, so node ids must be 0..nodeCount-1.
+        /// adjacencyList[i] holds the outgoing edges of node i, so node ids must be 0..nodeCount-1.
         /// </summary>
-        private List<List<Edge>> adjancyList;
+        private List<List<Edge>> adjacencyList;
 
         public Graph()
         {
@@ -114,12 +114,12 @@ namespace Graphs
         {
             this.nodeCount = nodeCount;
             this.nodes = new Node[nodeCount];
-            this.adjancyList = new List<List<Edge>>();
+            this.adjacencyList = new List<List<Edge>>();
 
             for (int i = 0; i < nodes.Length; ++i)
             {
                 nodes[i] = new Node(i);
-                adjancyList.Add(new List<Edge>());
+                adjacencyList.Add(new List<Edge>());
             }
 
             this.edges = new Edge[_edges.Length];
@@ -128,7 +128,7 @@ namespace Graphs
             {
                 this.edges[i] = new Edge(_edges[i].Key, _edges[i].Value);
 
-                adjancyList[this.edges[i].source].Add(this.edges[i]);
+                adjacencyList[this.edges[i].source].Add(this.edges[i]);
             }
         }
 
@@ -136,13 +136,13 @@ namespace Graphs
         {
             this.nodeCount = nodeNames.Length;
             this.nodes = new Node[nodeNames.Length];
-            this.adjancyList = new List<List<Edge>>();
+            this.adjacencyList = new List<List<Edge>>();
 
             for (int i = 0; i < nodes.Length; ++i)
             {
                 nodes[i] = new Node(i);
                 nodes[i].SetName(nodeNames[i]);
-                adjancyList.Add(new List<Edge>());
+                adjacencyList.Add(new List<Edge>());
             }
 
             this.edges = new Edge[_edges.Length];
@@ -156,7 +156,7 @@ namespace Graphs
 
                 this.edges[i] = new Edge(sourceNode.id, destinationNode.id);
 
-                adjancyList[this.edges[i].source].Add(this.edges[i]);
+                adjacencyList[this.edges[i].source].Add(this.edges[i]);
             }
         }
 
@@ -164,13 +164,13 @@ namespace Graphs
         {
             this.nodeCount = nodeNames.Length;
             this.nodes = new Node[nodeNames.Length];
-            this.adjancyList = new List<List<Edge>>();
+            this.adjacencyList = new List<List<Edge>>();
 
             for (int i = 0; i < nodes.Length; ++i)
             {
                 nodes[i] = new Node(i);
                 nodes[i].SetName(nodeNames[i]);
-                adjancyList.Add(new List<Edge>());
+                adjacencyList.Add(new List<Edge>());
             }
 
             this.edges = new Edge[_edges.Length];
@@ -183,7 +183,7 @@ namespace Graphs
 
                 this.edges[i] = new Edge(sourceNode.id, destinationNode.id, edgeType);
 
-                adjancyList[this.edges[i].source].Add(this.edges[i]);
+                adjacencyList[this.edges[i].source].Add(this.edges[i]);
             }
         }
 
@@ -226,11 +226,11 @@ namespace Graphs
         /// </summary>
         public Node[] GetNeighbours(int nodeID)
         {
-            Node[] neigh = new Node[adjancyList[nodeID].Count];
+            Node[] neigh = new Node[adjacencyList[nodeID].Count];
 
-            for (int i = 0; i < adjancyList[nodeID].Count; i++)
+            for (int i = 0; i < adjacencyList[nodeID].Count; i++)
             {
-                neigh[i] = GetNode(adjancyList[nodeID][i].destination);
+                neigh[i] = GetNode(adjacencyList[nodeID][i].destination);
             }
             
             return neigh;
