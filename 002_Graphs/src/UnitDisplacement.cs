@@ -186,11 +186,11 @@ public class UnitDisplacement : MonoBehaviour
     {
         // Scans the unit's path starting at its own tile, so tiles listed before it are never
         // tried. Returns null if the tile is on no path.
-        List<string> cpake = _displacementInfo.GetList(unit.tile);
+        List<string> displacementPath = _displacementInfo.GetList(unit.tile);
         bool findStart = false;
-        for (int i = 0; i < cpake.Count;i++ )
+        for (int i = 0; i < displacementPath.Count;i++ )
         {
-            var tile = GameMap.Instance.NameToTile(cpake[i]);
+            var tile = GameMap.Instance.NameToTile(displacementPath[i]);
             if (tile.name==unit.tile)
             {
                 findStart = true;
