@@ -806,7 +806,7 @@ public class AIBrain {
 		var sourceUnits = sourceTile.tile.Units(AITeam);
 		
 		// Get all combinations.
-		int[][] combinations = Backtraking.Combinations(sourceUnits.Count);
+		int[][] combinations = Backtracking.Combinations(sourceUnits.Count);
 
 		foreach (var combination in combinations) {
 			if (combination == null || combination.Length == 0)

@@ -5,7 +5,7 @@ public static partial class Utils
 	/// <summary>
 	/// Enumerates index sets by backtracking.
 	/// </summary>
-	public static class Backtraking
+	public static class Backtracking
 	{
 		/// <summary>
 		/// Every non-empty set of indexes 0..n-1, each in ascending order, in the order a
