@@ -56,7 +56,7 @@ public class Borderline : MonoBehaviour {
 		// Each control point gets smoothness segments plus one closing point; 5 points at
 		// smoothness 3 need 5 * 3 + 1 = 16 points.
 		this.line = new VectorLine(this.transform.name + "Border",
-		                           new Vector3[this._linePoints.Length * (int) this.smoothness + 1],
+		                           new Vector3[this._linePoints.Length * this.smoothness + 1],
 		                           this.Material,
 		                           this._width * widthMultiplier,
 		                           LineType.Continuous);
@@ -140,7 +140,7 @@ public class Borderline : MonoBehaviour {
 		
 		this._width = width * 100 / this._mainCamera.orthographicSize;
 		this.line = new VectorLine(this.transform.name + "Border",
-		                           new Vector3[this._linePoints.Length * (int) this.smoothness + 1],
+		                           new Vector3[this._linePoints.Length * this.smoothness + 1],
 		                           this.Material,
 		                           this._width * widthMultiplier,
 		                           LineType.Continuous);
