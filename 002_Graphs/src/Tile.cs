@@ -170,7 +170,7 @@ public class Tile : MonoBehaviour
 		}
 
 		// Overrides any inspector value, so every tile starts with a range of 2.
-		Range = 2;
+		Range = _range;
 
 		// Replaces any serialized unit lists, so every tile starts empty at runtime.
 		_alliedUnits = new List<Unit>();
