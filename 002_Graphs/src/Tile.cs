@@ -1070,9 +1070,7 @@ public class Timeline : MonoBehaviour
 			return false;
 		}
 
-		bool hasCommando = _timelineInfo.Commando(CurrentDay);
-		
-		return hasCommando;
+		return _timelineInfo.Commando(CurrentDay);
 	}
 
 	public bool HasSupplyCheck(Team team)
