@@ -335,7 +335,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if (mode == "Online")
 		{
-			Team player = ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
+			Team player = (PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis;
             if (player == team)
             {
                 SoundManager.Instance.PlayEndGame(SoundManager.SoundType.GameWon);
@@ -362,7 +362,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if (mode == "Online")
 		{
-			Team player = ((PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis);
+			Team player = (PlayerPrefs.GetInt("PlayerSide") == (int)Team.Axis) ? Team.Allied : Team.Axis;
 			victoryString = player.ToString();
 			if (draw)
 			{
