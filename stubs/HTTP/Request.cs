@@ -1,5 +1,5 @@
 // Stands in for the HTTP kit's Request (namespace HTTP; the kit's own CookieAccessInfo, DiskCacheOperation and
-// HTTPException sit in 002_Graphs/src/HTTP). It hands the request on to System.Net.Http.HttpClient on a worker
+// HTTPException sit in Graphs/src/HTTP). It hands the request on to System.Net.Http.HttpClient on a worker
 // thread; the caller polls isDone (e.g. from a coroutine) and then reads response or exception.
 // The stand-in reaches only loopback services (the online service's stand-in); any other host fails as a network failure.
 using System;
