@@ -15,11 +15,11 @@ public class VictoryPointsBriefing : MonoBehaviour
         else
             transform.FindChild("Title").GetComponent<TextMeshPro>().text = LanguageManager.Instance.GetTextForId("ENEMY VICTORY POINTS");
 
-        foreach (TextMeshPro text in _vpLabels)
+        foreach (TextMeshPro label in _vpLabels)
         {
             // The VP key is the label name minus its last 12 characters; names shorter than 12
             // throw.
-            text.text = VPManager.Instance.GetVPForKey(text.name.Remove(text.name.Length - 12)).ToString();
+            label.text = VPManager.Instance.GetVPForKey(label.name.Remove(label.name.Length - 12)).ToString();
         }
     }
 }
