@@ -275,7 +275,7 @@ public class DailyBriefing : MonoBehaviour
 
         if (_dateLabel)
         {
-            _dateLabel.text = "17 " + LanguageManager.Instance.GetTextForId("DECEMBER") + " 1944";
+            _dateLabel.text = TutorialTimeline.TutorialDay + " " + LanguageManager.Instance.GetTextForId("DECEMBER") + " 1944";
         }
     }
 
