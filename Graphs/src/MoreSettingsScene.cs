@@ -36,17 +36,17 @@ public partial class MoreSettingsScene : MonoBehaviour
 		}
 		// Falls back to the default when no entry matches the popup value, for example when
 		// nothing was picked.
-		ResolutionDescription.Resolution defaultResolution = this._resolutionDescription.DefaultResolution;
+		ResolutionDescription.Resolution chosenResolution = this._resolutionDescription.DefaultResolution;
 		foreach (ResolutionDescription.Resolution resolution in this._resolutionDescription.Resolutions)
 		{
 			// Matched by display text, so if two resolutions print the same, the last one wins.
 			if (this._resolutionPopupList.value == resolution.ResolutionAsString())
 			{
-				defaultResolution = resolution;
+				chosenResolution = resolution;
 			}
 		}
 		// The sprite's visibility doubles as the windowed flag: shown means windowed, so
 		// fullscreen is its negation.
-		Screen.SetResolution(defaultResolution.width, defaultResolution.height, !this._windowedModeSelected.enabled);
+		Screen.SetResolution(chosenResolution.width, chosenResolution.height, !this._windowedModeSelected.enabled);
 	}
 }

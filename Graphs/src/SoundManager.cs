@@ -245,15 +245,15 @@ public class SoundManager : MonoBehaviour
 
     private bool StopClip(string clipName)
     {
-        GameObject gameObject = null;
-        if (playingSounds.TryGetValue(clipName, out gameObject))
+        GameObject soundGameObject = null;
+        if (playingSounds.TryGetValue(clipName, out soundGameObject))
             playingSounds.Remove(clipName);
 
         // Unity's null check is false for an already destroyed object, so the entry is removed but
         // false is returned.
-        if (gameObject != null)
+        if (soundGameObject != null)
         {
-            Destroy(gameObject);
+            Destroy(soundGameObject);
             return true;
         }
         return false;
@@ -276,8 +276,8 @@ public class SoundManager : MonoBehaviour
 
     private bool ClipIsPlaying(string clipName)
     {
-        GameObject gameObject = null;
-        return playingSounds.TryGetValue(clipName, out gameObject);
+        GameObject soundGameObject = null;
+        return playingSounds.TryGetValue(clipName, out soundGameObject);
     }
 
     private bool ClipIsPlaying(SoundType type)
