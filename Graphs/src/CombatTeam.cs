@@ -314,7 +314,7 @@ public class CombatTeam
 	/// </summary>
 	public bool IsHalfInfantryElite()
 	{
-		int eliteCount = 0;
+		int eliteStrength = 0;
 		int totalStrength = 0;
 		
 		foreach (var unit in units)
@@ -323,11 +323,11 @@ public class CombatTeam
 
 			if (unit.IsElite)
 			{
-				eliteCount += unit.Strength;
+				eliteStrength += unit.Strength;
 			}
 		}
 
-		return eliteCount*2 >= totalStrength;
+		return eliteStrength*2 >= totalStrength;
 	}
 
 	public bool HadUnitAboveStrength(int value)
