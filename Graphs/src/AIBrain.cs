@@ -226,9 +226,9 @@ public class AIBrain {
 		if (fj5 != null && fj5.Tile == clervaux && CanMoveUnit(fj5) && gmCO.UnitCanReach(fj5, lullange, "Move"))
 			return GetMove(fj5, lullange);
 
-		var tvg26 = GameMap.Instance.NameToUnit("26 VG Division");
-		if (tvg26 != null && tvg26.Tile == clervaux && CanMoveUnit(tvg26) && gmCO.UnitCanReach(tvg26, longvilly, "Move"))
-			return GetMove(tvg26, longvilly);
+		var vg26 = GameMap.Instance.NameToUnit("26 VG Division");
+		if (vg26 != null && vg26.Tile == clervaux && CanMoveUnit(vg26) && gmCO.UnitCanReach(vg26, longvilly, "Move"))
+			return GetMove(vg26, longvilly);
 
 		var sp1 = GameMap.Instance.NameToUnit("1 SS Panzer Division");
 		var stadtkyll = GameMap.Instance.NameToTile("Stadtkyll");
