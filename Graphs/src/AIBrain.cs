@@ -743,7 +743,7 @@ public class AIBrain {
 				return a2.TotalScore.CompareTo(a1.TotalScore);
 			});
 
-			// Only the first five tiles that hold AI units are scored, in the order from line 703,
+			// Only the first five tiles that hold AI units are scored, in the order sorted above,
 			// which bounds the cost of the combination search.
 			int goalCount = 0;
 			int maxCount = 5;
