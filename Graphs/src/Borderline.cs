@@ -155,8 +155,8 @@ public class Borderline : MonoBehaviour {
 		this.line.Draw3D();
 	}
 
-	public void SetInterdiction(Interdiction obj) {
-		this._interdiction = obj;
+	public void SetInterdiction(Interdiction interdiction) {
+		this._interdiction = interdiction;
 	}
 
 	[RangeValue(50f, 300f)]

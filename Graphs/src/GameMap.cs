@@ -265,9 +265,9 @@ public class GameMap : MonoBehaviour
     if ( path == null || path.Nodes == null || path.Nodes.Length == 0 ) return null;
 
     List<Tile> results = new List<Tile>();
-    foreach ( PathNode tile in path.Nodes )
+    foreach ( PathNode pathNode in path.Nodes )
     {
-      results.Add( NodeToTile( tile.node ) );
+      results.Add( NodeToTile( pathNode.node ) );
 	}
 
     return results.ToArray();
