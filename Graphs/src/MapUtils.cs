@@ -13,7 +13,6 @@ public class MapUtils
     /// <returns></returns>
     public static Graphs.Graph CreateGraph(Tile[] Tiles) 
     {
-        Graphs.Graph graph = null;
         string[] tileNames = new string[Tiles.Length];
 
         //Store the pairs to make edges
@@ -32,8 +31,7 @@ public class MapUtils
             mapPairs.AddRange(neighbours.Select(t => new Tuple<string,string,EdgeType>(Tiles[i].name, t.GetName(), t.edgeType)));
         }
         //make the set of nodes
-        graph = new Graphs.Graph(tileNames, mapPairs.ToArray());
-        return graph;
+        return new Graphs.Graph(tileNames, mapPairs.ToArray());
     }
 
 }

@@ -119,8 +119,6 @@ namespace Graphs
                 return float.PositiveInfinity;
             }
 
-            Tile initialTile = _unit.TurnInitialTile;
-
             Tile sourceTile = GameMap.Instance.NodeToTile(source);
             Tile destinationTile = GameMap.Instance.NodeToTile(destination);
             EdgeType edgeType = GameMap.Instance.GetEdgeType(source, destination);
