@@ -208,21 +208,21 @@ public class GameManager : StateMachineBase
 					// Picks from the shuffled list, preferring units off the starting Axis tiles.
 					// It falls back to the first remaining unit only when every candidate is on
 					// one.
-					Unit myUnit = (from obj in axisUnits where !obj.Tile.StartingAxisTile select obj).FirstOrDefault();
+					Unit pickedUnit = (from obj in axisUnits where !obj.Tile.StartingAxisTile select obj).FirstOrDefault();
 
-					if (myUnit == null)
+					if (pickedUnit == null)
 					{
-						myUnit = axisUnits.First();
+						pickedUnit = axisUnits.First();
 					}
 
-					myUnit.FuelShortage();
+					pickedUnit.FuelShortage();
 
-					axisUnits.Remove(myUnit);
+					axisUnits.Remove(pickedUnit);
 					numberOfUnits--;
 
 					// Uses the same seven-character trim as the commando name. _fuelShortages is
 					// created in Awake, so this list is never null once the singleton exists.
-					_fuelShortages.Add(myUnit.name.Remove(myUnit.name.Length - 7) + " - " + myUnit.Tile.name);
+					_fuelShortages.Add(pickedUnit.name.Remove(pickedUnit.name.Length - 7) + " - " + pickedUnit.Tile.name);
 				}
 			}
 
