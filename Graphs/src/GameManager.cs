@@ -1087,8 +1087,7 @@ public class GameManager : StateMachineBase
 				}
 			}
 
-            UnitDisplacement ud = FindObjectOfType<UnitDisplacement>();
-            ud.LoadDelayedUnits(SaveGameManager.Instance.DelayedUnits(save));
+            FindObjectOfType<UnitDisplacement>().LoadDelayedUnits(SaveGameManager.Instance.DelayedUnits(save));
 		}
 	}
 

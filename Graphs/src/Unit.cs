@@ -301,9 +301,8 @@ public class Unit : StateMachineBase
         HasFinishedActivation = false ; 
         _commandoSprite.transform.FindChild("CommandoSelected_tab").localPosition = new Vector3(0f,0f,-.5f);
 
-        var e = transform.FindChild("UnitSprite/Elite_badge");
         // Elite status is read once, from whether the badge is active when the unit wakes.
-        _isElite = e.gameObject.activeSelf;
+        _isElite = transform.FindChild("UnitSprite/Elite_badge").gameObject.activeSelf;
     }
 
     void FixedUpdate()
